@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.IntenseTPS.Scripts.AI.AISensors
+{
+    public abstract class AISensorTrigger : AISensor
+    {
+
+    }
+}

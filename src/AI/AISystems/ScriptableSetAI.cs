@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Assets.IntenseTPS.Scripts.AI.AISystems
+{
+    public abstract class ScriptableSetAI : ScriptableObject
+    {
+    }
+}

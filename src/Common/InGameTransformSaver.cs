@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.IntenseTPS.Scripts.Common
+{
+    public class InGameTransformSaver : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThrowables
+{
+    public class GearCommandThrowSlingThrowable : GearCommandBase<GearCommandThrowSlingThrowable>
+    {
+
+    }
+}

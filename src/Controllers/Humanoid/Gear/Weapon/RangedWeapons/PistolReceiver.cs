@@ -1,0 +1,7 @@
+using UnityEngine;
+namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons
+{
+    public class PistolReceiver : HandGuard
+    {
+    }
+}

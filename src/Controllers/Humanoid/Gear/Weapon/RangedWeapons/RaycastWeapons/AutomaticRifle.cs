@@ -1,0 +1,6 @@
+namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons.RaycastWeapons
+{
+    public class AutomaticRifle : RayCastWeaponBase
+    {
+    }
+}

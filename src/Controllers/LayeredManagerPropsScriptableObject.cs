@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Assets.IntenseTPS.Scripts.Controllers
+{
+
+	public abstract class LayeredManagerPropsScriptableObject : ScriptableObject
+  {
+	}
+
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Inventory;
+
+namespace Assets.IntenseTPS.Scripts.Level
+{
+	public class LevelObjBuilder : MonoBehaviour
+	{
+		public int levelObjId = -1;
+
+		public bool BuildLevel()
+		{
+			LevelObject objPrefab = ItemPrefabDictionary.levelObjDictionary[levelObjId];
+			bool err;
+			if(objPrefab)
+			{
+				Instantiate(objPrefab, transform.position,transform.rotation);
+				err = false;
+			}
+			else
+			{
+				Debug.Log("level obj Not Found with this id: " + levelObjId);
+				err = true;
+			}
+			return err;
+		}
+
+	}
+
+}

@@ -1,0 +1,6 @@
+namespace Assets.IntenseTPS.Scripts.Level
+{
+    public class ReconLevelManager : LevelManager
+    {
+    }
+}
