@@ -6,7 +6,6 @@ using Assets.IntenseTPS.Scripts.Inventory;
 using Assets.IntenseTPS.Scripts.Level;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Inventory;
-using Assets.IntenseTPS.Scripts.Agent;
 
 public  class RadomActive : MonoBehaviour
     {

@@ -1,3 +1,4 @@
+using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.IntenseTPS.Scripts.Common;
 
 public class TemporaryObjects : GenSingleton<TemporaryObjects>
 {

@@ -12,7 +12,6 @@ using Assets.IntenseTPS.Scripts.Level;
 using Assets.IntenseTPS.Scripts.UI;
 using Assets.IntenseTPS.Scripts.Inventory;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
-using Assets.IntenseTPS.Scripts.Controllers.Players;
 
 namespace Assets.IntenseTPS.Scripts.Common{
 public class MainUI : GenSingleton<MainUI>

@@ -7,12 +7,8 @@ using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
 using Assets.IntenseTPS.Scripts.Level;
 using Assets.IntenseTPS.Scripts.UI;
 using Assets.IntenseTPS.Scripts.Vehicles;
-using EasyCharacterMovement;
-using Kryz.CharacterStats;
-using Language.Lang;
 using UnityEngine;
 using UnityEngine.UI;
-using static Assets.IntenseTPS.Scripts.Tools.Extensions;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player;
 
 namespace Assets.IntenseTPS.Scripts.Common

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.IntenseTPS.Scripts.Other;
 using UnityEngine.SceneManagement;
-using Assets.IntenseTPS.Scripts.Constantss;
 using UnityEngine.UI;
 
 namespace Assets.IntenseTPS.Scripts.Common

@@ -123,7 +123,7 @@ namespace Assets.IntenseTPS.Scripts.Level
             PlayerSlot._pos = _spawnTransform.position;
 
             if (PlayerSlot.firstSetUp || !PlayerSlot.playerTransform)
-            { PlayerSlot.Instance.SeletPlayer(); }
+            { PlayerSlot.Instance.SeletPlayer(false); }
             else
             {
                 PlayerSlot.Instance.MovePlayer(_spawnTransform.position, _spawnTransform.rotation);

@@ -3,7 +3,6 @@ namespace Assets.IntenseTPS.Scripts.Vehicles
     using Assets.IntenseTPS.Scripts.Controllers.GameCameras;
     using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
     using Assets.IntenseTPS.Scripts.Level;
-    using Assets.IntenseTPS.Scripts.Level.LevelObjects;
     using Assets.IntenseTPS.Scripts.Common;
     using Assets.IntenseTPS.Scripts.Controls;
     using System.Collections;
@@ -126,7 +125,7 @@ namespace Assets.IntenseTPS.Scripts.Vehicles
 			// instead.
 			if (pos != null && carManager.CurrentSpeed < 10) 
             {
-                userInput.CancelListenButton(DefinedControls.Use, GetOffCar);
+                userInput.CancelListenButton(DefinedControls.Use, GetOffCar, ButtonListenType.Down);
 				if (outCarSound != null)
 					Instantiate (outCarSound, transform.position, new Quaternion ());
 

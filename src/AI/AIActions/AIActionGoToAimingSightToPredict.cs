@@ -1,9 +1,5 @@
 using UnityEngine;
-using Assets.IntenseTPS.Scripts.AI.Action.Look;
-using Assets.IntenseTPS.Scripts.AI.Action.Weapon;
-using Assets.IntenseTPS.Scripts.Controllers.Shared.Move;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.Spot;
 using Assets.IntenseTPS.Scripts.AI.AIBbDatas;
 using Assets.IntenseTPS.Scripts.AI.AIMemInfos;
 

@@ -1,4 +1,3 @@
-using Assets.IntenseTPS.Scripts.AI.Action.Weapon;
 using Assets.IntenseTPS.Scripts.AI.AIBbDatas;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 

@@ -3,7 +3,6 @@ using Assets.IntenseTPS.Scripts.AI.AIMessages;
 using Assets.IntenseTPS.Scripts.AI.AISensors;
 using Assets.IntenseTPS.Scripts.AI.Other;
 using Assets.IntenseTPS.Scripts.Common;
-using ObjectPooling.IntenseTPS.Scripts.ObjectPooling;
 using System;
 using System.Collections;
 using System.Collections.Generic;

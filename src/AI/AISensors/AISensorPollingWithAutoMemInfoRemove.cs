@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.IntenseTPS.Scripts.AI.AIMemInfos;
-using Assets.IntenseTPS.Scripts.AI.AISensors.AISensorDatas;
 using UnityEngine;
 
 namespace Assets.IntenseTPS.Scripts.AI.AISensors

@@ -1,6 +1,5 @@
 using System.Linq;
 using Assets.IntenseTPS.Scripts.AI.AIMemInfos;
-using Assets.IntenseTPS.Scripts.AI.AISensors.AISensorDatas;
 using UnityEngine;
 using UnityEngine.AI;
 

@@ -1,6 +1,5 @@
 using Assets.IntenseTPS.Scripts.AI.AIBbDatas;
 using Assets.IntenseTPS.Scripts.AI.AIMemInfos;
-using Assets.IntenseTPS.Scripts.AI.AIMemInfos.AIMemInfoDatas;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThrowables;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;

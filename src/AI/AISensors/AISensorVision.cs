@@ -131,7 +131,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
             {
                 if (item.UpdateTime != Time.time)
                 {
-                    item.Update(0f, position: item.Position);
+                    item.Update(0f, _position: item.Position);
                 }
             }
 

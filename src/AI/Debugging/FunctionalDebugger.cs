@@ -1,4 +1,3 @@
-using Assets.IntenseTPS.Scripts.AI.AILocomotion;
 using Assets.IntenseTPS.Scripts.AI.AISensors;
 using Assets.IntenseTPS.Scripts.Common;
 using UnityEngine;

@@ -19,7 +19,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid
         private CoverManager coverMan;
         private WeaponManager _weaponMan;
         private int _yieldCount = 0;
-        private RangedWeapons.AimType curAimType = RangedWeapons.AimType.NOT_AIMING;
+        private AimType curAimType = AimType.NOT_AIMING;
 
         #region LOCOM_HELPERS
 
@@ -81,10 +81,10 @@ namespace Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid
             }
         }
 
-        private void OnRangedWeaponAim(RangedWeapons.AimType _aimType)
+        private void OnRangedWeaponAim(AimType _aimType)
         {
             curAimType = _aimType;
-            if (coverMan.IsCoverActive && curAimType == RangedWeapons.AimType.SIGHT)
+            if (coverMan.IsCoverActive && curAimType == AimType.SIGHT)
             {
                 coverMan.LocomMan.SwitchPriority(CoverManager.c_OverrideKey, (short)(GameManager.weaponOverridePriority - 1));
                 locomController.TurnedMovement = false;
@@ -95,7 +95,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid
 
         private void OnRangedWeaponUnAim()
         {
-            curAimType = RangedWeapons.AimType.NOT_AIMING;
+            curAimType = AimType.NOT_AIMING;
             SetLocomForCoverIdle();
         }
 

@@ -174,7 +174,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover
                     crouching = false;
                     turnToCover = false;
                 }
-                else if (curAimType == AimType.HIP)
+                else if (curAimType == AimType.HIPFIRE)
                 {
                     turnToCover = false;
                     if (_inbounds)

@@ -1,5 +1,4 @@
 using Assets.IntenseTPS.Scripts.Common;
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Animation;
 using System.Collections.Generic;
 using UnityEngine;
 

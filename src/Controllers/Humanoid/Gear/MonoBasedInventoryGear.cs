@@ -2,11 +2,9 @@ using Assets.IntenseTPS.Scripts.Audio;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Inventory;
-using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Animation;
 
 namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear {
     public abstract class MonoBasedInventoryGear : MonoBehaviourWithOwner, IGear<GameObject>, IGearCommandHandler, IGearOwner<GameObject> {

@@ -301,7 +301,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
             var p = MainUI.GetPartsFromGunID(_gunidinend);
             if (p[_id] != 0)
             {
-                return ItemPrefabDictionary.GetItemFromDictionary(p[_id]).GetSprite();
+                return ItemPrefabDictionary.GetItemFromDictionary(p[_id]).GetSprite(0, 0);
             }
             return null;
         }
@@ -433,7 +433,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
                     if(item != null)
                 {
                     GameObject panel = Instantiate(SelectBarCell, SelectBar);
-                    panel.GetComponent<SelectBarCell>().GiveAitem(item, this);
+                    panel.GetComponent<SelectBarCell>().GiveAitem(item, this, false);
                     worked = true;
                 }
                 }

@@ -1,12 +1,9 @@
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.GameCameras;
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Fireable.Weapons;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player;
-using Assets.IntenseTPS.Scripts.Controllers.ThirdPerson;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Inventory;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
-using Assets.IntenseTPS.Scripts.Utils;
 using UnityEngine;
 
 namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThrowables

@@ -178,7 +178,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 case AimType.SIGHT:
                     if (!coverMan.IsCoverActive) _AIBrain.WorldState.SetKey(AIWorldKeys.aiAimType, AIAimType.Normal);
                     break;
-                case AimType.NOTAIMING:
+                case AimType.NOT_AIMING:
                     _AIBrain.WorldState.SetKey(AIWorldKeys.aiAimType, AIAimType.Normal);
                     break;
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Animations;
 namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons
 {
     public class AnimationChanger : MonoBehaviour

@@ -4,9 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons.RangeWeaponProps;
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.ColliderManager;
-using Assets.IntenseTPS.Scripts.Controllers.Rigidbody;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Common;
@@ -15,9 +12,7 @@ using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
 using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras.CameraShakers;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
 using Assets.IntenseTPS.Scripts.Inventory;
-using Assets.IntenseTPS.Scripts.GUI;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable;
-using Assets.IntenseTPS.Scripts.Controllers.DecalManager;
 
 
 namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons

@@ -2,15 +2,11 @@ using System.Collections;
 using UnityEngine;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid;
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.AI;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.DamageControl;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LimbIK;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
-using Assets.IntenseTPS.Scripts.Controllers.Humanoid.WeaponAdder;
-using Assets.IntenseTPS.Scripts.Inputs;
 using Assets.IntenseTPS.Scripts.Other;
 
 namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons
@@ -551,7 +547,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             if (UserWeaponPosData == null)
             {
                 Debug.Log("User weapon data not found, you can create by using " + (typeof(RangedWeaponCharacterPosFixEditorOnlyHelper)));
-                UserWeaponPosData = new XmlSerializeDeserialize.RangedWeaponPositionData(RangedWeaponLocomotionSelector.LocomotionType.IDLE_ANIMATED);
+                UserWeaponPosData = new XmlSerializeDeserialize.RangedWeaponPositionData((int)RangedWeaponLocomotionSelector.LocomotionType.IDLE_ANIMATED);
             }
         }
 

@@ -1,0 +1,8 @@
+namespace Assets.IntenseTPS.Scripts.AI
+{
+    public enum CoverActionType
+    {
+        Enter,
+        Exit
+    }
+}

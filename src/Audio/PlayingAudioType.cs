@@ -1,0 +1,9 @@
+namespace Assets.IntenseTPS.Scripts.Audio
+{
+    public enum PlayingAudioType
+    {
+        NULL,
+        Weapon,
+        Explosion
+    }
+}

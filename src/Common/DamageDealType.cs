@@ -1,0 +1,8 @@
+namespace Assets.IntenseTPS.Scripts.Common
+{
+    public enum DamageDealType
+    {
+        BulletToBody,
+        Explosion
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.IntenseTPS.Scripts.Common
+{
+    public enum Faction
+    {
+        Red,
+        Blue,
+        Green,
+        Neutral
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion
+{
+    public enum LocomSpeedType
+    {
+        Walk,
+        Run,
+        Sprint
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine, written from this project's callers.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>A half line; the direction is kept normalized.</summary>
+    [Serializable]
+    public struct Ray
+    {
+        Vector3 m_Origin;
+        Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin { get => m_Origin; set => m_Origin = value; }
+        public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+
+        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+    }
+}

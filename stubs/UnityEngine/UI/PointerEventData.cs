@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine, written from this project's callers.
+namespace UnityEngine.EventSystems
+{
+    /// <summary>The pointer's state passed to the handlers.</summary>
+    public class PointerEventData
+    {
+        public Vector2 position { get; set; }
+    }
+}

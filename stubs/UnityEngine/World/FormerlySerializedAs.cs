@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine, written from this project's callers.
+using System;
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+
+        public string oldName { get; }
+    }
+}
