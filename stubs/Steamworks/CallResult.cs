@@ -29,22 +29,22 @@ namespace Steamworks
         }
     }
 
-    /// <summary>The results of calls, run at the start of the frame after the call, as the client's callbacks run once a frame; a result that no CallResult waits for is dropped.</summary>
+    /// <summary>The results of calls, run at the end of the first frame that starts after the call, as the client's callbacks run once a frame; a result that no CallResult waits for is dropped.</summary>
     static class CallResults
     {
-        static readonly List<(ulong call, object result)> ready = new List<(ulong, object)>();
+        static readonly List<(ulong call, int frame, object result)> ready = new List<(ulong, int, object)>();
         static readonly Dictionary<ulong, Action<object>> listeners = new Dictionary<ulong, Action<object>>();
         static ulong lastCall;
 
         static CallResults()
         {
-            Engine.BeforeFrame += Run;
+            Engine.AfterFrame += Run;
             Engine.OnReset += Reset;
         }
 
         internal static SteamAPICall_t Post(object result)
         {
-            ready.Add((++lastCall, result));
+            ready.Add((++lastCall, Time.frameCount, result));
             return new SteamAPICall_t(lastCall);
         }
 
@@ -60,9 +60,9 @@ namespace Steamworks
 
         static void Run()
         {
-            var due = ready.ToArray();
-            ready.Clear();
-            foreach (var (call, result) in due)
+            var due = ready.FindAll(r => r.frame < Time.frameCount);
+            ready.RemoveAll(r => r.frame < Time.frameCount);
+            foreach (var (call, _, result) in due)
                 if (listeners.Remove(call, out Action<object> listener))
                     listener(result);
         }

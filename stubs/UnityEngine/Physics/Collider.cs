@@ -1,11 +1,14 @@
 // Stand-in for the Unity engine, written from this project's callers.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>Base of the collider shapes; queries and contacts use the shape placed by its transform.</summary>
     public abstract class Collider : Component
     {
+        internal static readonly List<Collider> All = new List<Collider>();
+
         public bool enabled = true;
         public bool isTrigger;
 
@@ -25,6 +28,10 @@ namespace UnityEngine
             GetBounds(out Vector3 min, out Vector3 max);
             return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
         }
+
+        internal override void OnCreated() { All.Add(this); }
+
+        internal override void OnRemoved() { All.Remove(this); }
 
         internal bool Active => !IsDestroyed && enabled && gameObject.activeInHierarchy;
 

@@ -67,7 +67,7 @@ namespace UnityEngine
             => amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y && amin.z <= bmax.z && bmin.z <= amax.z;
 
         static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction query)
-            => Object.Live.OfType<Collider>().Where(c => c.Active && (layerMask & (1 << c.gameObject.layer)) != 0
+            => Collider.All.ToArray().Where(c => c.Active && (layerMask & (1 << c.gameObject.layer)) != 0
                 && !(c.isTrigger && query == QueryTriggerInteraction.Ignore));
 
         static IEnumerable<RaycastHit> Hits(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, QueryTriggerInteraction query)
@@ -98,7 +98,7 @@ namespace UnityEngine
         /// it overlaps (by bounds) removing the velocity into them, then sends the contact messages.</summary>
         internal static void Simulate(float dt)
         {
-            var colliders = Object.Live.OfType<Collider>().Where(c => c.Active).ToList();
+            var colliders = Collider.All.Where(c => c.Active).ToList();
             var bodies = Object.Live.OfType<Rigidbody>().Where(b => b.gameObject.activeInHierarchy).ToList();
             foreach (var body in bodies) body.Step(dt);
 
