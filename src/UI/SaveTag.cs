@@ -13,6 +13,7 @@ namespace Assets.IntenseTPS.Scripts.UI
         public Image campaignImage;
         public Text campaignNameText;
         public Text campaignDescriptionText;
+        public Text savedPosText;
         public Text saveDateText;
         public Button continueButton;
         public Button newGameButton;
@@ -28,6 +29,7 @@ namespace Assets.IntenseTPS.Scripts.UI
             campaignImage.sprite = _image;
             campaignNameText.text = _name;
             campaignDescriptionText.text = _description;
+            savedPosText.text = _savedPosCode;
             saveDateText.text = _saveDate;
             savedPosCode = _savedPosCode;
             newGameEntranceCode = _newGameEntranceCode;

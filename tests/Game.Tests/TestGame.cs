@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -35,15 +36,44 @@ namespace Game.Tests
             Directory.CreateDirectory(data);
         }
 
+        /// <summary>A fresh game with the start's boot scene built.</summary>
+        public static void Boot()
+        {
+            Fresh();
+            Run.Boot.RegisterAll();
+            Run.Boot.BootScene();
+        }
+
+        /// <summary>The program started again: the engine reset, the game's statics set back and the boot scene built; the data folder is kept.</summary>
+        public static void Restart()
+        {
+            Engine.Reset();
+            ResetStatics(typeof(ManagerLoader).Assembly);
+            Run.Boot.RegisterAll();
+            Run.Boot.BootScene();
+        }
+
+        static List<(FieldInfo field, object value)> initial;
+
+        /// <summary>Sets the game's static fields back to the values their types started with; collections are emptied.</summary>
         static void ResetStatics(Assembly assembly)
         {
-            var types = assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
-            types.AddRange(types.Select(t => t.BaseType).Where(b => b != null && b.IsGenericType && b.Assembly == assembly && !b.ContainsGenericParameters).Distinct().ToList());
-            foreach (Type t in types)
+            if (initial == null)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                t.TypeInitializer?.Invoke(null, null);
+                var types = assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
+                types.AddRange(types.Select(t => t.BaseType).Where(b => b != null && b.IsGenericType && b.Assembly == assembly && !b.ContainsGenericParameters).Distinct().ToList());
+                initial = new List<(FieldInfo, object)>();
+                foreach (Type t in types)
+                {
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral) initial.Add((f, f.GetValue(null)));
+                }
+            }
+            foreach (var (field, value) in initial)
+            {
+                if (value is ICollection c && c.Count == 0 && !(value is Array)) value.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(value, null);
+                if (!field.IsInitOnly) field.SetValue(null, value);
             }
         }
     }
