@@ -6,6 +6,7 @@ using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Inventory;
+using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu;
 using Assets.IntenseTPS.Scripts.Level;
 using Assets.IntenseTPS.Scripts.Other;
 using Assets.IntenseTPS.Scripts.UI;
@@ -40,7 +41,7 @@ namespace Run
         {
             SceneManager.RegisterBuilder(BootSceneName, BuildBootScene);
             SceneManager.RegisterBuilder(EmptySceneName, () => { });
-            SceneManager.RegisterBuilder(MapName, () => { });
+            SceneManager.RegisterBuilder(MapName, Levels.Level1);
         }
 
         /// <summary>Loads the boot scene through SceneManager and runs its first frame (Awake, then Start).</summary>
@@ -71,8 +72,11 @@ namespace Run
             campaign.campaignDescribeC = "第一个战役。";
             campaign.campaignId = 1;
             campaign.newGameEnrtanCode = NewGameEntrance;
-            campaign.missions = new List<Mission>();
-            campaign.Characters = new List<Character>();
+            campaign.missions = new List<Mission> { Levels.FirstMission() };
+            campaign.Characters = new List<Character>
+            {
+                new Character { NameE = "Guide", NameC = "向导", DefFace = EmptySprite("guideFace"), FaceType1 = EmptySprite("guideFace1"), FaceType2 = EmptySprite("guideFace2") }
+            };
             return campaign;
         }
 
@@ -86,8 +90,7 @@ namespace Run
             Root.SetActive(false);
             Root.AddComponent<ManagerLoader>();
 
-            Settings settings = new GameObject("Settings").AddComponent<Settings>();
-            settings.transform.SetParent(Root.transform);
+            Settings settings = Child("Settings", Root.transform).AddComponent<Settings>();
             settings.patches = new List<bool> { false };
             settings.characterDetailSetting = new List<bool>();
 
@@ -105,15 +108,18 @@ namespace Run
             gameManager.drySound = Clip("dry");
             gameManager.sightSound = Clip("sight");
             gameManager.voiceSet = gm.AddComponent<AudioSource>();
+            gameManager.characters = new List<GameObject> { Humanoid.Player() };
 
             BuildMainUI(Root.transform);
             BuildPlayerSlot(Root.transform);
 
             Child("AudioManager", Root.transform).AddComponent<AudioManager>();
-            Child("ItemPrefabDictionary", Root.transform).AddComponent<ItemPrefabDictionary>();
+            Child("ItemPrefabDictionary", Root.transform).AddComponent<ItemPrefabDictionary>().objList.Add(Levels.CarSpot());
             Child("SteamScript", Root.transform).AddComponent<SteamScript>();
 
             Root.SetActive(true);
+            Gear.RegisterItems();
+            Gear.BuildPlayerMenu().pauseMenu = PlayerSlot.Instance.GetComponentInChildren<PauseMenu>();
         }
 
         static void BuildMainUI(Transform parent)
@@ -130,7 +136,9 @@ namespace Run
             ui.version = Label("Version", menu.transform, "");
             ui.tagPlane = Ui("Campaigns", menu.transform).transform;
             ui.tagPrefab = SaveTagPrefab();
-            Label("ModsLabel", menu.transform, "Mods");
+            Bilingual modsLabel = Label("ModsLabel", menu.transform, "Mods").gameObject.AddComponent<Bilingual>();
+            modsLabel.English = "Mods";
+            modsLabel.Chinese = "模组";
             ui.modnum = Label("ModNum", menu.transform, "+0");
             Label("CampaignsLabel", menu.transform, "Campaigns");
             ui.campnum = Label("CampNum", menu.transform, "+0");
@@ -390,6 +398,9 @@ namespace Run
             ThirdPersonCamera tps = rig.AddComponent<ThirdPersonCamera>();
             ThirdPersonCamProps props = ScriptableObject.CreateInstance<ThirdPersonCamProps>();
             props.name = "DefaultThirdPersonCamProps";
+            Fields.Set(props, "thirdPersonOffsetUp", new Vector3(0.5f, 1.5f, -1.8f));
+            Fields.Set(props, "thirdPersonOffsetMid", new Vector3(0.5f, 1.6f, -2.5f));
+            Fields.Set(props, "thirdPersonOffsetDown", new Vector3(0.5f, 1.8f, -3f));
             Fields.Set(tps, "defaultProps", props);
             GameObject camera = Child("MainCamera", rig.transform);
             camera.tag = "MainCamera";
@@ -399,6 +410,67 @@ namespace Run
             slot.tpsCamera = tps;
 
             slot.hud = BuildInGameHud(go.transform);
+            slot.moveRefer = Child("MoveReference", go.transform).transform;
+            slot.uiCamera = Child("UICamera", go.transform).AddComponent<Camera>();
+
+            GameObject canvas = Ui("PlayerCanvas", go.transform, typeof(Canvas));
+            PauseMenu pause = Ui("PauseMenu", canvas.transform, typeof(CanvasGroup)).AddComponent<PauseMenu>();
+            pause.blackScreen = pause.GetComponent<CanvasGroup>();
+            pause.blackScreen.alpha = 0;
+            pause.blackScreen.blocksRaycasts = false;
+            slot.tipGenerator = BuildTipGenerator(canvas.transform, slot.uiCamera);
+            slot.itemTabBack = Ui("ItemTabBack", canvas.transform, typeof(Image)).GetComponent<Image>();
+            slot.itemTabLogo = Ui("ItemTabLogo", canvas.transform, typeof(Image)).GetComponent<Image>();
+            slot.characterWindow = BuildCharacterWindow(canvas.transform);
+        }
+
+        static ScreenSpaceWorldTipGenerator BuildTipGenerator(Transform parent, Camera uiCamera)
+        {
+            GameObject go = Ui("TipGenerator", parent);
+            go.SetActive(false);
+            ScreenSpaceWorldTipGenerator tips = go.AddComponent<ScreenSpaceWorldTipGenerator>();
+            GameObject icon = Ui("TipIconPrefab", Prefabs.transform);
+            Ui("TipIcon", icon.transform, typeof(Image));
+            Fields.Set(tips, "tipIconPrefab", icon);
+            Fields.Set(tips, "EnemyIconPrefab", icon);
+            Fields.Set(tips, "tipTextPrefab", Label("TipText", Prefabs.transform, "").gameObject);
+            Fields.Set(tips, "interconTip", EmptySprite("interconTip"));
+            Fields.Set(tips, "itemTip", EmptySprite("itemTip"));
+            Fields.Set(tips, "uiCamera", uiCamera);
+            return tips;
+        }
+
+        /// <summary>Character selection: a tag per playable character, its description, and OK to spawn it.</summary>
+        static CharacterWindows BuildCharacterWindow(Transform parent)
+        {
+            GameObject go = Ui("CharacterWindow", parent, typeof(CanvasGroup));
+            CharacterWindows window = go.AddComponent<CharacterWindows>();
+            window.canvasGroup = go.GetComponent<CanvasGroup>();
+            window.canvasGroup.alpha = 0;
+            window.canvasGroup.interactable = false;
+            window.canvasGroup.blocksRaycasts = false;
+            window.SeletColor = Color.green;
+            window.GearColor = Color.white;
+            window.GearNameText = Label("CharacterName", go.transform, "");
+            window.GearDescribeText = Label("CharacterDescription", go.transform, "");
+            window.AbilityDescribeText = Label("AbilityDescription", go.transform, "");
+            window.charactersLsit = Ui("Characters", go.transform).transform;
+            window.charactersDetailLsit = Ui("Details", go.transform).transform;
+
+            GameObject gear = Ui("CharacterTag", Prefabs.transform, typeof(Image));
+            gear.AddComponent<GearTag>().image = Ui("Icon", gear.transform, typeof(Image)).GetComponent<Image>();
+            window.gearTagPerfab = gear;
+            GameObject detail = Ui("DetailTag", Prefabs.transform, typeof(Image));
+            DetaiTag detailTag = detail.AddComponent<DetaiTag>();
+            detailTag.nameText = Label("Name", detail.transform, "");
+            detailTag.toggleImage = detail.GetComponent<Image>();
+            window.detaiPerfab = detail;
+
+            MakeButton("CharacterOk", go.transform, "OK", window.OkButtno);
+            window.colseButton = MakeButton("CharacterClose", go.transform, "Close", window.TempClose).gameObject;
+            window.showButton = MakeButton("CharacterShow", parent, "Characters", () => window.ShowWindow(true)).gameObject;
+            window.showButton.SetActive(false);
+            return window;
         }
 
         static InGameHud BuildInGameHud(Transform parent)
@@ -427,6 +499,8 @@ namespace Run
             hud.throwableImage = Ui("ThrowableImage", hud.throwablePanel.transform, typeof(Image)).GetComponent<Image>();
             hud.throwableNameText = Label("ThrowableName", hud.throwablePanel.transform, "");
             hud.throwableCountText = Label("ThrowableCount", hud.throwablePanel.transform, "");
+            hud.weaponPanel.AddComponent<Image>();
+            hud.throwablePanel.AddComponent<Image>();
             return hud;
         }
 

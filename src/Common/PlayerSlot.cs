@@ -334,6 +334,7 @@ namespace Assets.IntenseTPS.Scripts.Common
 			playerTransform=_tempPlayer;
 			GenSingleton<MainUI>.Instance.StartPlayerUi(playerTransform);
 			_tempPlayer.GetComponent<CharacterManager>().DisEnablePlayer(true);
+			_tempPlayer.GetComponent<Assets.IntenseTPS.Scripts.Controllers.GameCameras.CameraManager>().CamStartUp();
 			hud.EnableHud();
 			hud.HudType(true);
 			_tempPlayer=null;

@@ -271,7 +271,7 @@ namespace Assets.IntenseTPS.Scripts.Level
 
 		public bool SaveLevelObject(XmlSerializeDeserialize.LevelObjectPosition _add = null)
 		{
-			if(_levelObjects.Count == 0 || erroOnLoading || !saveLevelObj)
+			if((_levelObjects.Count == 0 && _add == null) || erroOnLoading || !saveLevelObj)
 			{ return false; }
 
 			List<XmlSerializeDeserialize.LevelObjectPosition> lops

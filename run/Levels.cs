@@ -1,0 +1,166 @@
+using System.Collections.Generic;
+using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers.GameCameras;
+using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
+using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Level;
+using Assets.IntenseTPS.Scripts.Vehicles;
+using UnityEngine;
+
+namespace Run
+{
+    /// <summary>
+    /// The maps' scenes, built when GameManager loads them. level1: a floor, its LevelManager with the start entrance
+    /// named by the campaign's new-game code, the car spot that the LevelManager builds as a level object, a sign whose
+    /// trigger starts a dialogue, and the level's end.
+    /// </summary>
+    public static class Levels
+    {
+        public const string StartEntrance = "start";
+        public const int CarSpotID = 1;
+        public const string CarCamID = "Car";
+        public const int VehicleLayer = 10;
+        public static readonly Vector3 CarSpotPosition = new Vector3(0, 0, 4);
+        public static readonly Vector3 SignPosition = new Vector3(-6, 0, 0);
+        public static readonly Vector3 EndPosition = new Vector3(20, 0, -20);
+
+        public static void Level1()
+        {
+            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+            floor.GetComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+
+            GameObject go = new GameObject("LevelManager");
+            go.SetActive(false);
+            LevelManager level = go.AddComponent<LevelManager>();
+            level.campaignId = 1;
+            level.MapName = Boot.MapName;
+            level.levelObjectCode = 1;
+            level.mapImage = Boot.EmptySprite("level1Map");
+            level.landMark = Child("LandMark", go.transform, Vector3.zero).transform;
+            level.offsetCoefficient = 2f;
+
+            MapEntrance start = Child("StartEntrance", go.transform, Vector3.zero).AddComponent<MapEntrance>();
+            start.entranceName = StartEntrance;
+            start.spawnPoint = start.transform;
+            level.mapEntrance.Add(start);
+
+            LevelObjBuilder car = Child("CarSpotBuilder", go.transform, CarSpotPosition).AddComponent<LevelObjBuilder>();
+            car.levelObjId = CarSpotID;
+            level.levelObjBuilders.Add(car);
+
+            SignBoard sign = Child("Sign", go.transform, SignPosition).AddComponent<SignBoard>();
+            sign.dialogueSequences = new List<DialogueSequence> { Talk() };
+            Trigger("SignTrigger", sign);
+
+            LevelEnder end = Child("LevelEnd", go.transform, EndPosition).AddComponent<LevelEnder>();
+            end.ending = ScriptableObject.CreateInstance<PlotEnding>();
+            end.ending.name = "Escaped";
+            end.ending.endingNameE = "Escaped";
+            end.ending.endingNameC = "逃脱";
+            end.ending.endingTextE = "You left the town.";
+            end.ending.endingTextC = "你离开了小镇。";
+            Trigger("EndTrigger", end);
+
+            go.SetActive(true);
+        }
+
+        /// <summary>The campaign's one mission: find the car, then leave the town, both in level1.</summary>
+        public static Mission FirstMission()
+        {
+            return new Mission
+            {
+                missionIcon = Boot.EmptySprite("mission1"),
+                missionPhases = new List<MissionPhase>
+                {
+                    new MissionPhase { phaseMap = Boot.MapName, phaseNameE = "Find the car", phaseNameC = "找到汽车" },
+                    new MissionPhase { phaseMap = Boot.MapName, phaseNameE = "Leave the town", phaseNameC = "离开小镇" }
+                }
+            };
+        }
+
+        /// <summary>Two lines of the campaign's character 0; they move the mission on to its second phase.</summary>
+        public static DialogueSequence Talk()
+        {
+            DialogueSequence talk = ScriptableObject.CreateInstance<DialogueSequence>();
+            talk.name = "SignTalk";
+            talk.poltDialogue = true;
+            talk.missionCode = 0;
+            talk.phasesCode = 1;
+            talk.dialogueSequence = new List<DialogueLine>
+            {
+                new DialogueLine { Eline = "The car is yours.", Cline = "车是你的了。" },
+                new DialogueLine { FaceType = 1, Eline = "Drive it away.", Cline = "把它开走。" }
+            };
+            return talk;
+        }
+
+        /// <summary>
+        /// The level object prefab that ItemPrefabDictionary lists: the car's spot, whose child VehicleEntance the player
+        /// uses to get in; the car leaves a copy of it where the player gets out.
+        /// </summary>
+        public static LevelObject CarSpot()
+        {
+            GameObject go = Child("CarSpot", Boot.Prefabs.transform, Vector3.zero);
+            LevelObject spot = go.AddComponent<LevelObject>();
+            spot.levelObjectId = CarSpotID;
+            spot.ObjectNameE = "Car";
+            spot.ObjectNameC = "汽车";
+            GameObject door = Child("VehicleEntance", go.transform, new Vector3(0, 0.5f, 0));
+            door.layer = Humanoid.ItemLayer;
+            door.AddComponent<BoxCollider>().isTrigger = true;
+            VehicleEntance entrance = door.AddComponent<VehicleEntance>();
+            entrance.TipTextE = "Drive";
+            entrance.TipTextC = "驾驶";
+            entrance.vehicle = Car(spot);
+            return spot;
+        }
+
+        static GameObject Car(LevelObject spot)
+        {
+            GameObject go = Child("Car", Boot.Prefabs.transform, Vector3.zero);
+            go.layer = VehicleLayer;
+            go.AddComponent<Rigidbody>().mass = 1000f;
+            BoxCollider body = go.AddComponent<BoxCollider>();
+            body.size = new Vector3(2f, 1f, 4f);
+            body.center = new Vector3(0, 0.5f, 0);
+            go.AddComponent<UserInput>();
+            AgentHealth health = go.AddComponent<AgentHealth>();
+            ThirdPersonCamProps cam = ScriptableObject.CreateInstance<ThirdPersonCamProps>();
+            cam.name = CarCamID;
+            Fields.Set(cam, "iD", CarCamID);
+            Fields.Set(cam, "thirdPersonOffsetMid", new Vector3(0, 2.5f, -7f));
+            Fields.Set(go.AddComponent<CameraManager>(), "_predefinedThirdPersonCamProps", new List<ThirdPersonCamProps> { cam });
+            CarManager car = go.AddComponent<CarManager>();
+            car.carLights = Child("Lights", go.transform, new Vector3(0, 0.5f, 2f));
+            car.carLights.SetActive(false);
+            CarManagerInputModder input = go.AddComponent<CarManagerInputModder>();
+            input.Defcam = CarCamID;
+            input.health = health;
+            input.offCarNearRayMask = Humanoid.WorldMask;
+            GameObject exit = Child("ExitLeft", go.transform, new Vector3(-2f, 0.5f, 0));
+            exit.transform.localRotation = Quaternion.Euler(0, -90f, 0);
+            input.offCarPoint = new List<Transform> { exit.transform };
+            input.vehicleEntance = spot.gameObject;
+            return go;
+        }
+
+        /// <summary>A trigger box beside the target that uses it when anything enters.</summary>
+        static void Trigger(string name, Interconvertible target)
+        {
+            GameObject go = Child(name, target.transform, new Vector3(0, 1.2f, 0));
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.size = new Vector3(2f, 2f, 2f);
+            box.isTrigger = true;
+            go.AddComponent<InterconTrigger>().target = target;
+        }
+
+        static GameObject Child(string name, Transform parent, Vector3 localPosition)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.localPosition = localPosition;
+            return go;
+        }
+    }
+}

@@ -1,0 +1,210 @@
+using System;
+using System.Linq;
+using Assets.IntenseTPS.Scripts.AI;
+using Assets.IntenseTPS.Scripts.AI.AIActions;
+using Assets.IntenseTPS.Scripts.AI.AIGoals;
+using Assets.IntenseTPS.Scripts.AI.AIMemInfos;
+using Assets.IntenseTPS.Scripts.AI.AISensors;
+using Assets.IntenseTPS.Scripts.AI.AISystems;
+using Assets.IntenseTPS.Scripts.AI.ShooterAI;
+using Assets.IntenseTPS.Scripts.Common;
+using Run;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class AITests
+    {
+        static T A<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
+
+        static AIGoal[] RelaxThenKill() => new AIGoal[] { A<AIGoalRelax>(), A<AIGoalKillTarget>() };
+
+        /// <summary>What the weapon director sets on start for an agent with a loaded gun.</summary>
+        static void Armed(AIBrain brain)
+        {
+            brain.WorldState.SetKey(AIWorldKeys.haveWeapon, true);
+            brain.WorldState.SetKey(AIWorldKeys.weaponLoaded, true);
+        }
+
+        static AgentHealth Player()
+        {
+            var go = new GameObject("Player");
+            go.transform.position = new Vector3(0, 0, 10);
+            var health = go.AddComponent<AgentHealth>();
+            health.faction = Faction.Blue;
+            return health;
+        }
+
+        /// <summary>What AISensorVision leaves in memory for an agent in full view.</summary>
+        static AIMemInfoVisualStimuliAlive Sees(AIMonoShooter ai, AgentHealth target)
+        {
+            var seen = new AIMemInfoVisualStimuliAlive(target.gameObject, target);
+            seen.Update(100, target.transform.position);
+            ai.AIMemory.Add(seen);
+            return seen;
+        }
+
+        /// <summary>Runs frames until the brain adopts a new plan for a goal of that type.</summary>
+        static RunTimePlanNode[] PlanFor<TGoal>(AIBrain brain, float seconds = 6) where TGoal : AIGoal
+        {
+            for (int i = 0; i < seconds / Engine.FrameTime; i++)
+            {
+                var old = brain.Plan;
+                Engine.Frame();
+                if (brain.Plan != old && brain.Plan != null && Fields.Get(brain, "currentGoal") is TGoal)
+                    return brain.Plan.ToArray();
+            }
+            return null;
+        }
+
+        static string[] Names(RunTimePlanNode[] plan) => plan.Select(n => n.Action.ToString()).ToArray();
+
+        [Theory]
+        [InlineData(4f, 2f, typeof(AIActionGoToFiring))]
+        [InlineData(2f, 4f, typeof(AIActionGoTo))]
+        public void KillTargetOutranksRelaxAndItsCheapestPlanIsTaken(float goToCost, float goToFiringCost, Type mover)
+        {
+            TestGame.Fresh();
+            var goTo = Fields.Set(A<AIActionGoTo>(), "randCost", new Vector2(goToCost, goToCost));
+            var goToFiring = Fields.Set(A<AIActionGoToFiring>(), "randCost", new Vector2(goToFiringCost, goToFiringCost));
+            AIMonoShooter ai = Enemies.Shooter(Faction.Red, RelaxThenKill(), new AIAction[] { A<AIActionIdle>(), goTo, A<AIActionWander>(),
+                A<AIActionPullOutWeapon>(), A<AIActionAimSight>(), goToFiring, A<AIActionFireFromFreeToFirePos>() });
+            var freePos = new AIMemInfoFreeToFirePosition(new Vector3(3, 0, 3)) { PosConfidence = 1, CastHitsCurEnemy = true };
+            ai.AIMemory.Add(freePos);
+            Armed(ai.Brain);
+            ai.Brain.WorldState.SetKey(AIWorldKeys.haveTarget, true);
+
+            RunTimePlanNode[] plan = PlanFor<AIGoalKillTarget>(ai.Brain);
+
+            Assert.Equal(4, plan.Length);
+            Assert.Contains(plan, n => n.Action.GetType() == mover && n.Cache == freePos);
+            Assert.IsType<AIActionFireFromFreeToFirePos>(plan.Last().Action);
+            Assert.Empty(TestGame.Errors);
+        }
+
+        // Costs are asked again on every planning pass: idling costs more for a while after an idle.
+        [Fact]
+        public void ABoredShooterWandersToAGeneratedPointInsteadOfIdlingAgain()
+        {
+            TestGame.Fresh();
+            AIMonoShooter ai = Enemies.Shooter(Faction.Red, RelaxThenKill(), new AIAction[] { A<AIActionIdle>(), A<AIActionGoTo>(), A<AIActionWander>() },
+                new AISensor[] { A<AISensorWanderPointGenerator>() });
+            Assert.Equal(new[] { "AIActionIdle" }, Names(PlanFor<AIGoalRelax>(ai.Brain)));
+
+            RunTimePlanNode[] plan = PlanFor<AIGoalRelax>(ai.Brain, 8);
+
+            Assert.Equal(new[] { "AIActionGoTo", "AIActionWander" }, Names(plan));
+            Assert.IsType<AIMemInfoWanderPosition>(plan[0].Cache);
+            Assert.Empty(TestGame.Errors);
+        }
+
+        [Fact]
+        public void AnIdleShooterReplansToAttackWhenItsTargetSelectorPicksASeenEnemy()
+        {
+            TestGame.Fresh();
+            AIMonoShooter ai = Enemies.Shooter(Faction.Red, RelaxThenKill(),
+                new AIAction[] { A<AIActionIdle>(), A<AIActionPullOutWeapon>(), A<AIActionAimSight>(), A<AIActionFire>() },
+                new AISensor[] { A<AISensorEnemyManager>() }, new AISystem[] { A<AISystemTargetSelector>() });
+            Armed(ai.Brain);
+            Assert.Equal(new[] { "AIActionIdle" }, Names(PlanFor<AIGoalRelax>(ai.Brain)));
+
+            Sees(ai, Player());
+
+            Assert.Equal(new[] { "AIActionPullOutWeapon", "AIActionAimSight", "AIActionFire" }, Names(PlanFor<AIGoalKillTarget>(ai.Brain)));
+            Assert.True(ai.Brain.WorldState.CompareKey(AIWorldKeys.haveTarget, true));
+            Assert.Empty(TestGame.Errors);
+        }
+
+        [Fact]
+        public void AnEnemyFoundReachesAFriendsMemoryButNotAnotherFactions()
+        {
+            TestGame.Fresh();
+            AIMonoShooter finder = Enemies.Shooter(Faction.Red, RelaxThenKill(), new AIAction[] { A<AIActionIdle>() }, new AISensor[] { A<AISensorEnemyManager>() });
+            AIMonoShooter friend = Enemies.Shooter(Faction.Red, RelaxThenKill(), new AIAction[] { A<AIActionIdle>() });
+            AIMonoShooter other = Enemies.Shooter(Faction.Green, RelaxThenKill(), new AIAction[] { A<AIActionIdle>() });
+            AgentHealth player = Player();
+
+            Sees(finder, player);
+            Engine.Seconds(2);
+
+            AIMemInfoEnemy told = friend.AIMemory.Items.OfType<AIMemInfoEnemy>().Single();
+            Assert.Same(player, told.AgentHealth);
+            Assert.True(told.IsPossibleTarget);
+            Assert.Empty(other.AIMemory.Items.OfType<AIMemInfoEnemy>());
+            Assert.Empty(TestGame.Errors);
+        }
+
+        // The planner walks the goals in order (KillTarget first here) and takes the first one that
+        // applies, is not met and has a chain of actions that reaches it.
+        [Theory]
+        [InlineData(false, false, true, false, "AIGoalRelax")]
+        [InlineData(true, true, true, false, "AIGoalRelax")]
+        [InlineData(true, false, false, false, "AIGoalRelax")]
+        [InlineData(true, false, true, false, "AIGoalKillTarget")]
+        [InlineData(true, false, true, true, null)]
+        public void PlannerSkipsGoalsThatDoNotApplyAreMetOrCannotBeReached(bool haveTarget, bool killTarget, bool haveWeapon, bool isInCover, string goal)
+        {
+            TestGame.Fresh();
+            AIMonoShooter ai = Enemies.Shooter(Faction.Red, new AIGoal[] { A<AIGoalKillTarget>(), A<AIGoalRelax>() }, new AIAction[] { A<AIActionIdle>(),
+                A<AIActionPullOutWeapon>(), A<AIActionAimSight>(), A<AIActionGoToFiring>(), A<AIActionFireFromFreeToFirePos>() });
+            ai.AIMemory.Add(new AIMemInfoFreeToFirePosition(new Vector3(3, 0, 3)) { PosConfidence = 1, CastHitsCurEnemy = true });
+            AIWorldState world = ai.Brain.WorldState;
+            world.SetKey(AIWorldKeys.haveTarget, haveTarget);
+            world.SetKey(AIWorldKeys.killTarget, killTarget);
+            world.SetKey(AIWorldKeys.haveWeapon, haveWeapon);
+            world.SetKey(AIWorldKeys.weaponLoaded, true);
+            world.SetKey(AIWorldKeys.isInCover, isInCover);
+
+            Engine.Frame();
+
+            Assert.Equal(goal, Fields.Get(ai.Brain, "currentGoal")?.GetType().Name);
+            Assert.Equal(goal == null, ai.Brain.Plan == null || ai.Brain.Plan.Count == 0);
+            Engine.Seconds(1);
+            Assert.Empty(TestGame.Errors);
+        }
+
+        [Fact]
+        public void FriendsAreTheLivingAgentsOfTheSameFactionAndLaterOnesJoin()
+        {
+            TestGame.Fresh();
+            var idle = new AIAction[] { A<AIActionIdle>() };
+            AIMonoShooter a = Enemies.Shooter(Faction.Red, RelaxThenKill(), idle);
+            AIMonoShooter b = Enemies.Shooter(Faction.Red, RelaxThenKill(), idle);
+            AIMonoShooter green = Enemies.Shooter(Faction.Green, RelaxThenKill(), idle);
+            AIMonoShooter d = Enemies.Shooter(Faction.Red, RelaxThenKill(), idle);
+
+            b.GetComponent<AgentHealth>().SimpleDamage(1000);
+            Engine.Frame();
+
+            Assert.Equal(new[] { d.AIMemory }, a.AIMemory.Friends);
+            Assert.Equal(new[] { a.AIMemory }, d.AIMemory.Friends);
+            Assert.Empty(green.AIMemory.Friends);
+            Assert.True(a.AIMemory.IsFriend(d.gameObject));
+            Assert.False(a.AIMemory.IsFriend(green.gameObject));
+            Assert.Empty(TestGame.Errors);
+        }
+
+        [Fact]
+        public void AFriendsReportThatTheEnemyDiedDropsItAsTheFriendsTarget()
+        {
+            TestGame.Fresh();
+            AIMonoShooter finder = Enemies.Shooter(Faction.Red, RelaxThenKill(), new AIAction[] { A<AIActionIdle>() },
+                new AISensor[] { A<AISensorEnemyManager>() }, new AISystem[] { A<AISystemTargetSelector>() });
+            AIMonoShooter friend = Enemies.Shooter(Faction.Red, RelaxThenKill(), new AIAction[] { A<AIActionIdle>() },
+                null, new AISystem[] { A<AISystemTargetSelector>() });
+            AgentHealth player = Player();
+            AIMemInfoVisualStimuliAlive seen = Sees(finder, player);
+            Engine.Seconds(2);
+            Assert.True(friend.Brain.WorldState.CompareKey(AIWorldKeys.haveTarget, true));
+
+            player.SimpleDamage(1000);
+            finder.AIMemory.Remove(seen);
+            Engine.Seconds(1);
+
+            Assert.True(friend.AIMemory.Items.OfType<AIMemInfoEnemy>().Single().SeenAsDead);
+            Assert.False(friend.Brain.WorldState.CompareKey(AIWorldKeys.haveTarget, true));
+            Assert.Empty(TestGame.Errors);
+        }
+    }
+}

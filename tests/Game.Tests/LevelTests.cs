@@ -1,0 +1,222 @@
+using System;
+using System.IO;
+using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Level;
+using Assets.IntenseTPS.Scripts.UI;
+using Assets.IntenseTPS.Scripts.Vehicles;
+using Run;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Starting a campaign's level from the main menu, and what the level offers: its end, the car, the dialogue.</summary>
+    public class LevelTests : IDisposable
+    {
+        static readonly string LevelData = Path.Combine(Application.streamingAssetsPath, "level_data.xml");
+        static readonly string CharacterData = Path.Combine(Application.streamingAssetsPath, "characters_datas");
+        readonly string shippedLevelData = File.ReadAllText(LevelData);
+
+        /// <summary>The game saves into StreamingAssets: each test leaves it as shipped.</summary>
+        public void Dispose()
+        {
+            File.WriteAllText(LevelData, shippedLevelData);
+            foreach (string save in Directory.GetFiles(CharacterData, "*.esave")) File.Delete(save);
+        }
+
+        /// <summary>Boots, starts the campaign from its SaveTag's button, waits for the level and picks the character.</summary>
+        static Transform StartLevel(bool newGame = true)
+        {
+            TestGame.Boot();
+            SaveTag tag = UnityEngine.Object.FindObjectOfType<SaveTag>();
+            Assert.True(PointerHost.Click((newGame ? tag.newGameButton : tag.continueButton).gameObject));
+            Engine.Seconds(3);
+            Assert.True(PointerHost.Click("CharacterOk"));
+            Engine.Frames(2);
+            return PlayerSlot.playerTransform;
+        }
+
+        static void Key(string name)
+        {
+            Input.SetKey(name, true);
+            Engine.Frame();
+            Input.SetKey(name, false);
+            Engine.Frame();
+        }
+
+        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void SaveTagButtonStartsTheCampaignLevelWithThePlayerAtItsEntrance(bool newGame)
+        {
+            Transform player = StartLevel(newGame);
+
+            Assert.Equal(Boot.MapName, SceneManager.GetActiveScene().name);
+            LevelManager level = UnityEngine.Object.FindObjectOfType<LevelManager>();
+            Assert.Same(level, MainUI.Instance.levelManager);
+            Assert.False(GameManager.mapLoading);
+            Assert.NotNull(player);
+            Assert.True(Vector3.Distance(level.mapEntrance[0].spawnPoint.position, player.position) < 0.1f, "player at " + player.position);
+            NoErrors();
+        }
+
+        [Fact]
+        public void ReachingTheLevelEndShowsTheSummaryAndGoesBackToTheMenu()
+        {
+            StartLevel();
+            GameManager.english = true;
+            PlayerSlot.Instance.MovePlayer(Levels.EndPosition, Quaternion.identity);
+            Engine.Seconds(3);
+
+            Assert.Equal("Escaped", MainUI.Instance.summarWindow.ResultName.text);
+            Assert.True(GameManager.mainMuen);
+            NoErrors();
+        }
+
+        /// <summary>Walks the player up to the car's spot and presses Use: the car replaces the player.</summary>
+        static CarManager GetInCar()
+        {
+            PlayerSlot.Instance.MovePlayer(Levels.CarSpotPosition - new Vector3(0, 0, 0.6f), Quaternion.identity);
+            Engine.Seconds(0.5f);
+            Key(DefinedControls.Use);
+            Engine.Seconds(2);
+            return PlayerSlot.playerTransform.GetComponent<CarManager>();
+        }
+
+        /// <summary>Full throttle for two seconds.</summary>
+        static void Drive()
+        {
+            Input.SetAxis(DefinedControls.Vertical, 1);
+            Engine.Seconds(2);
+        }
+
+        /// <summary>The brake for a second, then it rolls on slower than the car may be left at.</summary>
+        static void Stop()
+        {
+            Input.SetAxis(DefinedControls.Vertical, -1);
+            Engine.Seconds(1);
+            Input.SetAxis(DefinedControls.Vertical, 0);
+            Engine.Seconds(1);
+        }
+
+        [Fact]
+        public void UseKeyGetsIntoTheCarWhichDrivesAndReportsItsSpeed()
+        {
+            Transform player = StartLevel();
+            CarManager car = GetInCar();
+            Assert.NotNull(car);
+            Assert.True(PlayerSlot.inCar);
+            Vector3 start = car.transform.position;
+            Drive();
+            Assert.True(car.transform.position.z > start.z + 5, "car at " + car.transform.position);
+            Assert.True(PlayerSlot.Instance.hud.speedBar.value > 0);
+
+            Stop();
+            Key(DefinedControls.Use);
+            Engine.Seconds(2);
+            Assert.False(PlayerSlot.inCar);
+            Assert.Same(player, PlayerSlot.playerTransform);
+            Assert.True(player.gameObject.activeSelf);
+            PlayerSlot.Instance.MovePlayer(player.position + new Vector3(10, 0, 0), Quaternion.identity);
+            Engine.Seconds(1);
+            Assert.True(Vector3.Distance(PlayerSlot.Instance.tpsCamera.transform.position, player.position) < 4, "camera at " + PlayerSlot.Instance.tpsCamera.transform.position);
+            NoErrors();
+        }
+
+        [Theory]
+        [InlineData(true, false)]
+        [InlineData(false, true)]
+        public void CarKeepsThePlayerInWhileFastOrWithItsExitBlocked(bool fast, bool blocked)
+        {
+            StartLevel();
+            CarManager car = GetInCar();
+            if (blocked)
+            {
+                Transform exit = car.GetComponent<CarManagerInputModder>().offCarPoint[0];
+                new GameObject("Wall", typeof(BoxCollider)).transform.position = exit.position + exit.forward * 0.5f;
+            }
+            Input.SetAxis(DefinedControls.Vertical, fast ? 1 : 0);
+            Engine.Seconds(2);
+            Key(DefinedControls.Use);
+            Engine.Seconds(2);
+
+            Assert.True(PlayerSlot.inCar);
+            Assert.Same(car.transform, PlayerSlot.playerTransform);
+            NoErrors();
+        }
+
+        [Fact]
+        public void QuittingWhileDrivingLeavesTheCarWhereItStoppedForTheNextStart()
+        {
+            StartLevel();
+            CarManager car = GetInCar();
+            Drive();
+            Stop();
+            Vector3 stopped = car.transform.position;
+            GenSingleton<GameManager>.Instance.EndGame();
+            Engine.Seconds(2);
+            Assert.True(Application.quitRequested);
+
+            TestGame.Restart();
+            PointerHost.Click(UnityEngine.Object.FindObjectOfType<SaveTag>().continueButton.gameObject);
+            Engine.Seconds(3);
+            LevelObject spot = UnityEngine.Object.FindObjectOfType<LevelObject>();
+            Assert.True(Vector3.Distance(stopped, spot.transform.position) < 0.1f, "car spot at " + spot.transform.position + ", car stopped at " + stopped);
+            NoErrors();
+        }
+
+        [Fact]
+        public void DialogueQueuesOneSequenceWhileAnImportantOneCutsIn()
+        {
+            TestGame.Boot();
+            GameManager.english = true;
+            DialogueWindow window = MainUI.Instance.dialogueWindow;
+            window.ShowLine(Line("First"));
+            window.ShowLine(Line("Dropped"));
+            window.ShowLine(Line("Queued"));
+            window.ShowLine(Line("Important", true));
+
+            Assert.Equal("Important", window.Line.text);
+            Assert.Same(window.pit2, window.canvasGroup.transform.parent);
+            Engine.Seconds(3 + 9 * window.delaytimer + 0.2f);
+            Assert.Equal("Queued", window.Line.text);
+            Assert.Same(window.pit1, window.canvasGroup.transform.parent);
+            Engine.Seconds(3 + 6 * window.delaytimer + 0.2f);
+            Assert.Equal(0, window.canvasGroup.alpha);
+            NoErrors();
+        }
+
+        static DialogueSequence Line(string text, bool important = false)
+        {
+            DialogueSequence sequence = ScriptableObject.CreateInstance<DialogueSequence>();
+            sequence.important = important;
+            sequence.dialogueSequence = new System.Collections.Generic.List<DialogueLine> { new DialogueLine { Eline = text, Cline = text } };
+            return sequence;
+        }
+
+        [Fact]
+        public void SignTriggerShowsTheDialogueLinesOneAfterAnother()
+        {
+            StartLevel();
+            GameManager.english = true;
+            DialogueWindow window = MainUI.Instance.dialogueWindow;
+            PlayerSlot.Instance.MovePlayer(Levels.SignPosition, Quaternion.identity);
+            Engine.Frames(3);
+
+            Assert.Equal(1, window.canvasGroup.alpha);
+            Assert.Equal("The car is yours.", window.Line.text);
+            Assert.Equal("Guide:", window.Name.text);
+            Assert.Equal("Leave the town", MainUI.Instance.miniMap.mapImage.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Engine.Seconds(3 + 17 * window.delaytimer + 0.2f);
+            Assert.Equal("Drive it away.", window.Line.text);
+            Engine.Seconds(6);
+            Assert.Equal(0, window.canvasGroup.alpha);
+            NoErrors();
+        }
+    }
+}

@@ -1,0 +1,198 @@
+using System.Linq;
+using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
+using Assets.IntenseTPS.Scripts.Controls;
+using Run;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PlayerTests
+    {
+        /// <summary>The boot scene, a floor, and the registered character spawned by PlayerSlot (with its rifle out if armed).</summary>
+        static Transform Spawn(bool armed = false)
+        {
+            TestGame.Boot();
+            Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
+            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
+            if (armed)
+            {
+                Gear.RegisterItems();
+                Gear.AddTo(PlayerSlot._curPlayerPerf);
+            }
+            PlayerSlot.Instance.PlayerSpawn();
+            Engine.Frames(2);
+            if (armed)
+            {
+                PlayerSlot.playerTransform.GetComponent<PlayerWeaponManager>().LoadGuns(Gear.FullID(Gear.RifleID), "", 0, 0, 0, 0);
+                Engine.Frames(2);
+                Input.SetKey(DefinedControls.SwitchGun, true);
+                Engine.Frame();
+                Input.SetKey(DefinedControls.SwitchGun, false);
+                Engine.Seconds(1);
+            }
+            return PlayerSlot.playerTransform;
+        }
+
+        static void Box(string name, Vector3 position, Vector3 size)
+        {
+            GameObject box = new GameObject(name, typeof(BoxCollider));
+            box.GetComponent<BoxCollider>().size = size;
+            box.transform.position = position;
+        }
+
+        static float Speed(Transform player)
+        {
+            Vector3 v = player.GetComponent<Rigidbody>().velocity;
+            return new Vector2(v.x, v.z).magnitude;
+        }
+
+        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n----\n", TestGame.Errors.Distinct()));
+
+        [Theory]
+        [InlineData("", 1.5f, 0)]
+        [InlineData("WalkRun", 3.5f, 0)]
+        [InlineData("Sprint", 6f, 0)]
+        [InlineData("Crouch", 1f, 1)]
+        public void HoldingVerticalMovesThePlayerForwardAtTheChosenPace(string control, float speed, int locomotionStyle)
+        {
+            Transform player = Spawn();
+            string key = control == "WalkRun" ? DefinedControls.WalkRun : control == "Sprint" ? DefinedControls.Sprint : control == "Crouch" ? DefinedControls.Crouch : null;
+            if (key != null) Input.SetKey(key, true);
+            Input.SetAxis(DefinedControls.Vertical, 1);
+            Engine.Seconds(2);
+
+            NoErrors();
+            Assert.True(player.position.z > speed, "position " + player.position);
+            Assert.InRange(Speed(player), speed * 0.85f, speed * 1.1f);
+            Assert.Equal(locomotionStyle, player.GetComponent<Animator>().GetInteger("LocomotionStyle"));
+        }
+
+        [Fact]
+        public void JumpLiftsAMovingPlayerAndCostsEnergy()
+        {
+            Transform player = Spawn();
+            GroundedManager grounded = player.GetComponent<GroundedManager>();
+            Input.SetAxis(DefinedControls.Vertical, 1);
+            Engine.Seconds(0.5f);
+            float energy = grounded.curEnergy;
+            Input.SetKey(DefinedControls.Jump, true);
+            Engine.Seconds(0.2f);
+
+            NoErrors();
+            Assert.True(player.position.y > 0.3f, "position " + player.position);
+            Assert.True(grounded.curEnergy < energy - grounded.jumpEnergy + 1f, "energy " + grounded.curEnergy);
+        }
+
+        [Fact]
+        public void KickPushesABodyInFrontAndEndsSoThePlayerMovesAgain()
+        {
+            Transform player = Spawn();
+            GameObject crate = new GameObject("Crate", typeof(BoxCollider), typeof(Rigidbody));
+            crate.transform.position = new Vector3(0, 0.5f, 1f);
+            Engine.Frames(5);
+            Input.SetKey(DefinedControls.Fire1, true);
+            Engine.Frame();
+            Input.SetKey(DefinedControls.Fire1, false);
+            Engine.Seconds(0.6f);
+            Assert.True(crate.GetComponent<Rigidbody>().velocity.z > 0.1f, "crate " + crate.GetComponent<Rigidbody>().velocity);
+
+            Engine.Seconds(1);
+            Assert.False(player.GetComponent<Animator>().GetBool("Kick"));
+            Input.SetAxis(DefinedControls.Vertical, 1);
+            Engine.Seconds(1);
+            NoErrors();
+            Assert.True(Speed(player) > 1f, "speed " + Speed(player));
+        }
+
+        [Fact]
+        public void SprintWithoutEnergyKeepsThePlayerRunning()
+        {
+            Transform player = Spawn();
+            player.GetComponent<GroundedManager>().curEnergy = 5;
+            Input.SetKey(DefinedControls.Sprint, true);
+            Input.SetKey(DefinedControls.WalkRun, true);
+            Input.SetAxis(DefinedControls.Vertical, 1);
+            Engine.Seconds(2);
+
+            NoErrors();
+            Assert.InRange(Speed(player), 3.5f * 0.85f, 3.5f * 1.1f);
+            Assert.NotNull(player.Find("SprintOver(Clone)"));
+        }
+
+        [Fact]
+        public void TheCameraFollowsThePlayerAndTurnsWithTheMouseWithinItsLimits()
+        {
+            Transform player = Spawn();
+            var camera = PlayerSlot.Instance.tpsCamera;
+            Input.SetAxis(DefinedControls.MouseX, 90f / (camera.sensitivityMultiplier.x * GameManager.mouseSensitivity));
+            Engine.Frame();
+            Input.SetAxis(DefinedControls.MouseX, 0);
+            Input.SetAxis(DefinedControls.Vertical, 1);
+            Engine.Seconds(1);
+
+            NoErrors();
+            Assert.Equal(90f, PlayerSlot.Instance.moveRefer.eulerAngles.y, 1);
+            Assert.True(player.position.x > 0.8f && Mathf.Abs(player.position.z) < 0.2f, "position " + player.position);
+            Assert.True(Vector3.Distance(camera.transform.position, player.position) < 4f, "camera " + camera.transform.position);
+            Assert.Equal(90f, camera.transform.eulerAngles.y, 1);
+
+            Input.SetAxis(DefinedControls.MouseY, 100f);
+            Engine.Seconds(1);
+            Assert.Equal(-camera.GetVerticalLimitsMaxMin().x, camera.VerticalRotation, 3);
+        }
+
+        [Fact]
+        public void WalkingUpToAWallWithARifleOutTakesCoverAndWalkingAwayLeavesIt()
+        {
+            Transform player = Spawn(true);
+            Box("Wall", new Vector3(0, 1, 3), new Vector3(4, 2, 0.5f));
+            CoverManager cover = player.GetComponent<CoverManager>();
+            Input.SetAxis(DefinedControls.Vertical, 1);
+            Engine.Seconds(2.5f);
+            NoErrors();
+            Assert.True(cover.IsCoverActive);
+            Assert.Equal(1, player.GetComponent<Animator>().GetInteger("Cover"));
+            Assert.Equal(1.2f, player.GetComponent<CapsuleCollider>().height, 2);
+
+            Input.SetAxis(DefinedControls.Vertical, -1);
+            Engine.Seconds(2.5f);
+            NoErrors();
+            Assert.False(cover.IsCoverActive);
+            Assert.Equal(0, player.GetComponent<Animator>().GetInteger("Cover"));
+            Assert.Equal(1.8f, player.GetComponent<CapsuleCollider>().height, 2);
+        }
+
+        [Fact]
+        public void ALowerPriorityOverrideYieldsToTheWinnerAndTheDefaultComesBackWhenAllAreReleased()
+        {
+            Transform player = Spawn();
+            CapsuleColliderManager manager = player.GetComponent<CapsuleColliderManager>();
+            CapsuleCollider capsule = player.GetComponent<CapsuleCollider>();
+            var strong = new CapsuleColliderController(new CapsuleColliderProps { heightTarget = 1.2f });
+            var weak = new CapsuleColliderController(new CapsuleColliderProps { heightTarget = 1.5f });
+
+            manager.OverrideController("strong", 1, strong);
+            manager.OverrideController("weak", 5, weak);
+            Engine.Seconds(1);
+            Assert.Same(strong, manager.controller);
+            Assert.Equal(1.2f, capsule.height, 2);
+
+            manager.ReleaseController("strong");
+            Engine.Seconds(1);
+            Assert.Same(weak, manager.controller);
+            Assert.Equal(1.5f, capsule.height, 2);
+
+            manager.ReleaseController("weak");
+            Engine.Seconds(1);
+            Assert.Equal(1.8f, capsule.height, 2);
+            Assert.False(manager.IsOverridenWithKey("weak"));
+            NoErrors();
+        }
+    }
+}
