@@ -120,6 +120,7 @@ namespace Run
             Root.SetActive(true);
             Gear.RegisterItems();
             Gear.BuildPlayerMenu().pauseMenu = PlayerSlot.Instance.GetComponentInChildren<PauseMenu>();
+            Gear.AddTo(gameManager.characters[0]);
         }
 
         static void BuildMainUI(Transform parent)

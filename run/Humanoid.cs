@@ -59,7 +59,7 @@ namespace Run
             capsule.center = new Vector3(0, 0.9f, 0);
             capsule.height = 1.8f;
             capsule.radius = 0.3f;
-            Fields.Set(go.AddComponent<AgentHealth>(), "player", true);
+            Fields.Set(go.AddComponent<AgentHealth>(), "player", true).faction = Faction.Blue;
 
             CharacterManager character = go.AddComponent<CharacterManager>();
             character.characterCode = "player1";

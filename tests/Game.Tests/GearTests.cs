@@ -19,15 +19,11 @@ namespace Game.Tests
         static GameObject NewPlayer(bool probeRifle = false)
         {
             TestGame.Boot();
-            Gear.RegisterItems();
             if (probeRifle) Gear.AddGun<ProbeRifle>("Probe", ProbeID, false);
             GameObject floor = new GameObject("Floor", typeof(BoxCollider));
             floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
             floor.transform.position = new Vector3(0, -0.5f, 0);
-            GameObject prefab = Humanoid.Player();
-            Gear.AddTo(prefab);
-            prefab.GetComponent<AgentHealth>().faction = Faction.Blue;
-            PlayerSlot._curPlayerPerf = prefab;
+            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
             PlayerSlot.Instance.PlayerSpawn();
             Engine.Frames(2);
             return PlayerSlot.playerTransform.gameObject;

@@ -20,11 +20,6 @@ namespace Game.Tests
             TestGame.Boot();
             Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
             PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
-            if (armed)
-            {
-                Gear.RegisterItems();
-                Gear.AddTo(PlayerSlot._curPlayerPerf);
-            }
             PlayerSlot.Instance.PlayerSpawn();
             Engine.Frames(2);
             if (armed)
