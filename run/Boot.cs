@@ -203,6 +203,7 @@ namespace Run
             MakeButton("SettingsButton", menu.transform, "Settings", ui.settingWindow.WindowShow);
             MakeButton("AchievementsButton", menu.transform, "Achievements", ui.achievementWindow.WindowShow);
             MakeButton("ModsButton", menu.transform, "Mods", ui.modWindow.WindowShow);
+            MakeButton("BackToMenuButton", menu.transform, "Main menu", ui.BackToMainMuen);
             MakeButton("QuitButton", menu.transform, "Quit", () => GenSingleton<GameManager>.Instance.EndGame());
         }
 

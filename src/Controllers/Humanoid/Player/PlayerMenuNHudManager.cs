@@ -80,6 +80,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
 			gearSwtich		= GetComponent<GearSwtich>();
 			agentHealth		= GetComponent<AgentHealth>();
 			userInput		= GetComponent<UserInput>();
+			menuEnabler.ExaminePanel.userInput = userInput;
 			plDisabler		= GetComponent<PlayerDisabler>();
 			characterManager = GetComponent<CharacterManager>();
 
@@ -104,6 +105,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
             {
                 menuRect = menuEnabler.GetComponent<RectTransform>();
 				itemTab = menuEnabler.GetTab<ItemMenuTab>();
+				itemTab._ItemMatrix.OnPointerEnterCell += OnPointerEnterCell;
             }
 
 			if (inGameHud)

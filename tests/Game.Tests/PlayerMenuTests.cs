@@ -1,0 +1,269 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
+using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu;
+using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
+using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab.ItemOptions;
+using Assets.IntenseTPS.Scripts.UI;
+using Run;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The in-game player menu (Inventory key), the examine and drop/recycle panels, the pause menu and the HUD.</summary>
+    public class PlayerMenuTests : IDisposable
+    {
+        static readonly string LevelData = Path.Combine(Application.streamingAssetsPath, "level_data.xml");
+        readonly string shippedLevelData = File.ReadAllText(LevelData);
+
+        public void Dispose() => File.WriteAllText(LevelData, shippedLevelData);
+
+        static PlayerMenuEnabler Menu => PlayerSlot.Instance.playerMenuEnabler;
+        static ItemMenuTab Tab => PlayerSlot.Instance.itemTab;
+
+        /// <summary>The boot scene, a floor and the player spawned by PlayerSlot, past the menu's first 1 s key interval.</summary>
+        static GameObject NewPlayer()
+        {
+            TestGame.Boot();
+            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
+            PlayerSlot.Instance.PlayerSpawn();
+            Engine.Seconds(1.2f);
+            return PlayerSlot.playerTransform.gameObject;
+        }
+
+        static void Tap(string key)
+        {
+            Input.SetKey(key, true);
+            Engine.Frame();
+            Input.SetKey(key, false);
+            Engine.Frame();
+        }
+
+        static void Collect(int itemID, int count) => Tab.CollectItemQuick(Gear.WorldItem(itemID, new Vector3(0, 0, 1)), true, count);
+
+        static void ClickOption(int itemID, string option)
+        {
+            ItemMenuCell cell = Tab._ItemMatrix.Matrix.SelectMany(r => r).First(c => c.IsStartCell && c.Item.ItemID == itemID);
+            Assert.True(PointerHost.Click(cell.gameObject));
+            ItemOptionMono button = UnityEngine.Object.FindObjectsOfType<ItemOptionMono>().First(o => o.optionScriptableClone.OptionName == option);
+            Assert.True(PointerHost.Click(button.gameObject));
+        }
+
+        static float MenuAlpha => Menu.GetComponent<CanvasGroup>().alpha;
+
+        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors.Distinct()));
+
+        [Fact]
+        public void InventoryKeyOpensThePlayerMenuWithItsCameraAndClosesIt()
+        {
+            GameObject player = NewPlayer();
+            Camera cam = PlayerSlot.Instance.tpsCamera.Cam;
+            float fov = cam.fieldOfView;
+
+            Tap(DefinedControls.Inventory);
+            Engine.Seconds(1.2f);
+            Assert.True(Menu.IsPlayerMenuActive);
+            Assert.Equal(1f, MenuAlpha);
+            Assert.Same(Tab, Menu.ActiveTab);
+            Assert.True(Cursor.visible);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(40f, cam.fieldOfView, 1);
+            Assert.False(player.GetComponent<PlayerWeaponManager>().CanGearNDriverProcessCommand(new GearCommandPullOutWeapon()));
+
+            Tap(DefinedControls.Inventory);
+            Engine.Seconds(1.2f);
+            Assert.False(Menu.IsPlayerMenuActive);
+            Assert.Equal(0f, MenuAlpha);
+            Assert.False(Cursor.visible);
+            Assert.Equal(fov, cam.fieldOfView, 1);
+            NoErrors();
+        }
+
+        [Fact]
+        public void HeadLooksAtTheMenuAndThenAtTheCellUnderThePointer()
+        {
+            LookIKManager lookIK = NewPlayer().GetComponent<LookIKManager>();
+            Collect(Gear.MedkitID, 1);
+            Tap(DefinedControls.Inventory);
+            Assert.Same(Menu.transform, lookIK.controller.lookAtTransform);
+
+            ItemMenuCell cell = Tab._ItemMatrix.Matrix[0][0];
+            Assert.True(PointerHost.Enter(cell.gameObject));
+            Assert.Same(cell.transform, lookIK.controller.lookAtTransform);
+            NoErrors();
+        }
+
+        [Fact]
+        public void ExaminingAnItemShowsItsNameAndIdWithoutTheHudThenBringsTheMenuBack()
+        {
+            NewPlayer();
+            Collect(Gear.MedkitID, 2);
+            Tap(DefinedControls.Inventory);
+            ExaminePanel panel = Menu.ExaminePanel;
+
+            ClickOption(Gear.MedkitID, ItemMenuTab.examineItemOptionName);
+            Engine.Seconds(1.2f);
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal(1f, panel.canvas.alpha);
+            Assert.Equal("Medkit", panel.GunName.text);
+            Assert.Equal("#" + Gear.MedkitID, panel.GunID.text);
+            Assert.False(PlayerSlot.Instance.hud.gameObject.activeSelf);
+            Assert.False(PlayerSlot.Instance.tpsCamera.canRotate);
+            Assert.False(Menu.IsPlayerMenuActive && MenuAlpha == 1f);
+
+            Assert.True(PointerHost.Click("ExamineClose"));
+            Engine.Seconds(1);
+            Assert.False(panel.gameObject.activeSelf);
+            Assert.True(PlayerSlot.Instance.hud.gameObject.activeSelf);
+            Assert.True(PlayerSlot.Instance.tpsCamera.canRotate);
+            Assert.True(Menu.IsPlayerMenuActive);
+            Assert.False(Menu.pauseMenuon);
+            Assert.Equal(1f, MenuAlpha);
+            Assert.Equal(2, Tab.GetItemCount(Gear.MedkitID));
+            NoErrors();
+        }
+
+        [Fact]
+        public void ExaminingAGunShowsItsFiguresAndPutsTheSameGunBack()
+        {
+            NewPlayer();
+            GameObject rifle = Gear.WorldItem(Gear.RifleID, new Vector3(0, 0, 1));
+            Engine.Frame();
+            Tab.CollectItemQuick(rifle, true, 1);
+            Tap(DefinedControls.Inventory);
+            ExaminePanel panel = Menu.ExaminePanel;
+
+            ClickOption(Gear.RifleID, ItemMenuTab.examineItemOptionName);
+            Engine.Seconds(1.2f);
+            Assert.True(panel.GunPlane.activeSelf);
+            Assert.Equal("Rifle", panel.GunName.text);
+            Assert.Equal("#" + Gear.FullID(Gear.RifleID), panel.GunID.text);
+            Assert.EndsWith("kg", panel.Weight.text);
+
+            Assert.True(PointerHost.Click("ExamineClose"));
+            Engine.Seconds(1);
+            Assert.Equal(1, Tab.GetItemCount(Gear.RifleID));
+            Assert.Single(Tab._ItemMatrix.Matrix.SelectMany(r => r), c => c.IsStartCell && c.Item.ItemID == Gear.RifleID && c.GunID == Gear.NoParts);
+            Assert.True(Menu.IsPlayerMenuActive);
+            NoErrors();
+        }
+
+        [Fact]
+        public void PauseStopsTheDrawnGunAndResumeGivesItBack()
+        {
+            GameObject player = NewPlayer();
+            PlayerWeaponManager weapons = player.GetComponent<PlayerWeaponManager>();
+            Collect(Gear.BulletID, 60);
+            weapons.LoadGuns(Gear.FullID(Gear.RifleID), Gear.FullID(Gear.PistolID), 0, 0, 0, 0);
+            Engine.Frames(2);
+            Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            var gun = (Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons.RangedWeapon)weapons.CurrentActiveGear;
+
+            Tap(DefinedControls.Pause);
+            Assert.True(Menu.pauseMenuon);
+            Input.SetKey(DefinedControls.Fire1, true);
+            Engine.Seconds(0.3f);
+            Input.SetKey(DefinedControls.Fire1, false);
+            Engine.Seconds(1);
+            Assert.Equal(30, gun.CurClipProjectileCount);
+
+            Tap(DefinedControls.Pause);
+            Assert.False(Menu.pauseMenuon);
+            Engine.Seconds(0.5f);
+            Input.SetKey(DefinedControls.Fire1, true);
+            Engine.Seconds(0.3f);
+            Input.SetKey(DefinedControls.Fire1, false);
+            Engine.Seconds(2);
+            Assert.InRange(gun.CurClipProjectileCount, 1, 29);
+            Tap(DefinedControls.Reload);
+            Engine.Seconds(2.5f);
+            Assert.Equal(30, gun.CurClipProjectileCount);
+            NoErrors();
+        }
+
+        [Fact]
+        public void RecyclingItemsFromTheDropPanelAddsToTheRecoveryProgress()
+        {
+            NewPlayer();
+            Collect(Gear.MedkitID, 3);
+            Tap(DefinedControls.Inventory);
+            DropDestroySliderPanel drop = Menu.ExaminePanel.dropdestroySlider;
+
+            ClickOption(Gear.MedkitID, ItemMenuTab.destroyItemOptionName);
+            Assert.Equal(1f, drop.canvasGroup.alpha);
+            Assert.True(PointerHost.Click("Recycle"));
+            Assert.Equal(2, Tab.GetItemCount(Gear.MedkitID));
+            Assert.Equal(0.1f, drop.recoveryProgres, 3);
+            Assert.Equal("10点", drop.recoveryProgresText.text);
+            Assert.Equal(0f, drop.canvasGroup.alpha);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Assets.IntenseTPS.Scripts.Inventory.InventoryItemID>(), i => i.ItemID == Gear.MedkitID);
+            NoErrors();
+        }
+
+        [Fact]
+        public void PauseKeyShowsTheMainUiResumesAndGoesBackToTheMainMenu()
+        {
+            TestGame.Boot();
+            Assert.True(PointerHost.Click(UnityEngine.Object.FindObjectOfType<SaveTag>().newGameButton.gameObject));
+            Engine.Seconds(3);
+            Assert.True(PointerHost.Click("CharacterOk"));
+            Engine.Seconds(1.2f);
+            CanvasGroup mainUi = MainUI.Instance.GetComponent<CanvasGroup>();
+
+            Tap(DefinedControls.Pause);
+            Assert.True(Menu.pauseMenuon);
+            Assert.Equal(1f, mainUi.alpha);
+            Assert.True(Cursor.visible);
+            Engine.Seconds(1);
+
+            Tap(DefinedControls.Pause);
+            Assert.False(Menu.pauseMenuon);
+            Assert.Equal(0f, mainUi.alpha);
+            Engine.Seconds(1);
+
+            Tap(DefinedControls.Pause);
+            Assert.True(PointerHost.Click("BackToMenuButton"));
+            Engine.Seconds(1);
+            Assert.True(GameManager.mainMuen);
+            Assert.Null(PlayerSlot.playerTransform);
+            NoErrors();
+        }
+
+        [Fact]
+        public void HudShowsHealthAndClipChanges()
+        {
+            GameObject player = NewPlayer();
+            var hud = PlayerSlot.Instance.hud;
+            Assert.Equal("100/100", hud.healthText.text);
+            player.GetComponent<AgentHealth>().health = 60;
+            Engine.Frames(2);
+            Assert.Equal("60/100", hud.healthText.text);
+
+            Collect(Gear.BulletID, 60);
+            PlayerWeaponManager weapons = player.GetComponent<PlayerWeaponManager>();
+            weapons.LoadGuns(Gear.FullID(Gear.RifleID), Gear.FullID(Gear.PistolID), 0, 0, 0, 0);
+            Engine.Frames(2);
+            Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            Assert.Equal("30/30", hud.projectileCountText.text);
+            Input.SetKey(DefinedControls.Fire1, true);
+            Engine.Seconds(0.3f);
+            Input.SetKey(DefinedControls.Fire1, false);
+            Engine.Frame();
+            int clip = ((Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons.RangedWeapon)weapons.CurrentActiveGear).CurClipProjectileCount;
+            Assert.InRange(clip, 1, 29);
+            Assert.Equal(clip + "/30", hud.projectileCountText.text);
+            NoErrors();
+        }
+    }
+}
