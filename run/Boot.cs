@@ -121,6 +121,7 @@ namespace Run
             Gear.RegisterItems();
             Gear.BuildPlayerMenu().pauseMenu = PlayerSlot.Instance.GetComponentInChildren<PauseMenu>();
             Gear.AddTo(gameManager.characters[0]);
+            Enemies.Targetable(gameManager.characters[0]);
         }
 
         static void BuildMainUI(Transform parent)

@@ -1,11 +1,22 @@
 using Assets.IntenseTPS.Scripts.AI.AIActions;
+using Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid;
 using Assets.IntenseTPS.Scripts.AI.AIGoals;
 using Assets.IntenseTPS.Scripts.AI.AISensors;
 using Assets.IntenseTPS.Scripts.AI.AISystems;
+using Assets.IntenseTPS.Scripts.AI.Other;
 using Assets.IntenseTPS.Scripts.AI.ShooterAI;
 using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LimbIK;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.AI;
 
 namespace Run
 {
@@ -27,6 +38,156 @@ namespace Run
             go.SetActive(true);
             Engine.Frames(2);
             return ai;
+        }
+
+        public const int EnemyLayer = 11;
+        /// <summary>What the soldier's eyes and bullets meet: the world, the player and other agents.</summary>
+        public const int SightMask = Humanoid.WorldMask | 1 << Humanoid.PlayerLayer | 1 << EnemyLayer;
+
+        static GameObject soldier;
+
+        /// <summary>
+        /// The red soldier prefab, as a level's EnemyGenerator spawns it: the humanoid managers of the player with the
+        /// AI's NavMesh order modder, its four directors (a rifle and grenades from ItemPrefabDictionary) and its brain
+        /// (sight, hearing, damage and incoming fire; target, suspicion and danger systems; relax, kill and
+        /// check-suspicion goals).
+        /// </summary>
+        public static GameObject Soldier()
+        {
+            if (soldier) return soldier;
+            GameObject go = new GameObject("Soldier");
+            go.transform.SetParent(Boot.Prefabs.transform, false);
+            go.layer = EnemyLayer;
+            Transform head = Child("Head", go.transform, new Vector3(0, 1.65f, 0));
+            Child("VisionSensorEye", head, Vector3.zero);
+            Child("LeftHand", go.transform, new Vector3(-0.4f, 1f, 0.1f));
+            Child("RightHand", go.transform, new Vector3(0.4f, 1f, 0.1f));
+            Animator animator = go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = Humanoid.Controller();
+            animator.MapBone(HumanBodyBones.Head, "Head");
+            animator.MapBone(HumanBodyBones.LeftHand, "LeftHand");
+            animator.MapBone(HumanBodyBones.RightHand, "RightHand");
+            go.AddComponent<Rigidbody>().mass = 60f;
+            CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+            capsule.center = new Vector3(0, 0.9f, 0);
+            capsule.height = 1.8f;
+            capsule.radius = 0.3f;
+            go.AddComponent<AgentHealth>().faction = Faction.Red;
+            Targetable(go);
+
+            Fields.Set(go.AddComponent<AnimatorLayerWeightManager>(), "PredefinedAnimLayerProps", new List<AnimLayerProps> { LayerProps("Weapon"), LayerProps("Throw") });
+            Fields.Set(go.AddComponent<CapsuleColliderManager>(), "defProps", new CapsuleColliderProps { radiusTarget = 0.3f });
+            LocomotionManager locom = go.AddComponent<LocomotionManager>();
+            Fields.Set(locom, "smbUpdaterID", "Locomotion");
+            Fields.Set(locom, "predefinedProps", new List<LocomotionProps> { Locomotion("Default"), Locomotion("Rifle") });
+            go.AddComponent<NavMeshAgent>();
+            go.AddComponent<LocomotionManagerOrderModder>();
+            CoverManager cover = go.AddComponent<CoverManager>();
+            Fields.Set(cover, "smbUpdaterID", "Cover");
+            Fields.Set(cover, "cvrProps", Fields.Set(new CoverProps(), "coverAnimLayerProps", LayerProps("Cover")));
+            Fields.Set(go.AddComponent<LookIKManager>(), "PredefinedLookIKProps", new List<LookIKProps>
+            {
+                Props<LookIKProps>("Default"), Props<LookIKProps>("Weapon"), Props<LookIKProps>("Weapon Blind Left"), Props<LookIKProps>("Throw")
+            });
+            Limb(go, LimbIKManager.LimbBodyBone.RightHand, "Weapon Right Hand");
+            Limb(go, LimbIKManager.LimbBodyBone.LeftHand, "Weapon Left Hand");
+
+            AIDirectorShooterWeaponManager weapons = go.AddComponent<AIDirectorShooterWeaponManager>();
+            Fields.Set(weapons, "smbUpdaterID", "Weapon");
+            Fields.Set(weapons, "gunfullID", Gear.FullID(Gear.RifleID));
+            WeaponAgentProps weaponProps = Fields.Set(new WeaponAgentProps(), "agentWeaponUserName", "Soldier");
+            Fields.Set(weaponProps, "rWeaponProps", Fields.Set(new RangedWeaponAgentProps(), "rayCBulletMask", (LayerMask)(SightMask & ~(1 << EnemyLayer))));
+            Fields.Set(weapons, "agentProps", weaponProps);
+            weapons.overrideFireSpeed = 120f;
+            weapons.characterNameE = "Soldier";
+            weapons.characterNameC = "士兵";
+            weapons.adaptiveCampaignId = 1;
+            weapons.DorpItem = Gear.BulletID;
+            weapons.DorpRate = 1f;
+            AIDirectorThrowableManager throwables = go.AddComponent<AIDirectorThrowableManager>();
+            Fields.Set(throwables, "smbUpdaterID", "Throwable");
+            Fields.Set(throwables, "throwableID", Gear.GrenadeID.ToString());
+            Fields.Set(throwables, "agentThrowableProps", Fields.Set(new ThrowableAgentProps(), "agentThrowableUserName", "Soldier"));
+            go.AddComponent<AIDirectorLocomotion>();
+            go.AddComponent<AIDirectorCover>();
+
+            AIMonoShooter ai = go.AddComponent<AIMonoShooter>();
+            AISensorVision vision = A<AISensorVision>();
+            Fields.Set(vision, "detectablesMainMask", (LayerMask)SightMask);
+            Fields.Set(vision, "environmentNAliveBones", (LayerMask)SightMask);
+            Fields.Set(ai, "sensorSet", Set<AISensorSet, AISensor>("sensors", vision, A<AISensorHearing>(), A<AISensorDamageListener>(), A<AISensorEnemyManager>(), A<AISensorWeaponListener>()));
+            PredictDummyMono dummy = Child("PredictDummy", Boot.Prefabs.transform, Vector3.zero).gameObject.AddComponent<PredictDummyMono>();
+            dummy.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+            Fields.Set(ai, "systemSet", Set<AISystemSet, AISystem>("systems", A<AISystemTargetSelector>(), Fields.Set(A<AISystemSuspicionPredict>(), "dummyPrefab", dummy), A<AISystemDangerChecker>()));
+            Fields.Set(ai, "goalSet", Set<AIGoalSet, AIGoal>("goals", A<AIGoalRelax>(), A<AIGoalKillTarget>(), A<AIGoalCheckSuspicion>()));
+            Fields.Set(ai, "actionSet", Set<AIActionSet, AIAction>("actions", A<AIActionIdle>(), A<AIActionGoTo>(), A<AIActionPullOutWeapon>(), A<AIActionAimSight>(),
+                A<AIActionFire>(), A<AIActionReloadWeapon>(), A<AIActionGoToAimingSightToPredict>(), A<AIActionGoCheckSuspicion>()));
+            return soldier = go;
+        }
+
+        /// <summary>What the AI needs of an agent to see and hit it: its body collider as a vision check and a damage receiver on it.</summary>
+        public static void Targetable(GameObject agent)
+        {
+            CapsuleCollider body = agent.GetComponent<CapsuleCollider>();
+            AgentHealth health = agent.GetComponent<AgentHealth>();
+            var check = new AIVisionCheck();
+            Fields.Set(check, "collider", body);
+            Fields.Set(check, "centerPos", body.center);
+            health.AiVisionChecks.Add(check);
+            agent.AddComponent<DamageReceiver>()._agentHealth = health;
+        }
+
+        static T A<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
+
+        static TSet Set<TSet, T>(string field, params T[] items) where TSet : ScriptableObject => Fields.Set(A<TSet>(), field, new List<T>(items));
+
+        static AnimLayerProps LayerProps(string id) => Fields.Set(new AnimLayerProps(), "iD", id);
+
+        static T Props<T>(string id) where T : ScriptableObject
+        {
+            T props = A<T>();
+            props.name = id;
+            return Fields.Set(props, typeof(T) == typeof(LocomotionProps) ? "id" : "iD", id);
+        }
+
+        static LocomotionProps Locomotion(string id)
+        {
+            LocomotionProps props = Props<LocomotionProps>(id);
+            Fields.Set(props, "standProps", Height(0, Speed(1.5f), Speed(3.5f)));
+            Fields.Set(props, "crouchProps", Height(1, Speed(1f), Speed(2f)));
+            return props;
+        }
+
+        static LocomotionControlProps Height(int style, LocomotionSpeedProps walk, LocomotionSpeedProps run)
+        {
+            LocomotionControlProps props = A<LocomotionControlProps>();
+            Fields.Set(props, "animatorLocomStyle", style);
+            Fields.Set(props, "walk", walk);
+            return Fields.Set(props, "run", run);
+        }
+
+        static LocomotionSpeedProps Speed(float fullSpeed)
+        {
+            LocomotionSpeedProps props = A<LocomotionSpeedProps>();
+            Fields.Set(props.Physics, "fullSpeed", fullSpeed);
+            Fields.Set(props.NavAgent, "navAgentSpeed", fullSpeed);
+            return props;
+        }
+
+        static void Limb(GameObject go, LimbIKManager.LimbBodyBone bone, string weaponId)
+        {
+            LimbIKManager limb = go.AddComponent<LimbIKManager>();
+            Fields.Set(limb, "limbBodyBone", bone);
+            Fields.Set(limb, "defProps", Props<LimbIKProps>("Default"));
+            Fields.Set(limb, "PredefinedLimbIKProps", new List<LimbIKProps> { Props<LimbIKProps>(weaponId), Props<LimbIKProps>("Throwable") });
+        }
+
+        static Transform Child(string name, Transform parent, Vector3 localPosition)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.localPosition = localPosition;
+            return go.transform;
         }
     }
 }

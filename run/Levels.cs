@@ -12,7 +12,7 @@ namespace Run
     /// <summary>
     /// The maps' scenes, built when GameManager loads them. level1: a floor, its LevelManager with the start entrance
     /// named by the campaign's new-game code, the car spot that the LevelManager builds as a level object, a sign whose
-    /// trigger starts a dialogue, and the level's end.
+    /// trigger starts a dialogue, the level's end, and an enemy generator that spawns a soldier when the player comes near.
     /// </summary>
     public static class Levels
     {
@@ -23,6 +23,7 @@ namespace Run
         public static readonly Vector3 CarSpotPosition = new Vector3(0, 0, 4);
         public static readonly Vector3 SignPosition = new Vector3(-6, 0, 0);
         public static readonly Vector3 EndPosition = new Vector3(20, 0, -20);
+        public static readonly Vector3 EnemyPosition = new Vector3(0, 0, -70);
 
         public static void Level1()
         {
@@ -61,6 +62,8 @@ namespace Run
             end.ending.endingTextE = "You left the town.";
             end.ending.endingTextC = "你离开了小镇。";
             Trigger("EndTrigger", end);
+
+            Child("EnemyGenerator", go.transform, EnemyPosition).AddComponent<EnemyGenerator>().enemys = new List<GameObject> { Enemies.Soldier() };
 
             go.SetActive(true);
         }

@@ -2,20 +2,142 @@ using System;
 using System.Linq;
 using Assets.IntenseTPS.Scripts.AI;
 using Assets.IntenseTPS.Scripts.AI.AIActions;
+using Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid;
 using Assets.IntenseTPS.Scripts.AI.AIGoals;
 using Assets.IntenseTPS.Scripts.AI.AIMemInfos;
 using Assets.IntenseTPS.Scripts.AI.AISensors;
 using Assets.IntenseTPS.Scripts.AI.AISystems;
 using Assets.IntenseTPS.Scripts.AI.ShooterAI;
+using Assets.IntenseTPS.Scripts.Audio;
 using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
+using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Inventory;
 using Run;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     public class AITests
     {
+        /// <summary>The boot scene, a floor, and the registered character spawned by PlayerSlot (with the rifle out if armed).</summary>
+        static Transform SpawnPlayer(bool armed = true)
+        {
+            TestGame.Boot();
+            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
+            PlayerSlot.Instance.PlayerSpawn();
+            Engine.Frames(2);
+            if (armed)
+            {
+                PlayerSlot.playerTransform.GetComponent<PlayerWeaponManager>().LoadGuns(Gear.FullID(Gear.RifleID), "", 0, 0, 0, 0);
+                Engine.Frames(2);
+                Input.SetKey(DefinedControls.SwitchGun, true);
+                Engine.Frame();
+                Input.SetKey(DefinedControls.SwitchGun, false);
+                Engine.Seconds(1);
+            }
+            return PlayerSlot.playerTransform;
+        }
+
+        /// <summary>The soldier prefab placed as EnemyGenerator places it, facing the player's start.</summary>
+        static AIMonoShooter Soldier(Vector3 position, float yaw = 180) =>
+            UnityEngine.Object.Instantiate(Enemies.Soldier(), position, Quaternion.Euler(0, yaw, 0)).GetComponent<AIMonoShooter>();
+
+        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n----\n", TestGame.Errors.Distinct()));
+
+        [Fact]
+        public void ASoldierSeesThePlayerShootsHimAndDiesOfThePlayersFire()
+        {
+            AgentHealth player = SpawnPlayer().GetComponent<AgentHealth>();
+            AIMonoShooter soldier = Soldier(new Vector3(0.5f, 0, 15));
+            AgentHealth soldierHealth = soldier.GetComponent<AgentHealth>();
+
+            Engine.Seconds(8);
+            Assert.IsType<AIGoalKillTarget>(Fields.Get(soldier.Brain, "currentGoal"));
+            Assert.True(soldier.Brain.WorldState.CompareKey(AIWorldKeys.haveThrowableType, ThrowableType.Explosive));
+            Assert.InRange(player.health, 1, 99);
+
+            Input.SetKey(DefinedControls.Fire1, true);
+            Engine.Seconds(1);
+            Input.SetKey(DefinedControls.Fire1, false);
+            Assert.True(soldierHealth.IsDead);
+            Assert.Null(soldier.Brain);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<InventoryItemID>(), i => i.ItemID == Gear.BulletID && Vector3.Distance(i.transform.position, soldier.transform.position) < 1);
+            float health = player.health;
+            Engine.Seconds(GameManager.deadAgentDestroyTime);
+            Assert.True(soldier == null);
+            Assert.Equal(health, player.health);
+            NoErrors();
+        }
+
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void ASoldierSeesThePlayerOnlyWithoutAWallBetween(bool wall, bool sees)
+        {
+            AgentHealth player = SpawnPlayer(false).GetComponent<AgentHealth>();
+            if (wall)
+                new GameObject("Wall", typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(10, 5, 1);
+            AIMonoShooter soldier = Soldier(new Vector3(0.5f, 0, 15));
+            player.transform.position = new Vector3(0, 0, -5);
+
+            Engine.Seconds(3);
+
+            Assert.Equal(sees, soldier.Brain.WorldState.CompareKey(AIWorldKeys.haveTarget, true));
+            NoErrors();
+        }
+
+        [Fact]
+        public void ASoldierFacingAwayHearsAGunshotGoesToLookAndAttacks()
+        {
+            AgentHealth player = SpawnPlayer(false).GetComponent<AgentHealth>();
+            AIMonoShooter soldier = Soldier(new Vector3(0.5f, 0, 15), 0);
+            Engine.Seconds(3);
+            Assert.False(soldier.Brain.WorldState.CompareKey(AIWorldKeys.haveTarget, true));
+
+            AudioSource shot = new GameObject("Shot").AddComponent<AudioSource>();
+            shot.clip = Boot.Clip("fire");
+            shot.Play();
+            AudioManager.IAmBeingPlayed(shot, player.gameObject, PlayingAudioType.Weapon);
+            Engine.Seconds(1);
+            Assert.IsType<AIGoalCheckSuspicion>(Fields.Get(soldier.Brain, "currentGoal"));
+            Assert.Contains(soldier.AIMemory.Items, i => i is AIMemInfoAudioSuspicion);
+
+            Engine.Seconds(10);
+            Assert.True(soldier.transform.position.z < 14.5f, "soldier at " + soldier.transform.position);
+            Assert.True(player.health < 100, "player health " + player.health);
+            NoErrors();
+        }
+
+        [Theory]
+        [InlineData(0, false)]
+        [InlineData(-40, true)]
+        public void TheLevelsGeneratorSpawnsAnArmedSoldierWhenThePlayerEntersItsRing(float playerZ, bool spawns)
+        {
+            SpawnPlayer(false);
+            SceneManager.LoadScene(Boot.MapName);
+            Engine.Seconds(1);
+            PlayerSlot.Instance.MovePlayer(new Vector3(0, 0, playerZ), Quaternion.identity);
+
+            Engine.Seconds(4);
+
+            AIMonoShooter soldier = UnityEngine.Object.FindObjectOfType<AIMonoShooter>();
+            Assert.Equal(spawns, soldier != null);
+            if (spawns)
+            {
+                Assert.True(Vector3.Distance(Levels.EnemyPosition, soldier.transform.position) < 0.1f, "soldier at " + soldier.transform.position);
+                Assert.Equal(1, MainUI.Instance.levelManager.EnemyCount);
+                Assert.True(((RangedWeapon)soldier.GetComponent<AIDirectorShooterWeaponManager>().CurrentActiveGear).IsPulledOut);
+            }
+            NoErrors();
+        }
+
         static T A<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
 
         static AIGoal[] RelaxThenKill() => new AIGoal[] { A<AIGoalRelax>(), A<AIGoalKillTarget>() };
