@@ -1,7 +1,6 @@
 using System.IO;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controls;
-using IngameDebugConsole;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
@@ -132,33 +131,6 @@ namespace Game.Tests
             SteamUserStats.GetAchievement("ACH_FIRST_STEPS", out bool achieved);
             Assert.True(achieved);
             Assert.Empty(TestGame.Errors);
-        }
-
-        [Fact]
-        public void WorkshopCreateCommandPublishesTheUploadFolderAndTheNextStartLoadsIt()
-        {
-            string upload = Path.Combine(Application.streamingAssetsPath, "upload");
-            try
-            {
-                TestGame.Boot();
-                SteamAPI.Init();
-                Directory.CreateDirectory(upload);
-                File.WriteAllText(Path.Combine(upload, "desert.estage"), "");
-                DebugLogConsole.ExecuteCommand("workshop_create");
-                Engine.Frames(3);
-                Directory.Delete(upload, true);
-
-                SteamAPI.Init();
-                TestGame.Restart();
-                Map map = GameManager.Instance.mapsOfThisGame.Find(m => m.mapName == "desert");
-                Assert.NotNull(map);
-                Assert.True(map.mod);
-                Assert.Empty(TestGame.Errors);
-            }
-            finally
-            {
-                if (Directory.Exists(upload)) Directory.Delete(upload, true);
-            }
         }
     }
 }

@@ -14,19 +14,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Starting a campaign's level from the main menu, and what the level offers: its end, the car, the dialogue.</summary>
-    public class LevelTests : IDisposable
+    public class LevelTests
     {
-        static readonly string LevelData = Path.Combine(Application.streamingAssetsPath, "level_data.xml");
-        static readonly string CharacterData = Path.Combine(Application.streamingAssetsPath, "characters_datas");
-        readonly string shippedLevelData = File.ReadAllText(LevelData);
-
-        /// <summary>The game saves into StreamingAssets: each test leaves it as shipped.</summary>
-        public void Dispose()
-        {
-            File.WriteAllText(LevelData, shippedLevelData);
-            foreach (string save in Directory.GetFiles(CharacterData, "*.esave")) File.Delete(save);
-        }
-
         /// <summary>Boots, starts the campaign from its SaveTag's button, waits for the level and picks the character.</summary>
         static Transform StartLevel(bool newGame = true)
         {

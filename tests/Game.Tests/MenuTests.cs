@@ -22,34 +22,20 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    /// <summary>The main menu's windows, the settings, mods and the workshop, and saving: each test leaves StreamingAssets as shipped.</summary>
-    public class MenuTests : IDisposable
+    /// <summary>The main menu's windows, the settings, mods and the workshop, and saving.</summary>
+    public class MenuTests
     {
         static readonly string Mods = Path.Combine(Application.streamingAssetsPath, "mods");
         static readonly string Upload = Path.Combine(Application.streamingAssetsPath, "upload");
-        static readonly string LevelData = Path.Combine(Application.streamingAssetsPath, "level_data.xml");
         static readonly string CharacterData = Path.Combine(Application.streamingAssetsPath, "characters_datas");
-        readonly string shippedLevelData = File.ReadAllText(LevelData);
-        readonly List<string> written = new List<string>();
-
-        public void Dispose()
-        {
-            foreach (string file in written) if (File.Exists(file)) File.Delete(file);
-            if (Directory.Exists(Upload)) Directory.Delete(Upload, true);
-            File.WriteAllText(LevelData, shippedLevelData);
-            foreach (string save in Directory.GetFiles(CharacterData, "*.esave")) File.Delete(save);
-            Application.quitRequested = false;
-        }
-
-        void Write(string folder, string name, string text = "")
+        static void Write(string folder, string name, string text = "")
         {
             Directory.CreateDirectory(folder);
-            written.Add(Path.Combine(folder, name));
-            File.WriteAllText(written[written.Count - 1], text);
+            File.WriteAllText(Path.Combine(folder, name), text);
         }
 
         /// <summary>The header of a PNG image of the given size.</summary>
-        void WritePng(string folder, string name, int width, int height)
+        static void WritePng(string folder, string name, int width, int height)
         {
             var bytes = new List<byte> { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' };
             bytes.AddRange(BitConverter.GetBytes(width).Reverse());
@@ -226,6 +212,7 @@ namespace Game.Tests
         [Fact]
         public void AModFolderRegistersItsMapsAndWeaponPositionsAndTheMenuCountsAndListsThem()
         {
+            TestGame.Fresh();
             Write(Mods, "desert.estage");
             WritePng(Mods, "desert.png", 4, 2);
             Write(Mods, "swamp.estage");
@@ -234,7 +221,7 @@ namespace Game.Tests
             var xml = new StringWriter();
             new XmlSerializer(typeof(XmlSerializeDeserialize.WeaponPosDB)).Serialize(xml, positions);
             Write(Mods, "weapons.xml", xml.ToString());
-            TestGame.Boot();
+            TestGame.Restart();
 
             GameManager game = GameManager.Instance;
             Map desert = game.mapsOfThisGame.Single(m => m.mapName == "desert");
@@ -257,9 +244,10 @@ namespace Game.Tests
         [Fact]
         public void AnXmlInAModFolderThatIsNoWeaponPositionFileIsReportedAndTheModsMapsStayRegistered()
         {
+            TestGame.Fresh();
             Write(Mods, "desert.estage");
             Write(Mods, "notes.xml", "<notes>not weapon positions</notes>");
-            TestGame.Boot();
+            TestGame.Restart();
 
             Assert.Contains("notes", Assert.Single(TestGame.Errors));
             Assert.Contains(GameManager.Instance.mapsOfThisGame, m => m.mapName == "desert");

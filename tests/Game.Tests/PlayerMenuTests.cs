@@ -17,13 +17,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The in-game player menu (Inventory key), the examine and drop/recycle panels, the pause menu and the HUD.</summary>
-    public class PlayerMenuTests : IDisposable
+    public class PlayerMenuTests
     {
-        static readonly string LevelData = Path.Combine(Application.streamingAssetsPath, "level_data.xml");
-        readonly string shippedLevelData = File.ReadAllText(LevelData);
-
-        public void Dispose() => File.WriteAllText(LevelData, shippedLevelData);
-
         static PlayerMenuEnabler Menu => PlayerSlot.Instance.playerMenuEnabler;
         static ItemMenuTab Tab => PlayerSlot.Instance.itemTab;
 

@@ -25,15 +25,24 @@ namespace Game.Tests
             UnityEngine.Debug.logged += (text, type) => { if (type == LogType.Exception) Errors.Add(text); };
         }
 
-        /// <summary>Destroys every object, sets the game's static fields back to their first values and empties the data folder.</summary>
+        static readonly string shippedLevelData = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "level_data.xml"));
+
+        /// <summary>Destroys every object, sets the game's static fields back to their first values, empties the data
+        /// folder and puts back as shipped what the game writes into StreamingAssets (saves, mods, the workshop upload).</summary>
         public static void Fresh()
         {
             Engine.Reset();
             Errors.Clear();
             ResetStatics(typeof(ManagerLoader).Assembly);
-            string data = Application.persistentDataPath;
+            Application.quitRequested = false;
+            string data = Application.persistentDataPath, assets = Application.streamingAssetsPath;
             if (Directory.Exists(data)) Directory.Delete(data, true);
             Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(assets, "level_data.xml"), shippedLevelData);
+            if (Directory.Exists(Path.Combine(assets, "upload"))) Directory.Delete(Path.Combine(assets, "upload"), true);
+            foreach (string file in Directory.GetFiles(Path.Combine(assets, "characters_datas"), "*.esave")
+                .Concat(Directory.GetFiles(Path.Combine(assets, "mods")).Where(f => !f.EndsWith(".gitkeep"))))
+                File.Delete(file);
         }
 
         /// <summary>A fresh game with the start's boot scene built.</summary>
