@@ -42,6 +42,7 @@ namespace Run
             SceneManager.RegisterBuilder(BootSceneName, BuildBootScene);
             SceneManager.RegisterBuilder(EmptySceneName, () => { });
             SceneManager.RegisterBuilder(MapName, Levels.Level1);
+            SceneManager.RegisterBuilder(Levels.Map2Name, Levels.Level2);
         }
 
         /// <summary>Loads the boot scene through SceneManager and runs its first frame (Awake, then Start).</summary>
@@ -100,7 +101,7 @@ namespace Run
             GameManager gameManager = gm.AddComponent<GameManager>();
             gameManager.campaigns = new List<Campaign> { FirstCampaign() };
             gameManager.defMapIcon = EmptySprite("defMapIcon");
-            gameManager.mapsOfThisGame = new List<Map> { new Map(MapName, false, "", EmptySprite(MapName)) };
+            gameManager.mapsOfThisGame = new List<Map> { new Map(MapName, false, "", EmptySprite(MapName)), new Map(Levels.Map2Name, false, "", EmptySprite(Levels.Map2Name)) };
             gameManager.seimSound = Clip("seim");
             gameManager.pullOutSound = Clip("pullOut");
             gameManager.hostSound = Clip("host");

@@ -12,7 +12,8 @@ namespace Run
     /// <summary>
     /// The maps' scenes, built when GameManager loads them. level1: a floor, its LevelManager with the start entrance
     /// named by the campaign's new-game code, the car spot that the LevelManager builds as a level object, a sign whose
-    /// trigger starts a dialogue, the level's end, and an enemy generator that spawns a soldier when the player comes near.
+    /// trigger starts a dialogue, the level's end, and an enemy generator that spawns a soldier when the player comes near;
+    /// a save point that the player uses, and an exit whose trigger leads to level2.
     /// </summary>
     public static class Levels
     {
@@ -24,6 +25,13 @@ namespace Run
         public static readonly Vector3 SignPosition = new Vector3(-6, 0, 0);
         public static readonly Vector3 EndPosition = new Vector3(20, 0, -20);
         public static readonly Vector3 EnemyPosition = new Vector3(0, 0, -70);
+        public const string SaveEntrance = "save";
+        public const string Map2Name = "level2";
+        public const string FromLevel1 = "fromLevel1";
+        public static readonly Vector3 SavePointPosition = new Vector3(6, 0, 0);
+        public static readonly Vector3 ExitPosition = new Vector3(-20, 0, 20);
+        public static readonly Vector3 Level2Entrance = new Vector3(5, 0, 5);
+        public static readonly Vector3 BossPosition = new Vector3(0, 0, 40);
 
         public static void Level1()
         {
@@ -65,6 +73,56 @@ namespace Run
 
             Child("EnemyGenerator", go.transform, EnemyPosition).AddComponent<EnemyGenerator>().enemys = new List<GameObject> { Enemies.Soldier() };
 
+            GameObject savePoint = Child("SavePoint", go.transform, SavePointPosition);
+            savePoint.layer = Humanoid.ItemLayer;
+            BoxCollider saveBox = savePoint.AddComponent<BoxCollider>();
+            saveBox.center = new Vector3(0, 0.5f, 0);
+            saveBox.isTrigger = true;
+            SavePoint save = savePoint.AddComponent<SavePoint>();
+            save.entranceName = SaveEntrance;
+            save.spawnPoint = Child("SaveSpawn", savePoint.transform, new Vector3(0, 0, -2f)).transform;
+            save.TipTextE = "Save";
+            save.TipTextC = "保存";
+            save.dialogueSequences = new List<DialogueSequence> { Line("SaveTalk", "Game saved.", "游戏已保存。") };
+            level.playerSavePoint.Add(save);
+
+            MapEntrance exit = Child("ExitToLevel2", go.transform, ExitPosition).AddComponent<MapEntrance>();
+            exit.entranceName = "toLevel2";
+            exit.targetPosCode = Map2Name + "-" + FromLevel1;
+            exit.spawnPoint = Child("ExitSpawn", exit.transform, new Vector3(0, 0, -3f)).transform;
+            Trigger("ExitTrigger", exit);
+            level.mapEntrance.Add(exit);
+
+            go.SetActive(true);
+        }
+
+        /// <summary>level2: a floor and its LevelManager with the entrance that level1's exit leads to, and a boss that comes when the player is near.</summary>
+        public static void Level2()
+        {
+            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+
+            GameObject go = new GameObject("LevelManager");
+            go.SetActive(false);
+            LevelManager level = go.AddComponent<LevelManager>();
+            level.campaignId = 1;
+            level.MapName = Map2Name;
+            level.levelObjectCode = 2;
+            level.mapImage = Boot.EmptySprite("level2Map");
+            level.landMark = Child("LandMark", go.transform, Vector3.zero).transform;
+            level.offsetCoefficient = 2f;
+
+            MapEntrance entrance = Child("FromLevel1", go.transform, Level2Entrance).AddComponent<MapEntrance>();
+            entrance.entranceName = FromLevel1;
+            entrance.spawnPoint = entrance.transform;
+            level.mapEntrance.Add(entrance);
+
+            BossGenerator boss = Child("BossGenerator", go.transform, BossPosition).AddComponent<BossGenerator>();
+            boss.enemys = new List<GameObject> { Enemies.Soldier() };
+            boss.startDialogue = Line("BossTalk", "You will not leave.", "你走不了。");
+            boss.endDialogue = Line("BossDown", "The boss is down.", "头目倒下了。");
+
             go.SetActive(true);
         }
 
@@ -96,6 +154,15 @@ namespace Run
                 new DialogueLine { FaceType = 1, Eline = "Drive it away.", Cline = "把它开走。" }
             };
             return talk;
+        }
+
+        /// <summary>A one-line dialogue of the campaign's character 0.</summary>
+        static DialogueSequence Line(string name, string english, string chinese)
+        {
+            DialogueSequence line = ScriptableObject.CreateInstance<DialogueSequence>();
+            line.name = name;
+            line.dialogueSequence = new List<DialogueLine> { new DialogueLine { Eline = english, Cline = chinese } };
+            return line;
         }
 
         /// <summary>

@@ -219,6 +219,7 @@ namespace Assets.IntenseTPS.Scripts.Common
             LoadModsFile(steamPath);
             
             campaign = campaigns[0];
+            TakeAllAiIntoSlot();
        
             TryGenSaveTag();
         }
@@ -494,6 +495,7 @@ public static byte[] ReadPNG(string path)
                     if (_map.mod)//mod stage
                     {
                         GenSingleton<GameManager>.Instance.tempModMap = _map.mapName;
+                        _curMap = _mapName;
                         GenSingleton<GameManager>.Instance.LoadAMapFormFile(_map.assetPath);
 
                         return;

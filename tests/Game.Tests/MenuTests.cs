@@ -236,7 +236,7 @@ namespace Game.Tests
             Click("ModsButton");
             Click("ModMaps");
             ModTag[] tags = MainUI.Instance.modWindow.modTags;
-            Assert.Equal(new[] { "desert", Run.Boot.MapName, "swamp" }, tags.Where(t => t.gameObject.activeSelf).Select(t => t.tiptext).OrderBy(n => n));
+            Assert.Equal(new[] { "desert", Run.Boot.MapName, Run.Levels.Map2Name, "swamp" }, tags.Where(t => t.gameObject.activeSelf).Select(t => t.tiptext).OrderBy(n => n));
             Assert.Same(desert.sprite, tags.Single(t => t.tiptext == "desert").image.sprite);
             NoErrors();
         }

@@ -139,8 +139,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid
                     {
                         coverEnterTime = Time.time;
                         ai.Blackboard.Add(new AIBbDataCurrentActionCover(curCoverInfo), BlackboardDataSurviveTime.UntilRemove);
-                        coverMan.EnterCover(false, curCoverInfo.Position, curCoverInfo.Normal);
-                        ai.WorldState.SetKey(AIWorldKeys.isInCover, true);
+                        ai.WorldState.SetKey(AIWorldKeys.isInCover, coverMan.EnterCover(false, curCoverInfo.Position, curCoverInfo.Normal));
                         _stateFinished = false;
                         StartCoroutine(WaitAndSetStateFinished(coverEnterExitTime));
                         SetLocomForCoverIdle();

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Level;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Run
+{
+    /// <summary>
+    /// World props as a scene places them: an aircraft flying its waypoints, a mine, loot boxes that the player opens with
+    /// the Use key, a cloth flag; and level2 made known to the game as Boot makes level1 known.
+    /// </summary>
+    public static class Props
+    {
+        public const int MineID = 2;
+
+        public static SimpleAircraft Aircraft(Vector3 position, float moveSpeed, params Vector3[] waypoints)
+        {
+            GameObject go = new GameObject("Aircraft");
+            go.SetActive(false);
+            go.transform.position = position;
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            go.AddComponent<BoxCollider>().size = new Vector3(3f, 1f, 4f);
+            AgentHealth health = go.AddComponent<AgentHealth>();
+            health.faction = Faction.Red;
+            go.AddComponent<DamageReceiver>()._agentHealth = health;
+            SimpleAircraft aircraft = go.AddComponent<SimpleAircraft>();
+            aircraft.moveSpeed = moveSpeed;
+            aircraft.waypoints = new List<Vector3>(waypoints);
+            aircraft.health = health;
+            aircraft.explosionFx = Explosion();
+            go.SetActive(true);
+            return aircraft;
+        }
+
+        /// <summary>A level object that explodes when the player steps within its trigger radius.</summary>
+        public static Mine Mine(Vector3 position)
+        {
+            GameObject go = new GameObject("Mine");
+            go.SetActive(false);
+            go.transform.position = position;
+            LevelObject levelObject = go.AddComponent<LevelObject>();
+            levelObject.levelObjectId = MineID;
+            levelObject.ObjectNameE = "Mine";
+            levelObject.ObjectNameC = "地雷";
+            Mine mine = go.AddComponent<Mine>();
+            Fields.Set(mine, "mineEnableLayerMask", (LayerMask)(1 << Humanoid.PlayerLayer));
+            mine.explosionFx = Explosion();
+            go.SetActive(true);
+            return mine;
+        }
+
+        /// <summary>A box that drops maxCount of the items, picked at random, and closes again.</summary>
+        public static Box Box(Vector3 position, int maxCount, params int[] itemIDs)
+        {
+            Box box = Usable<Box>("Box", position);
+            box.MaxCount = maxCount;
+            box.autoReset = true;
+            box.cover = Child("Cover", box.transform, new Vector3(0, 0.5f, -0.3f)).transform;
+            box.theInstantiatePt = Child("DropPoint", box.transform, new Vector3(0, 1f, 0)).transform;
+            box.normalObjects = new List<int>(itemIDs);
+            box.gameObject.SetActive(true);
+            return box;
+        }
+
+        /// <summary>A box that drops maxCount of the guns (full gun ids), picked at random, and closes again.</summary>
+        public static GunBox GunBox(Vector3 position, int maxCount, params string[] guns)
+        {
+            GunBox box = Usable<GunBox>("GunBox", position);
+            box.MaxCount = maxCount;
+            box.autoReset = true;
+            box.cover = Child("Cover", box.transform, new Vector3(0, 0.5f, -0.3f)).transform;
+            box.theInstantiatePt = Child("DropPoint", box.transform, new Vector3(0, 1f, 0)).transform;
+            box.normalGuns = new List<string>(guns);
+            box.gameObject.SetActive(true);
+            return box;
+        }
+
+        /// <summary>A flag whose cloth is switched on a second after it starts.</summary>
+        public static Cloth Flag(Vector3 position)
+        {
+            GameObject go = new GameObject("Flag");
+            go.transform.position = position;
+            Cloth cloth = go.AddComponent<Cloth>();
+            cloth.enabled = false;
+            go.AddComponent<ClothDelay>();
+            return cloth;
+        }
+
+        /// <summary>An inactive object on the item layer with a trigger box, that the player's Use key finds.</summary>
+        static T Usable<T>(string name, Vector3 position) where T : Interconvertible
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.position = position;
+            go.layer = Humanoid.ItemLayer;
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.size = new Vector3(1f, 1f, 1f);
+            box.center = new Vector3(0, 0.5f, 0);
+            box.isTrigger = true;
+            T usable = go.AddComponent<T>();
+            usable.TipTextE = "Open";
+            usable.TipTextC = "打开";
+            return usable;
+        }
+
+        static GameObject Explosion()
+        {
+            GameObject go = Child("Explosion", Boot.Prefabs.transform, Vector3.zero);
+            go.AddComponent<Destroy>().destroyTime = 2f;
+            return go;
+        }
+
+        static GameObject Child(string name, Transform parent, Vector3 localPosition)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.localPosition = localPosition;
+            return go;
+        }
+    }
+}

@@ -1,0 +1,179 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
+using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Inventory;
+using Assets.IntenseTPS.Scripts.Level;
+using Assets.IntenseTPS.Scripts.Other;
+using Assets.IntenseTPS.Scripts.UI;
+using Run;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The world props and the level pieces that the player meets: aircraft, mine, loot boxes, cloth, save point, exit.</summary>
+    public class PropsTests
+    {
+        /// <summary>Boots, starts a new game or continues from the campaign's SaveTag, and picks the character.</summary>
+        static Transform StartLevel(bool newGame = true, bool restart = false)
+        {
+            if (restart) TestGame.Restart(); else TestGame.Boot();
+            SaveTag tag = UnityEngine.Object.FindObjectOfType<SaveTag>();
+            Assert.True(PointerHost.Click((newGame ? tag.newGameButton : tag.continueButton).gameObject));
+            Engine.Seconds(3);
+            Assert.True(PointerHost.Click("CharacterOk"));
+            Engine.Frames(2);
+            return PlayerSlot.playerTransform;
+        }
+
+        /// <summary>Puts the player just before the object, facing it, and presses Use.</summary>
+        static void Use(Vector3 at)
+        {
+            PlayerSlot.Instance.MovePlayer(at - new Vector3(0, 0, 0.8f), Quaternion.identity);
+            Engine.Seconds(0.5f);
+            Input.SetKey(DefinedControls.Use, true);
+            Engine.Frame();
+            Input.SetKey(DefinedControls.Use, false);
+            Engine.Frame();
+        }
+
+        static string SavedPosition => XmlSerializeDeserialize.GetMatchingMissionData(1, "", false).playerSavePosition;
+
+        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors.Distinct()));
+
+        [Fact]
+        public void AircraftFliesItsWaypointLoopAndExplodesWhenItsHealthRunsOut()
+        {
+            TestGame.Boot();
+            Vector3 start = new Vector3(0, 20, 0), first = new Vector3(10, 20, 0), second = new Vector3(10, 20, 10);
+            SimpleAircraft aircraft = Props.Aircraft(start, 0.2f, first, second);
+            Engine.Seconds(1.5f);
+            Assert.Equal(second, aircraft._nexttargetPos);
+            Engine.Seconds(2.1f);
+            Assert.Equal(first, aircraft._nexttargetPos);
+            Assert.Equal(0, aircraft._targetInt);
+
+            Assert.Equal(2, aircraft.health.DealDamage(Vector3.zero, aircraft.transform, 1, 150, DamageDealType.BulletToBody, Vector3.forward, aircraft.transform.position, 1));
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Destroy>(), d => d.name == "Explosion(Clone)");
+            Assert.False(aircraft.GetComponent<Rigidbody>().isKinematic);
+            Engine.Seconds(2.1f);
+            Assert.False(aircraft.gameObject.activeSelf);
+            NoErrors();
+        }
+
+        [Fact]
+        public void MineExplodesUnderThePlayerHurtsHimAndLeavesTheLevelObjects()
+        {
+            AgentHealth health = StartLevel().GetComponent<AgentHealth>();
+            Vector3 at = new Vector3(3, 0, 0);
+            Mine mine = Props.Mine(at);
+            Engine.Frames(2);
+            LevelManager level = MainUI.Instance.levelManager;
+            Assert.Contains(mine.GetComponent<LevelObject>(), level._levelObjects);
+
+            PlayerSlot.Instance.MovePlayer(at, Quaternion.identity);
+            Engine.Frames(2);
+            Assert.True(mine == null);
+            Assert.DoesNotContain(level._levelObjects, o => o.levelObjectId == Props.MineID);
+            Assert.Equal(100 - mine.explosionDamage * GameManager.playerDamageMuti, health.health, 3);
+            NoErrors();
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void UseKeyOpensTheBoxWhichDropsItsItemsAndClosesForTheNextUse(bool guns)
+        {
+            StartLevel();
+            Vector3 at = new Vector3(3, 0, 3);
+            ObjectGenerater box = guns ? (ObjectGenerater)Props.GunBox(at, 2, Gear.FullID(Gear.RifleID)) : Props.Box(at, 2, Gear.MedkitID);
+            Use(at);
+            Engine.Seconds(1);
+
+            Assert.True(box.uesed);
+            Assert.Equal(320, Fields.Get<Transform>(box, "cover").localEulerAngles.x, 0);
+            var drops = UnityEngine.Object.FindObjectsOfType<InventoryItemID>().Where(i => i.transform.parent == null).ToList();
+            Assert.Equal(2, drops.Count(i => i.ItemID == (guns ? Gear.RifleID : Gear.MedkitID)));
+            if (guns) Assert.All(drops, d => Assert.Equal(Gear.NoParts, d.GetComponent<RangedWeapon>().GunID));
+            Engine.Seconds(4);
+            Assert.False(box.uesed);
+            NoErrors();
+        }
+
+        [Fact]
+        public void FlagClothIsSwitchedOnASecondAfterItStarts()
+        {
+            TestGame.Fresh();
+            Cloth cloth = Props.Flag(Vector3.zero);
+            Engine.Seconds(0.9f);
+            Assert.False(cloth.enabled);
+            Engine.Seconds(0.2f);
+            Assert.True(cloth.enabled);
+        }
+
+        [Fact]
+        public void SavePointSavesTheGameThereAndTheNextStartContinuesFromIt()
+        {
+            Transform player = StartLevel();
+            GameManager.english = true;
+            Use(Levels.SavePointPosition);
+            Assert.Equal("Game saved.", MainUI.Instance.dialogueWindow.Line.text);
+            Assert.Equal(Boot.MapName + "-" + Levels.SaveEntrance, SavedPosition);
+            Engine.Seconds(1.5f);
+            Assert.True(player == null);
+            NoErrors();
+
+            player = StartLevel(false, true);
+            SavePoint save = UnityEngine.Object.FindObjectOfType<SavePoint>();
+            Assert.True(Vector3.Distance(save.spawnPoint.position, player.position) < 0.1f, "player at " + player.position);
+            NoErrors();
+        }
+
+        /// <summary>Starts level1 in English and walks into its exit to level2.</summary>
+        static Transform ToLevel2()
+        {
+            Transform player = StartLevel();
+            GameManager.english = true;
+            PlayerSlot.Instance.MovePlayer(Levels.ExitPosition, Quaternion.identity);
+            Engine.Seconds(4);
+            return player;
+        }
+
+        [Fact]
+        public void ExitTriggerSavesAndTakesThePlayerToTheSecondMapsEntrance()
+        {
+            Transform player = ToLevel2();
+            Assert.Equal(Levels.Map2Name, SceneManager.GetActiveScene().name);
+            Assert.Equal(Levels.Map2Name, MainUI.Instance.levelManager.MapName);
+            Assert.Same(player, PlayerSlot.playerTransform);
+            Assert.True(Vector3.Distance(Levels.Level2Entrance, player.position) < 0.1f, "player at " + player.position);
+            Assert.Equal(Levels.Map2Name + "-" + Levels.FromLevel1, SavedPosition);
+            NoErrors();
+        }
+
+        [Fact]
+        public void BossComesWithItsLineAndItsDeathSlowsTimeAndShowsItsEndLine()
+        {
+            ToLevel2();
+            Engine.Seconds(1.5f);
+            LevelManager level = MainUI.Instance.levelManager;
+            GameObject boss = UnityEngine.Object.FindObjectOfType<BossGenerator>()._enemy;
+            Assert.NotNull(boss);
+            Assert.Equal(1, level.EnemyCount);
+            Assert.Equal("You will not leave.", MainUI.Instance.dialogueWindow.Line.text);
+
+            boss.GetComponent<AgentHealth>().SimpleDamage(1000);
+            Assert.Equal(0.4f, Time.timeScale);
+            Assert.Equal(1, level.kills);
+            Engine.Seconds(10);
+            Assert.Equal("The boss is down.", MainUI.Instance.dialogueWindow.Line.text);
+            Assert.Equal(1f, Time.timeScale);
+            NoErrors();
+        }
+    }
+}
