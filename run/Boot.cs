@@ -111,12 +111,12 @@ namespace Run
             gameManager.voiceSet = gm.AddComponent<AudioSource>();
             gameManager.characters = new List<GameObject> { Humanoid.Player() };
 
+            Child("SteamScript", Root.transform).AddComponent<SteamScript>();
             BuildMainUI(Root.transform);
             BuildPlayerSlot(Root.transform);
 
             Child("AudioManager", Root.transform).AddComponent<AudioManager>();
             Child("ItemPrefabDictionary", Root.transform).AddComponent<ItemPrefabDictionary>().objList.Add(Levels.CarSpot());
-            Child("SteamScript", Root.transform).AddComponent<SteamScript>();
 
             Root.SetActive(true);
             Gear.RegisterItems();
