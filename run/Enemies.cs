@@ -49,8 +49,8 @@ namespace Run
         /// <summary>
         /// The red soldier prefab, as a level's EnemyGenerator spawns it: the humanoid managers of the player with the
         /// AI's NavMesh order modder, its four directors (a rifle and grenades from ItemPrefabDictionary) and its brain
-        /// (sight, hearing, damage and incoming fire; target, suspicion and danger systems; relax, kill and
-        /// check-suspicion goals).
+        /// (sight, hearing, damage and incoming fire, cover and throw positions; target, suspicion and danger systems; relax,
+        /// kill, check-suspicion and react-to-danger goals). Firing from a found cover costs least, then a throw, then firing in the open.
         /// </summary>
         public static GameObject Soldier()
         {
@@ -84,7 +84,8 @@ namespace Run
             go.AddComponent<LocomotionManagerOrderModder>();
             CoverManager cover = go.AddComponent<CoverManager>();
             Fields.Set(cover, "smbUpdaterID", "Cover");
-            Fields.Set(cover, "cvrProps", Fields.Set(new CoverProps(), "coverAnimLayerProps", LayerProps("Cover")));
+            CoverProps coverProps = Fields.Set(new CoverProps(), "coverAnimLayerProps", LayerProps("Cover"));
+            Fields.Set(cover, "cvrProps", Fields.Set(coverProps, "capsulePropsOnCover", new CapsuleColliderProps { radiusTarget = 0.3f, heightTarget = 1.2f, centerTarget = new Vector3(0, 0.6f, 0) }));
             Fields.Set(go.AddComponent<LookIKManager>(), "PredefinedLookIKProps", new List<LookIKProps>
             {
                 Props<LookIKProps>("Default"), Props<LookIKProps>("Weapon"), Props<LookIKProps>("Weapon Blind Left"), Props<LookIKProps>("Throw")
@@ -115,13 +116,19 @@ namespace Run
             AISensorVision vision = A<AISensorVision>();
             Fields.Set(vision, "detectablesMainMask", (LayerMask)SightMask);
             Fields.Set(vision, "environmentNAliveBones", (LayerMask)SightMask);
-            Fields.Set(ai, "sensorSet", Set<AISensorSet, AISensor>("sensors", vision, A<AISensorHearing>(), A<AISensorDamageListener>(), A<AISensorEnemyManager>(), A<AISensorWeaponListener>()));
+            AISensorCoverFinder covers = Fields.Set(A<AISensorCoverFinder>(), "coverCheckProps", Fields.Set(A<CoverCheckProps>(), "rayMask", (LayerMask)Humanoid.WorldMask));
+            Fields.Set(covers, "castMask", (LayerMask)(Humanoid.WorldMask | 1 << Humanoid.PlayerLayer));
+            AISensorSlingThrowablePosFinder throwPositions = Fields.Set(A<AISensorSlingThrowablePosFinder>(), "mainCharactersNLevelMask", (LayerMask)SightMask);
+            Fields.Set(ai, "sensorSet", Set<AISensorSet, AISensor>("sensors", vision, A<AISensorHearing>(), A<AISensorDamageListener>(), A<AISensorEnemyManager>(), A<AISensorWeaponListener>(),
+                covers, throwPositions));
             PredictDummyMono dummy = Child("PredictDummy", Boot.Prefabs.transform, Vector3.zero).gameObject.AddComponent<PredictDummyMono>();
             dummy.gameObject.AddComponent<SphereCollider>().isTrigger = true;
             Fields.Set(ai, "systemSet", Set<AISystemSet, AISystem>("systems", A<AISystemTargetSelector>(), Fields.Set(A<AISystemSuspicionPredict>(), "dummyPrefab", dummy), A<AISystemDangerChecker>()));
-            Fields.Set(ai, "goalSet", Set<AIGoalSet, AIGoal>("goals", A<AIGoalRelax>(), A<AIGoalKillTarget>(), A<AIGoalCheckSuspicion>()));
+            Fields.Set(ai, "goalSet", Set<AIGoalSet, AIGoal>("goals", A<AIGoalRelax>(), A<AIGoalKillTarget>(), A<AIGoalCheckSuspicion>(), Danger()));
             Fields.Set(ai, "actionSet", Set<AIActionSet, AIAction>("actions", A<AIActionIdle>(), A<AIActionGoTo>(), A<AIActionPullOutWeapon>(), A<AIActionAimSight>(),
-                A<AIActionFire>(), A<AIActionReloadWeapon>(), A<AIActionGoToAimingSightToPredict>(), A<AIActionGoCheckSuspicion>()));
+                Fields.Set(A<AIActionFire>(), "randCost", new Vector2(9f, 10f)), A<AIActionReloadWeapon>(), A<AIActionGoToAimingSightToPredict>(), A<AIActionGoCheckSuspicion>(),
+                A<AIActionUnAim>(), A<AIActionEnterCover>(), A<AIActionExitCover>(), A<AIActionPeekFireFromCover>(), A<AIActionBlindFireFromCover>(), A<AIActionReloadCover>(),
+                A<AIActionHideInCover>(), Fields.Set(A<AIActionThrowExplosive>(), "randCost", new Vector2(5f, 6f))));
             return soldier = go;
         }
 
@@ -138,6 +145,14 @@ namespace Run
         }
 
         static T A<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
+
+        /// <summary>Danger outranks killing while suppressed.</summary>
+        static AIGoalReactToDanger Danger()
+        {
+            AIGoalReactToDanger goal = A<AIGoalReactToDanger>();
+            goal.priorityRange = new Vector2(0.5f, 5f);
+            return goal;
+        }
 
         static TSet Set<TSet, T>(string field, params T[] items) where TSet : ScriptableObject => Fields.Set(A<TSet>(), field, new List<T>(items));
 

@@ -28,12 +28,13 @@ namespace Game.Tests
         static readonly string shippedLevelData = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "level_data.xml"));
 
         /// <summary>Destroys every object, sets the game's static fields back to their first values, empties the data
-        /// folder and puts back as shipped what the game writes into StreamingAssets (saves, mods, the workshop upload).</summary>
+        /// folder, seeds Random and puts back as shipped what the game writes into StreamingAssets (saves, mods, the workshop upload).</summary>
         public static void Fresh()
         {
             Engine.Reset();
             Errors.Clear();
             ResetStatics(typeof(ManagerLoader).Assembly);
+            UnityEngine.Random.InitState(1);
             Application.quitRequested = false;
             string data = Application.persistentDataPath, assets = Application.streamingAssetsPath;
             if (Directory.Exists(data)) Directory.Delete(data, true);
