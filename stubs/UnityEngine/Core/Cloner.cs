@@ -63,7 +63,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject g, Dictionary<object, object> map)
         {
-            var ng = new GameObject(g.name, g.transform.GetType()) { m_active = g.m_active, tag = g.tag, layer = g.layer, isStatic = g.isStatic };
+            var ng = new GameObject(g.name, g.transform.GetType()) { m_active = g.m_active, tag = g.tag, layer = g.layer };
             Transform t = g.transform, nt = ng.transform;
             map[g] = ng;
             map[t] = nt;

@@ -18,9 +18,6 @@ namespace UnityEngine
         /// <summary>The length of one frame in seconds.</summary>
         public static float FrameTime = 1f / 60f;
 
-        /// <summary>When set, an exception in a script's message is thrown to the host after it is logged.</summary>
-        public static bool ThrowExceptions;
-
         public static event Action BeforeFrame, AfterFrame, OnReset;
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
@@ -87,7 +84,6 @@ namespace UnityEngine
         {
             foreach (GameObject g in Object.Live.OfType<GameObject>().Where(g => g.transform.parent == null && !g.dontDestroyOnLoad).ToArray())
                 Lifecycle.DestroyNow(g);
-            Time.levelLoadTime = Time.frameTime;
         }
 
         internal static void ScheduleDestroy(Object obj, float t) => pendingDestroy.Add((obj, Time.time + t));
@@ -134,7 +130,6 @@ namespace UnityEngine
                 {
                     Debug.LogException(e);
                     Finish(co);
-                    if (ThrowExceptions) throw;
                     return;
                 }
                 if (!more) { co.stack.Pop(); continue; }

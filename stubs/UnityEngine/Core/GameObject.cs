@@ -30,7 +30,6 @@ namespace UnityEngine
         public bool activeInHierarchy => !IsDestroyed && m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public string tag { get => m_tag; set => m_tag = value; }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
 
         public bool CompareTag(string tag) => m_tag == tag;
 

@@ -40,11 +40,8 @@ namespace UnityEngine
             if (m == null && args.Length > 0) { m = Find(target.GetType(), method, 0); args = new object[0]; }
             if (m == null) return false;
             try { result = m.Invoke(target, args); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); if (Engine.ThrowExceptions) throw e.InnerException; }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return true;
         }
-
-        internal static Type FindType(string name) =>
-            AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetTypes().FirstOrDefault(t => t.Name == name || t.FullName == name)).FirstOrDefault(t => t != null);
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Messages.Find(GetType(), methodName, 0).Invoke(this, null));
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.root == routine);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
@@ -36,7 +35,5 @@ namespace UnityEngine
             Lifecycle.AwakenAsset(so);
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(Messages.FindType(className));
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         public Object() { live.Add(this); }
 
         public virtual string name { get => m_name; set => m_name = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
 

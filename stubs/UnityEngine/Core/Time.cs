@@ -11,19 +11,14 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
         public static float time => inFixedStep ? fixedNow : frameTime;
-        public static float fixedTime => fixedNow;
         public static float unscaledDeltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => frameTime - levelLoadTime;
-        public static float smoothDeltaTime => frameDelta;
         public static int frameCount { get; internal set; }
-        internal static float levelLoadTime;
 
         internal static void Reset()
         {
             inFixedStep = false;
-            frameTime = frameDelta = fixedNow = levelLoadTime = 0;
+            frameTime = frameDelta = fixedNow = 0;
             unscaledDeltaTime = unscaledTime = 0;
             frameCount = 0;
             timeScale = 1f;
