@@ -244,15 +244,10 @@ namespace UnityEngine
 
         public Vector3 GetIKPosition(AvatarIKGoal goal) => ikPositionSet[(int)goal] ? ikPositions[(int)goal] : transform.position;
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { ikPositions[(int)goal] = goalPosition; ikPositionSet[(int)goal] = true; }
-        public Quaternion GetIKRotation(AvatarIKGoal goal) => ikRotationSet[(int)goal] ? ikRotations[(int)goal] : transform.rotation;
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { ikRotations[(int)goal] = goalRotation; ikRotationSet[(int)goal] = true; }
-        public float GetIKPositionWeight(AvatarIKGoal goal) => ikPositionWeights[(int)goal];
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) => ikPositionWeights[(int)goal] = value;
-        public float GetIKRotationWeight(AvatarIKGoal goal) => ikRotationWeights[(int)goal];
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) => ikRotationWeights[(int)goal] = value;
-        public Vector3 GetIKHintPosition(AvatarIKHint hint) => ikHintPositions[(int)hint];
         public void SetIKHintPosition(AvatarIKHint hint, Vector3 hintPosition) => ikHintPositions[(int)hint] = hintPosition;
-        public float GetIKHintPositionWeight(AvatarIKHint hint) => ikHintPositionWeights[(int)hint];
         public void SetIKHintPositionWeight(AvatarIKHint hint, float value) => ikHintPositionWeights[(int)hint] = value;
         public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
 

@@ -12,12 +12,5 @@ namespace UnityEngine
         public float speed { get; internal set; }
         public bool loop { get; internal set; }
 
-        public bool IsName(string name)
-        {
-            int hash = Animator.StringToHash(name);
-            return hash == fullPathHash || hash == shortNameHash;
-        }
-
-        public bool IsTag(string tag) => Animator.StringToHash(tag) == tagHash;
     }
 }

@@ -115,7 +115,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Live.OfType<GameObject>().Where(g => g.activeInHierarchy && g.m_tag == tag).ToArray();
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate d) => calls.Add(new Call { target = d.Target, method = d.Method });
         protected void Remove(Delegate d) => calls.RemoveAll(c => ReferenceEquals(c.target, d.Target) && c.method == d.Method);
-        public void RemoveAllListeners() => calls.Clear();
 
         protected T[] Listeners<T>() where T : Delegate =>
             calls.ConvertAll(c => (T)Delegate.CreateDelegate(typeof(T), c.target, c.method)).ToArray();

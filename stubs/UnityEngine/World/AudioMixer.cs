@@ -10,14 +10,6 @@ namespace UnityEngine.Audio
         List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
         Dictionary<string, float> parameters = new Dictionary<string, float>();
 
-        /// <summary>Host: adds a group at a path such as "Master/Sfx"; its name is the last part.</summary>
-        public AudioMixerGroup AddGroup(string path)
-        {
-            var group = new AudioMixerGroup(this, path);
-            groups.Add(group);
-            return group;
-        }
-
         public AudioMixerGroup[] FindMatchingGroups(string subPath) => groups.Where(g => g.path.Contains(subPath)).ToArray();
 
         public bool SetFloat(string name, float value)

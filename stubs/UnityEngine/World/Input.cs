@@ -28,9 +28,6 @@ namespace UnityEngine
             else pendingKeys.Remove(name);
         }
 
-        /// <summary>Host: presses or releases mouse button 0, 1 or 2.</summary>
-        public static void SetMouseButton(int button, bool down) => SetKey("mouse " + button, down);
-
         public static void SetAxis(string axisName, float value) => pendingAxes[axisName] = value;
 
         public static void SetMouse(Vector2 position) => pendingMouse = position;

@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
 
-        public Vector3 GetPosition(int index) => positions[index];
-
         /// <summary>Sets the first positions; positionCount stays as it is.</summary>
         public void SetPositions(Vector3[] positions)
         {

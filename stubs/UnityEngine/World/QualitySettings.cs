@@ -8,6 +8,5 @@ namespace UnityEngine
 
         public static void SetQualityLevel(int index) => level = index;
 
-        public static int GetQualityLevel() => level;
     }
 }
