@@ -77,24 +77,6 @@ namespace UnityEngine
             return current + delta / dist * maxDistanceDelta;
         }
 
-        /// <summary>Turns a towards b as directions and lerps the lengths.</summary>
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float magA = a.magnitude, magB = b.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon)
-                return LerpUnclamped(a, b, t);
-            Vector3 axis = Cross(a, b);
-            if (axis.sqrMagnitude < kEpsilon * kEpsilon)
-            {
-                if (Dot(a, b) > 0f)
-                    return LerpUnclamped(a, b, t);
-                axis = Cross(a, Math.Abs(a.x) < Math.Abs(a.z) ? right : up);
-            }
-            float angle = Angle(a, b) * t;
-            return Quaternion.AngleAxis(angle, axis) * (a / magA) * Mathf.LerpUnclamped(magA, magB, t);
-        }
-
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime) =>
             SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
 
