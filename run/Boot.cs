@@ -409,6 +409,7 @@ namespace Run
             GameObject camera = Child("MainCamera", rig.transform);
             camera.tag = "MainCamera";
             tps.Cam = camera.AddComponent<Camera>();
+            camera.AddComponent<DeferredNightVisionEffect>().enabled = false;
             AudioListener listener = camera.AddComponent<AudioListener>();
             listener.enabled = false;
             slot.tpsCamera = tps;

@@ -3,6 +3,7 @@ using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
 using Assets.IntenseTPS.Scripts.Controls;
@@ -45,6 +46,14 @@ namespace Game.Tests
         {
             Vector3 v = player.GetComponent<Rigidbody>().velocity;
             return new Vector2(v.x, v.z).magnitude;
+        }
+
+        static void Press(string key)
+        {
+            Input.SetKey(key, true);
+            Engine.Frame();
+            Input.SetKey(key, false);
+            Engine.Seconds(1);
         }
 
         static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n----\n", TestGame.Errors.Distinct()));
@@ -188,6 +197,43 @@ namespace Game.Tests
             Assert.Equal(1.8f, capsule.height, 2);
             Assert.False(manager.IsOverridenWithKey("weak"));
             NoErrors();
+        }
+
+        [Fact]
+        public void TheSightKeyLooksThroughTheRifleScopeAndPressedAgainBringsTheThirdPersonViewBack()
+        {
+            Transform player = Spawn(true);
+            var camera = PlayerSlot.Instance.tpsCamera;
+            Press(DefinedControls.Sight);
+            NoErrors();
+            Assert.True(camera.fps);
+            Assert.True(Vector3.Distance(camera.transform.position, camera.FpsFollowTransform.position) < 0.01f, "camera " + camera.transform.position);
+            Assert.Equal(22f, camera.Cam.fieldOfView, 0);
+
+            Press(DefinedControls.Sight);
+            NoErrors();
+            Assert.False(camera.fps);
+            Assert.False(player.GetComponent<Animator>().GetBool("Aim"));
+            Assert.True(Vector3.Distance(camera.transform.position, player.position) > 2f, "camera " + camera.transform.position);
+            Assert.Equal(60f, camera.Cam.fieldOfView, 0);
+        }
+
+        [Fact]
+        public void TheNightVisionKeyTurnsTheGogglesAndTheCameraEffectOnAndOff()
+        {
+            Transform player = Spawn(true);
+            NVG goggles = player.GetComponentInChildren<NVG>();
+            var effect = PlayerSlot.Instance.tpsCamera.Cam.GetComponent<DeferredNightVisionEffect>();
+            Press(DefinedControls.NightVision);
+            NoErrors();
+            Assert.Same(goggles, player.GetComponent<PlayerWeaponManager>().NVG);
+            Assert.True(effect.enabled);
+            Assert.True(goggles.GetComponent<Animator>().GetBool("nvgOn"));
+
+            Press(DefinedControls.NightVision);
+            NoErrors();
+            Assert.False(effect.enabled);
+            Assert.False(goggles.GetComponent<Animator>().GetBool("nvgOn"));
         }
     }
 }
