@@ -17,17 +17,7 @@ namespace Game.Tests
         /// <summary>The armed player as AITests spawns him, a soldier facing him 15 m away and, if asked, a low wall 5 m in front of the soldier, off the player's line of fire.</summary>
         static (AgentHealth player, AIMonoShooter soldier) Fight(bool wall = true)
         {
-            TestGame.Boot();
-            Wall(new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
-            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
-            PlayerSlot.Instance.PlayerSpawn();
-            Engine.Frames(2);
-            PlayerSlot.playerTransform.GetComponent<PlayerWeaponManager>().LoadGuns(Gear.FullID(Gear.RifleID), "", 0, 0, 0, 0);
-            Engine.Frames(2);
-            Input.SetKey(DefinedControls.SwitchGun, true);
-            Engine.Frame();
-            Input.SetKey(DefinedControls.SwitchGun, false);
-            Engine.Seconds(1);
+            TestGame.Player(true);
             if (wall)
                 Wall(new Vector3(-4, 0.5f, 10), new Vector3(6, 1, 0.4f));
             AIMonoShooter soldier = UnityEngine.Object.Instantiate(Enemies.Soldier(), new Vector3(0.5f, 0, 15), Quaternion.Euler(0, 180, 0)).GetComponent<AIMonoShooter>();
@@ -51,7 +41,6 @@ namespace Game.Tests
         static string State(AIMonoShooter s) => s.Brain == null ? "dead" : $"t={Time.time:F1} pos={s.transform.position} goal={Fields.Get(s.Brain, "currentGoal")} plan={string.Join(",", s.Brain.Plan?.Select(n => n.Action.ToString()) ?? new string[0])} " +
             string.Join(" ", s.Brain.WorldState.conditions.Select(c => c.Key + "=" + c.Value)) + "\n" + string.Join("\n----\n", TestGame.Errors.Distinct());
 
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n----\n", TestGame.Errors.Distinct()));
 
         [Fact]
         public void ASoldierWhoSeesThePlayerTakesCoverBehindALowWallAndFiresFromIt()
@@ -67,7 +56,7 @@ namespace Game.Tests
 
             Assert.True(coverAt.z > 10.2f && coverAt.z < 11f && coverAt.x > -7.3f && coverAt.x < -0.7f, "cover at " + coverAt);
             Assert.True(Vector3.Distance(coverAt, soldier.transform.position) < 0.6f, "soldier at " + soldier.transform.position);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -80,7 +69,7 @@ namespace Game.Tests
             player.OnDamageDealed += (from, bone, damage, type, dir, point, force, dead) => { if (type == DamageDealType.Explosion) blast += damage; };
 
             Assert.True(Until(() => blast > 0, 60), State(soldier));
-            NoErrors();
+            TestGame.NoErrors();
         }
     }
 }

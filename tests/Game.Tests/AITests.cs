@@ -23,38 +23,15 @@ namespace Game.Tests
 {
     public class AITests
     {
-        /// <summary>The boot scene, a floor, and the registered character spawned by PlayerSlot (with the rifle out if armed).</summary>
-        static Transform SpawnPlayer(bool armed = true)
-        {
-            TestGame.Boot();
-            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
-            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            floor.transform.position = new Vector3(0, -0.5f, 0);
-            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
-            PlayerSlot.Instance.PlayerSpawn();
-            Engine.Frames(2);
-            if (armed)
-            {
-                PlayerSlot.playerTransform.GetComponent<PlayerWeaponManager>().LoadGuns(Gear.FullID(Gear.RifleID), "", 0, 0, 0, 0);
-                Engine.Frames(2);
-                Input.SetKey(DefinedControls.SwitchGun, true);
-                Engine.Frame();
-                Input.SetKey(DefinedControls.SwitchGun, false);
-                Engine.Seconds(1);
-            }
-            return PlayerSlot.playerTransform;
-        }
-
         /// <summary>The soldier prefab placed as EnemyGenerator places it, facing the player's start.</summary>
         static AIMonoShooter Soldier(Vector3 position, float yaw = 180) =>
             UnityEngine.Object.Instantiate(Enemies.Soldier(), position, Quaternion.Euler(0, yaw, 0)).GetComponent<AIMonoShooter>();
 
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n----\n", TestGame.Errors.Distinct()));
 
         [Fact]
         public void ASoldierSeesThePlayerShootsHimAndDiesOfThePlayersFire()
         {
-            AgentHealth player = SpawnPlayer().GetComponent<AgentHealth>();
+            AgentHealth player = TestGame.Player(true).GetComponent<AgentHealth>();
             AIMonoShooter soldier = Soldier(new Vector3(0.5f, 0, 15));
             AgentHealth soldierHealth = soldier.GetComponent<AgentHealth>();
 
@@ -73,7 +50,7 @@ namespace Game.Tests
             Engine.Seconds(GameManager.deadAgentDestroyTime);
             Assert.True(soldier == null);
             Assert.Equal(health, player.health);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Theory]
@@ -81,7 +58,7 @@ namespace Game.Tests
         [InlineData(true, false)]
         public void ASoldierSeesThePlayerOnlyWithoutAWallBetween(bool wall, bool sees)
         {
-            AgentHealth player = SpawnPlayer(false).GetComponent<AgentHealth>();
+            AgentHealth player = TestGame.Player().GetComponent<AgentHealth>();
             if (wall)
                 new GameObject("Wall", typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(10, 5, 1);
             AIMonoShooter soldier = Soldier(new Vector3(0.5f, 0, 15));
@@ -90,13 +67,13 @@ namespace Game.Tests
             Engine.Seconds(3);
 
             Assert.Equal(sees, soldier.Brain.WorldState.CompareKey(AIWorldKeys.haveTarget, true));
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void ASoldierFacingAwayHearsAGunshotGoesToLookAndAttacks()
         {
-            AgentHealth player = SpawnPlayer(false).GetComponent<AgentHealth>();
+            AgentHealth player = TestGame.Player().GetComponent<AgentHealth>();
             AIMonoShooter soldier = Soldier(new Vector3(0.5f, 0, 15), 0);
             Engine.Seconds(3);
             Assert.False(soldier.Brain.WorldState.CompareKey(AIWorldKeys.haveTarget, true));
@@ -112,7 +89,7 @@ namespace Game.Tests
             Engine.Seconds(10);
             Assert.True(soldier.transform.position.z < 14.5f, "soldier at " + soldier.transform.position);
             Assert.True(player.health < 100, "player health " + player.health);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Theory]
@@ -120,7 +97,7 @@ namespace Game.Tests
         [InlineData(-40, true)]
         public void TheLevelsGeneratorSpawnsAnArmedSoldierWhenThePlayerEntersItsRing(float playerZ, bool spawns)
         {
-            SpawnPlayer(false);
+            TestGame.Player();
             SceneManager.LoadScene(Boot.MapName);
             Engine.Seconds(1);
             PlayerSlot.Instance.MovePlayer(new Vector3(0, 0, playerZ), Quaternion.identity);
@@ -135,7 +112,7 @@ namespace Game.Tests
                 Assert.Equal(1, MainUI.Instance.levelManager.EnemyCount);
                 Assert.True(((RangedWeapon)soldier.GetComponent<AIDirectorShooterWeaponManager>().CurrentActiveGear).IsPulledOut);
             }
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         static T A<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();

@@ -18,37 +18,22 @@ namespace Game.Tests
         /// <summary>The boot scene with the gear items and the player menu, a floor, and the player spawned by PlayerSlot.</summary>
         static GameObject NewPlayer(bool probeRifle = false)
         {
-            TestGame.Boot();
+            GameObject player = TestGame.Player().gameObject;
             if (probeRifle) Gear.AddGun<ProbeRifle>("Probe", ProbeID, false);
-            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
-            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            floor.transform.position = new Vector3(0, -0.5f, 0);
-            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
-            PlayerSlot.Instance.PlayerSpawn();
-            Engine.Frames(2);
-            return PlayerSlot.playerTransform.gameObject;
+            return player;
         }
 
         static ItemMenuTab Tab => PlayerSlot.Instance.itemTab;
 
-        static void Collect(int itemID, int count) => Tab.CollectItemQuick(Gear.WorldItem(itemID, new Vector3(0, 0, 1)), true, count);
 
         /// <summary>A player with the rifle in hand, the pistol in the other slot and 60 bullets.</summary>
         static PlayerWeaponManager ArmedPlayer(bool probeRifle = false)
         {
             PlayerWeaponManager weapons = NewPlayer(probeRifle).GetComponent<PlayerWeaponManager>();
-            Collect(Gear.BulletID, 60);
+            TestGame.Collect(Gear.BulletID, 60);
             weapons.LoadGuns(Gear.FullID(probeRifle ? ProbeID : Gear.RifleID), Gear.FullID(Gear.PistolID), 0, 0, 0, 0);
             Engine.Frames(2);
             return weapons;
-        }
-
-        static void Tap(string key)
-        {
-            Input.SetKey(key, true);
-            Engine.Frame();
-            Input.SetKey(key, false);
-            Engine.Frame();
         }
 
         static void Hold(string key, float seconds)
@@ -79,7 +64,7 @@ namespace Game.Tests
         {
             PlayerWeaponManager weapons = ArmedPlayer();
             AgentHealth target = Target(new Vector3(0, 1.5f, 10), new Vector3(6, 6, 1));
-            Tap(DefinedControls.SwitchGun);
+            TestGame.Tap(DefinedControls.SwitchGun);
             Engine.Seconds(1);
             Assert.True(Gun(weapons).IsPulledOut);
 
@@ -91,10 +76,10 @@ namespace Game.Tests
             Assert.True(target.health < 100, "target health " + target.health);
 
             Engine.Seconds(2);
-            Tap(DefinedControls.Reload);
+            TestGame.Tap(DefinedControls.Reload);
             Engine.Seconds(2.5f);
             Assert.Equal(30, Gun(weapons).CurClipProjectileCount);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         /// <summary>A rifle that notes whether the driver had taken the pull-out command (it turns GearSwtich on) when the rifle got it.</summary>
@@ -124,31 +109,31 @@ namespace Game.Tests
             Engine.Seconds(1);
             Assert.True(probe.IsPulledOut);
             Assert.True(weapons.CanGearNDriverProcessCommand(new GearCommandHolsterWeapon()));
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void SwitchingGunsKeepsEachGunsClip()
         {
             PlayerWeaponManager weapons = ArmedPlayer();
-            Tap(DefinedControls.SwitchGun);
+            TestGame.Tap(DefinedControls.SwitchGun);
             Engine.Seconds(1);
             Hold(DefinedControls.Fire1, 0.3f);
             int rifleClip = Gun(weapons).CurClipProjectileCount;
             Assert.InRange(rifleClip, 1, 29);
             Engine.Seconds(2);
 
-            Tap(DefinedControls.SwitchGun);
+            TestGame.Tap(DefinedControls.SwitchGun);
             Engine.Seconds(2);
             Assert.True(Gun(weapons).isSecondary);
             Assert.True(Gun(weapons).IsPulledOut);
             Assert.Equal(12, Gun(weapons).CurClipProjectileCount);
 
-            Tap(DefinedControls.SwitchGun);
+            TestGame.Tap(DefinedControls.SwitchGun);
             Engine.Seconds(2);
             Assert.False(Gun(weapons).isSecondary);
             Assert.Equal(rifleClip, Gun(weapons).CurClipProjectileCount);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -156,44 +141,35 @@ namespace Game.Tests
         {
             GameObject player = NewPlayer();
             var throwables = player.GetComponent<PlayerThrowableManager>();
-            Collect(Gear.GrenadeID, 2);
+            TestGame.Collect(Gear.GrenadeID, 2);
             Engine.Frames(2);
             Assert.Equal(Gear.GrenadeID, throwables.CurrentActiveGear.GearID);
 
-            Tap(DefinedControls.Throw);
+            TestGame.Tap(DefinedControls.Throw);
             Engine.Seconds(1);
             AgentHealth target = Target(throwables.throwableDriver.throwToPos + Vector3.up * 0.5f, Vector3.one);
-            Tap(DefinedControls.Fire1);
+            TestGame.Tap(DefinedControls.Fire1);
             Engine.Seconds(4);
             Assert.True(target.health < 100, "target health " + target.health);
             Assert.Equal(1, Tab.GetItemCount(Gear.GrenadeID));
             Assert.Equal(1, throwables.gearCounts[Gear.GrenadeID + "-1"]);
-            NoErrors();
-        }
-
-        static void ClickOption(int itemID, string option)
-        {
-            ItemMenuCell cell = Tab._ItemMatrix.Matrix.SelectMany(r => r).First(c => c.IsStartCell && c.Item.ItemID == itemID);
-            Assert.True(UnityEngine.EventSystems.PointerHost.Click(cell.gameObject));
-            var button = Object.FindObjectsOfType<Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab.ItemOptions.ItemOptionMono>()
-                .First(o => o.optionScriptableClone.OptionName == option);
-            Assert.True(UnityEngine.EventSystems.PointerHost.Click(button.gameObject));
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void CollectedItemsAreCountedAndDroppedBackIntoTheWorld()
         {
             NewPlayer();
-            Collect(Gear.MedkitID, 3);
+            TestGame.Collect(Gear.MedkitID, 3);
             Assert.Equal(3, Tab.GetItemCount(Gear.MedkitID));
 
             PlayerSlot.Instance.playerMenuEnabler.EnablePlayerMenu();
-            ClickOption(Gear.MedkitID, Gear.DropOption);
+            TestGame.ClickOption(Gear.MedkitID, Gear.DropOption);
             Assert.True(UnityEngine.EventSystems.PointerHost.Click("Drop"));
             Engine.Frame();
             Assert.Equal(2, Tab.GetItemCount(Gear.MedkitID));
             Assert.Single(Object.FindObjectsOfType<Assets.IntenseTPS.Scripts.Inventory.InventoryItemID>(), i => i.ItemID == Gear.MedkitID);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -202,15 +178,14 @@ namespace Game.Tests
             GameObject player = NewPlayer();
             AgentHealth health = player.GetComponent<AgentHealth>();
             health.health = 40;
-            Collect(Gear.MedkitID, 2);
+            TestGame.Collect(Gear.MedkitID, 2);
 
             PlayerSlot.Instance.playerMenuEnabler.EnablePlayerMenu();
-            ClickOption(Gear.MedkitID, GameManager.eatItemOptionName);
+            TestGame.ClickOption(Gear.MedkitID, GameManager.eatItemOptionName);
             Assert.Equal(70, health.health);
             Assert.Equal(1, Tab.GetItemCount(Gear.MedkitID));
-            NoErrors();
+            TestGame.NoErrors();
         }
 
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors.Distinct()));
     }
 }

@@ -16,34 +16,12 @@ namespace Game.Tests
     /// <summary>Starting a campaign's level from the main menu, and what the level offers: its end, the car, the dialogue.</summary>
     public class LevelTests
     {
-        /// <summary>Boots, starts the campaign from its SaveTag's button, waits for the level and picks the character.</summary>
-        static Transform StartLevel(bool newGame = true)
-        {
-            TestGame.Boot();
-            SaveTag tag = UnityEngine.Object.FindObjectOfType<SaveTag>();
-            Assert.True(PointerHost.Click((newGame ? tag.newGameButton : tag.continueButton).gameObject));
-            Engine.Seconds(3);
-            Assert.True(PointerHost.Click("CharacterOk"));
-            Engine.Frames(2);
-            return PlayerSlot.playerTransform;
-        }
-
-        static void Key(string name)
-        {
-            Input.SetKey(name, true);
-            Engine.Frame();
-            Input.SetKey(name, false);
-            Engine.Frame();
-        }
-
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
-
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
         public void SaveTagButtonStartsTheCampaignLevelWithThePlayerAtItsEntrance(bool newGame)
         {
-            Transform player = StartLevel(newGame);
+            Transform player = TestGame.StartLevel(newGame);
 
             Assert.Equal(Boot.MapName, SceneManager.GetActiveScene().name);
             LevelManager level = UnityEngine.Object.FindObjectOfType<LevelManager>();
@@ -51,20 +29,20 @@ namespace Game.Tests
             Assert.False(GameManager.mapLoading);
             Assert.NotNull(player);
             Assert.True(Vector3.Distance(level.mapEntrance[0].spawnPoint.position, player.position) < 0.1f, "player at " + player.position);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void ReachingTheLevelEndShowsTheSummaryAndGoesBackToTheMenu()
         {
-            StartLevel();
+            TestGame.StartLevel();
             GameManager.english = true;
             PlayerSlot.Instance.MovePlayer(Levels.EndPosition, Quaternion.identity);
             Engine.Seconds(3);
 
             Assert.Equal("Escaped", MainUI.Instance.summarWindow.ResultName.text);
             Assert.True(GameManager.mainMuen);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         /// <summary>Walks the player up to the car's spot and presses Use: the car replaces the player.</summary>
@@ -72,7 +50,7 @@ namespace Game.Tests
         {
             PlayerSlot.Instance.MovePlayer(Levels.CarSpotPosition - new Vector3(0, 0, 0.6f), Quaternion.identity);
             Engine.Seconds(0.5f);
-            Key(DefinedControls.Use);
+            TestGame.Tap(DefinedControls.Use);
             Engine.Seconds(2);
             return PlayerSlot.playerTransform.GetComponent<CarManager>();
         }
@@ -96,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void UseKeyGetsIntoTheCarWhichDrivesAndReportsItsSpeed()
         {
-            Transform player = StartLevel();
+            Transform player = TestGame.StartLevel();
             CarManager car = GetInCar();
             Assert.NotNull(car);
             Assert.True(PlayerSlot.inCar);
@@ -106,7 +84,7 @@ namespace Game.Tests
             Assert.True(PlayerSlot.Instance.hud.speedBar.value > 0);
 
             Stop();
-            Key(DefinedControls.Use);
+            TestGame.Tap(DefinedControls.Use);
             Engine.Seconds(2);
             Assert.False(PlayerSlot.inCar);
             Assert.Same(player, PlayerSlot.playerTransform);
@@ -114,7 +92,7 @@ namespace Game.Tests
             PlayerSlot.Instance.MovePlayer(player.position + new Vector3(10, 0, 0), Quaternion.identity);
             Engine.Seconds(1);
             Assert.True(Vector3.Distance(PlayerSlot.Instance.tpsCamera.transform.position, player.position) < 4, "camera at " + PlayerSlot.Instance.tpsCamera.transform.position);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Theory]
@@ -122,7 +100,7 @@ namespace Game.Tests
         [InlineData(false, true)]
         public void CarKeepsThePlayerInWhileFastOrWithItsExitBlocked(bool fast, bool blocked)
         {
-            StartLevel();
+            TestGame.StartLevel();
             CarManager car = GetInCar();
             if (blocked)
             {
@@ -131,18 +109,18 @@ namespace Game.Tests
             }
             Input.SetAxis(DefinedControls.Vertical, fast ? 1 : 0);
             Engine.Seconds(2);
-            Key(DefinedControls.Use);
+            TestGame.Tap(DefinedControls.Use);
             Engine.Seconds(2);
 
             Assert.True(PlayerSlot.inCar);
             Assert.Same(car.transform, PlayerSlot.playerTransform);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void QuittingWhileDrivingLeavesTheCarWhereItStoppedForTheNextStart()
         {
-            StartLevel();
+            TestGame.StartLevel();
             CarManager car = GetInCar();
             Drive();
             Stop();
@@ -156,7 +134,7 @@ namespace Game.Tests
             Engine.Seconds(3);
             LevelObject spot = UnityEngine.Object.FindObjectOfType<LevelObject>();
             Assert.True(Vector3.Distance(stopped, spot.transform.position) < 0.1f, "car spot at " + spot.transform.position + ", car stopped at " + stopped);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -177,7 +155,7 @@ namespace Game.Tests
             Assert.Same(window.pit1, window.canvasGroup.transform.parent);
             Engine.Seconds(3 + 6 * window.delaytimer + 0.2f);
             Assert.Equal(0, window.canvasGroup.alpha);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         static DialogueSequence Line(string text, bool important = false)
@@ -191,7 +169,7 @@ namespace Game.Tests
         [Fact]
         public void SignTriggerShowsTheDialogueLinesOneAfterAnother()
         {
-            StartLevel();
+            TestGame.StartLevel();
             GameManager.english = true;
             DialogueWindow window = MainUI.Instance.dialogueWindow;
             PlayerSlot.Instance.MovePlayer(Levels.SignPosition, Quaternion.identity);
@@ -205,7 +183,7 @@ namespace Game.Tests
             Assert.Equal("Drive it away.", window.Line.text);
             Engine.Seconds(6);
             Assert.Equal(0, window.canvasGroup.alpha);
-            NoErrors();
+            TestGame.NoErrors();
         }
     }
 }

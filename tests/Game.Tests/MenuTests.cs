@@ -51,7 +51,6 @@ namespace Game.Tests
             Engine.Seconds(1.1f);
         }
 
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
 
         static ColorGrading Grading(SettingWindow window)
         {
@@ -69,17 +68,6 @@ namespace Game.Tests
             Engine.Frame();
             Input.SetKey(key, false);
             Engine.Seconds(0.6f);
-        }
-
-        /// <summary>Starts the campaign from its SaveTag's new-game or continue button and picks the character.</summary>
-        static AgentHealth StartLevel(bool newGame)
-        {
-            SaveTag tag = Object.FindObjectOfType<SaveTag>();
-            Assert.True(PointerHost.Click((newGame ? tag.newGameButton : tag.continueButton).gameObject));
-            Engine.Seconds(3);
-            Assert.True(PointerHost.Click("CharacterOk"));
-            Engine.Frames(2);
-            return PlayerSlot.playerTransform.GetComponent<AgentHealth>();
         }
 
         [Fact]
@@ -108,7 +96,7 @@ namespace Game.Tests
             Assert.True(window.alpha >= 1 && window.interactable && window.blocksRaycasts);
             Click(close);
             Assert.True(window.alpha <= 0 && !window.interactable && !window.blocksRaycasts);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -127,7 +115,7 @@ namespace Game.Tests
             Assert.True(GameManager.english);
             Assert.True(MainUI.Instance.eng.isOn);
             Assert.Equal("Mods", GameObject.Find("ModsLabel").GetComponent<Text>().text);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -144,7 +132,7 @@ namespace Game.Tests
             Assert.NotEqual(window.achievementDisableColor, badge.color);
             Click("Achievement0");
             Assert.Equal(window.achievementSetColor, badge.color);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -174,7 +162,7 @@ namespace Game.Tests
             Assert.Equal(2, GameManager.difficulty);
             Assert.Equal(2.5f, GameManager.overallDamageMuti);
             Assert.False(window.motionBlurToggle.isOn);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -193,7 +181,7 @@ namespace Game.Tests
             TestGame.Restart();
             new GameObject("Input").AddComponent<UserInput>();
             Assert.Equal("j", DefinedControls.Jump);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -206,7 +194,7 @@ namespace Game.Tests
             Assert.Equal(100, window.ContrastSlider.value);
             Assert.Equal(100, Grading(window).contrast.value);
             Assert.Equal(0, window.resoultionDropdown.value);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -238,7 +226,7 @@ namespace Game.Tests
             ModTag[] tags = MainUI.Instance.modWindow.modTags;
             Assert.Equal(new[] { "desert", Run.Boot.MapName, Run.Levels.Map2Name, "swamp" }, tags.Where(t => t.gameObject.activeSelf).Select(t => t.tiptext).OrderBy(n => n));
             Assert.Same(desert.sprite, tags.Single(t => t.tiptext == "desert").image.sprite);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -289,7 +277,7 @@ namespace Game.Tests
             Assert.True(snow.mod);
             Assert.Equal(8, snow.sprite.texture.height);
             Assert.Equal("+1", MainUI.Instance.modnum.text);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -305,26 +293,22 @@ namespace Game.Tests
             SaveTag tag = Assert.Single(Object.FindObjectsOfType<SaveTag>());
             Assert.Equal(Run.Boot.MapName + "-gate", tag.savedPosText.text);
             Assert.Equal(2, XmlSerializeDeserialize.GetMatchingMissionData(1, Run.Boot.NewGameEntrance, false).missionProgress[3]);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void QuittingInALevelSavesItsObjectsAndThePlayersHealthAndContinuingLoadsThem()
         {
-            TestGame.Boot();
-            StartLevel(true).health = 60;
+            TestGame.StartLevel().GetComponent<AgentHealth>().health = 60;
             Object.FindObjectOfType<LevelObject>().transform.position = new Vector3(3, 0, 9);
             GameManager.Instance.EndGame();
             Engine.Seconds(1.2f);
             Assert.True(Application.quitRequested);
-            NoErrors();
+            TestGame.NoErrors();
 
-            TestGame.Restart();
-            // Tearing down the quit game's player throws while the boot lists no throwable item (reported).
-            TestGame.Errors.Clear();
-            Assert.Equal(60, StartLevel(false).health);
+            Assert.Equal(60, TestGame.StartLevel(false, true).GetComponent<AgentHealth>().health);
             Assert.Equal(new Vector3(3, 0, 9), Object.FindObjectOfType<LevelObject>().transform.position);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]

@@ -49,7 +49,6 @@ namespace Game.Tests
             Engine.Seconds(1.1f);
         }
 
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors.Distinct()));
 
         /// <summary>The scene of the mod map, as its bundle holds it: a floor, and a level of campaign 2 with its entrance and a save point.</summary>
         static void Canyon()
@@ -99,7 +98,7 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(Entrance, PlayerSlot.playerTransform.position) < 0.1f, "player at " + PlayerSlot.playerTransform.position);
             Object.FindObjectOfType<SavePoint>().Use();
             Assert.Equal(ModMap + "-camp", XmlSerializeDeserialize.GetMatchingMissionData(2, "", false).playerSavePosition);
-            NoErrors();
+            TestGame.NoErrors();
 
             MainUI.Instance.BackToMainMuen();
             Engine.Seconds(1);
@@ -144,7 +143,7 @@ namespace Game.Tests
 
             Assert.Equal("scout", PlayerSlot.playerTransform.GetComponent<CharacterManager>().characterCode);
             Assert.Contains(agent, GameManager.Instance.redForce);
-            NoErrors();
+            TestGame.NoErrors();
         }
     }
 }

@@ -25,37 +25,14 @@ namespace Game.Tests
         /// <summary>The boot scene, a floor and the player spawned by PlayerSlot, past the menu's first 1 s key interval.</summary>
         static GameObject NewPlayer()
         {
-            TestGame.Boot();
-            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
-            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            floor.transform.position = new Vector3(0, -0.5f, 0);
-            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
-            PlayerSlot.Instance.PlayerSpawn();
+            GameObject player = TestGame.Player().gameObject;
             Engine.Seconds(1.2f);
-            return PlayerSlot.playerTransform.gameObject;
+            return player;
         }
 
-        static void Tap(string key)
-        {
-            Input.SetKey(key, true);
-            Engine.Frame();
-            Input.SetKey(key, false);
-            Engine.Frame();
-        }
-
-        static void Collect(int itemID, int count) => Tab.CollectItemQuick(Gear.WorldItem(itemID, new Vector3(0, 0, 1)), true, count);
-
-        static void ClickOption(int itemID, string option)
-        {
-            ItemMenuCell cell = Tab._ItemMatrix.Matrix.SelectMany(r => r).First(c => c.IsStartCell && c.Item.ItemID == itemID);
-            Assert.True(PointerHost.Click(cell.gameObject));
-            ItemOptionMono button = UnityEngine.Object.FindObjectsOfType<ItemOptionMono>().First(o => o.optionScriptableClone.OptionName == option);
-            Assert.True(PointerHost.Click(button.gameObject));
-        }
 
         static float MenuAlpha => Menu.GetComponent<CanvasGroup>().alpha;
 
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors.Distinct()));
 
         [Fact]
         public void InventoryKeyOpensThePlayerMenuWithItsCameraAndClosesIt()
@@ -64,7 +41,7 @@ namespace Game.Tests
             Camera cam = PlayerSlot.Instance.tpsCamera.Cam;
             float fov = cam.fieldOfView;
 
-            Tap(DefinedControls.Inventory);
+            TestGame.Tap(DefinedControls.Inventory);
             Engine.Seconds(1.2f);
             Assert.True(Menu.IsPlayerMenuActive);
             Assert.Equal(1f, MenuAlpha);
@@ -74,38 +51,38 @@ namespace Game.Tests
             Assert.Equal(40f, cam.fieldOfView, 1);
             Assert.False(player.GetComponent<PlayerWeaponManager>().CanGearNDriverProcessCommand(new GearCommandPullOutWeapon()));
 
-            Tap(DefinedControls.Inventory);
+            TestGame.Tap(DefinedControls.Inventory);
             Engine.Seconds(1.2f);
             Assert.False(Menu.IsPlayerMenuActive);
             Assert.Equal(0f, MenuAlpha);
             Assert.False(Cursor.visible);
             Assert.Equal(fov, cam.fieldOfView, 1);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void HeadLooksAtTheMenuAndThenAtTheCellUnderThePointer()
         {
             LookIKManager lookIK = NewPlayer().GetComponent<LookIKManager>();
-            Collect(Gear.MedkitID, 1);
-            Tap(DefinedControls.Inventory);
+            TestGame.Collect(Gear.MedkitID, 1);
+            TestGame.Tap(DefinedControls.Inventory);
             Assert.Same(Menu.transform, lookIK.controller.lookAtTransform);
 
             ItemMenuCell cell = Tab._ItemMatrix.Matrix[0][0];
             Assert.True(PointerHost.Enter(cell.gameObject));
             Assert.Same(cell.transform, lookIK.controller.lookAtTransform);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void ExaminingAnItemShowsItsNameAndIdWithoutTheHudThenBringsTheMenuBack()
         {
             NewPlayer();
-            Collect(Gear.MedkitID, 2);
-            Tap(DefinedControls.Inventory);
+            TestGame.Collect(Gear.MedkitID, 2);
+            TestGame.Tap(DefinedControls.Inventory);
             ExaminePanel panel = Menu.ExaminePanel;
 
-            ClickOption(Gear.MedkitID, ItemMenuTab.examineItemOptionName);
+            TestGame.ClickOption(Gear.MedkitID, ItemMenuTab.examineItemOptionName);
             Engine.Seconds(1.2f);
             Assert.True(panel.gameObject.activeSelf);
             Assert.Equal(1f, panel.canvas.alpha);
@@ -124,7 +101,7 @@ namespace Game.Tests
             Assert.False(Menu.pauseMenuon);
             Assert.Equal(1f, MenuAlpha);
             Assert.Equal(2, Tab.GetItemCount(Gear.MedkitID));
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -134,10 +111,10 @@ namespace Game.Tests
             GameObject rifle = Gear.WorldItem(Gear.RifleID, new Vector3(0, 0, 1));
             Engine.Frame();
             Tab.CollectItemQuick(rifle, true, 1);
-            Tap(DefinedControls.Inventory);
+            TestGame.Tap(DefinedControls.Inventory);
             ExaminePanel panel = Menu.ExaminePanel;
 
-            ClickOption(Gear.RifleID, ItemMenuTab.examineItemOptionName);
+            TestGame.ClickOption(Gear.RifleID, ItemMenuTab.examineItemOptionName);
             Engine.Seconds(1.2f);
             Assert.True(panel.GunPlane.activeSelf);
             Assert.Equal("Rifle", panel.GunName.text);
@@ -149,7 +126,7 @@ namespace Game.Tests
             Assert.Equal(1, Tab.GetItemCount(Gear.RifleID));
             Assert.Single(Tab._ItemMatrix.Matrix.SelectMany(r => r), c => c.IsStartCell && c.Item.ItemID == Gear.RifleID && c.GunID == Gear.NoParts);
             Assert.True(Menu.IsPlayerMenuActive);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -157,14 +134,14 @@ namespace Game.Tests
         {
             GameObject player = NewPlayer();
             PlayerWeaponManager weapons = player.GetComponent<PlayerWeaponManager>();
-            Collect(Gear.BulletID, 60);
+            TestGame.Collect(Gear.BulletID, 60);
             weapons.LoadGuns(Gear.FullID(Gear.RifleID), Gear.FullID(Gear.PistolID), 0, 0, 0, 0);
             Engine.Frames(2);
-            Tap(DefinedControls.SwitchGun);
+            TestGame.Tap(DefinedControls.SwitchGun);
             Engine.Seconds(1);
             var gun = (Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons.RangedWeapon)weapons.CurrentActiveGear;
 
-            Tap(DefinedControls.Pause);
+            TestGame.Tap(DefinedControls.Pause);
             Assert.True(Menu.pauseMenuon);
             Input.SetKey(DefinedControls.Fire1, true);
             Engine.Seconds(0.3f);
@@ -172,7 +149,7 @@ namespace Game.Tests
             Engine.Seconds(1);
             Assert.Equal(30, gun.CurClipProjectileCount);
 
-            Tap(DefinedControls.Pause);
+            TestGame.Tap(DefinedControls.Pause);
             Assert.False(Menu.pauseMenuon);
             Engine.Seconds(0.5f);
             Input.SetKey(DefinedControls.Fire1, true);
@@ -180,21 +157,21 @@ namespace Game.Tests
             Input.SetKey(DefinedControls.Fire1, false);
             Engine.Seconds(2);
             Assert.InRange(gun.CurClipProjectileCount, 1, 29);
-            Tap(DefinedControls.Reload);
+            TestGame.Tap(DefinedControls.Reload);
             Engine.Seconds(2.5f);
             Assert.Equal(30, gun.CurClipProjectileCount);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void RecyclingItemsFromTheDropPanelAddsToTheRecoveryProgress()
         {
             NewPlayer();
-            Collect(Gear.MedkitID, 3);
-            Tap(DefinedControls.Inventory);
+            TestGame.Collect(Gear.MedkitID, 3);
+            TestGame.Tap(DefinedControls.Inventory);
             DropDestroySliderPanel drop = Menu.ExaminePanel.dropdestroySlider;
 
-            ClickOption(Gear.MedkitID, ItemMenuTab.destroyItemOptionName);
+            TestGame.ClickOption(Gear.MedkitID, ItemMenuTab.destroyItemOptionName);
             Assert.Equal(1f, drop.canvasGroup.alpha);
             Assert.True(PointerHost.Click("Recycle"));
             Assert.Equal(2, Tab.GetItemCount(Gear.MedkitID));
@@ -202,7 +179,7 @@ namespace Game.Tests
             Assert.Equal("10点", drop.recoveryProgresText.text);
             Assert.Equal(0f, drop.canvasGroup.alpha);
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Assets.IntenseTPS.Scripts.Inventory.InventoryItemID>(), i => i.ItemID == Gear.MedkitID);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -215,23 +192,23 @@ namespace Game.Tests
             Engine.Seconds(1.2f);
             CanvasGroup mainUi = MainUI.Instance.GetComponent<CanvasGroup>();
 
-            Tap(DefinedControls.Pause);
+            TestGame.Tap(DefinedControls.Pause);
             Assert.True(Menu.pauseMenuon);
             Assert.Equal(1f, mainUi.alpha);
             Assert.True(Cursor.visible);
             Engine.Seconds(1);
 
-            Tap(DefinedControls.Pause);
+            TestGame.Tap(DefinedControls.Pause);
             Assert.False(Menu.pauseMenuon);
             Assert.Equal(0f, mainUi.alpha);
             Engine.Seconds(1);
 
-            Tap(DefinedControls.Pause);
+            TestGame.Tap(DefinedControls.Pause);
             Assert.True(PointerHost.Click("BackToMenuButton"));
             Engine.Seconds(1);
             Assert.True(GameManager.mainMuen);
             Assert.Null(PlayerSlot.playerTransform);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -244,11 +221,11 @@ namespace Game.Tests
             Engine.Frames(2);
             Assert.Equal("60/100", hud.healthText.text);
 
-            Collect(Gear.BulletID, 60);
+            TestGame.Collect(Gear.BulletID, 60);
             PlayerWeaponManager weapons = player.GetComponent<PlayerWeaponManager>();
             weapons.LoadGuns(Gear.FullID(Gear.RifleID), Gear.FullID(Gear.PistolID), 0, 0, 0, 0);
             Engine.Frames(2);
-            Tap(DefinedControls.SwitchGun);
+            TestGame.Tap(DefinedControls.SwitchGun);
             Engine.Seconds(1);
             Assert.Equal("30/30", hud.projectileCountText.text);
             Input.SetKey(DefinedControls.Fire1, true);
@@ -258,7 +235,7 @@ namespace Game.Tests
             int clip = ((Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons.RangedWeapon)weapons.CurrentActiveGear).CurClipProjectileCount;
             Assert.InRange(clip, 1, 29);
             Assert.Equal(clip + "/30", hud.projectileCountText.text);
-            NoErrors();
+            TestGame.NoErrors();
         }
     }
 }

@@ -15,26 +15,6 @@ namespace Game.Tests
 {
     public class PlayerTests
     {
-        /// <summary>The boot scene, a floor, and the registered character spawned by PlayerSlot (with its rifle out if armed).</summary>
-        static Transform Spawn(bool armed = false)
-        {
-            TestGame.Boot();
-            Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
-            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
-            PlayerSlot.Instance.PlayerSpawn();
-            Engine.Frames(2);
-            if (armed)
-            {
-                PlayerSlot.playerTransform.GetComponent<PlayerWeaponManager>().LoadGuns(Gear.FullID(Gear.RifleID), "", 0, 0, 0, 0);
-                Engine.Frames(2);
-                Input.SetKey(DefinedControls.SwitchGun, true);
-                Engine.Frame();
-                Input.SetKey(DefinedControls.SwitchGun, false);
-                Engine.Seconds(1);
-            }
-            return PlayerSlot.playerTransform;
-        }
-
         static void Box(string name, Vector3 position, Vector3 size)
         {
             GameObject box = new GameObject(name, typeof(BoxCollider));
@@ -56,7 +36,6 @@ namespace Game.Tests
             Engine.Seconds(1);
         }
 
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n----\n", TestGame.Errors.Distinct()));
 
         [Theory]
         [InlineData("", 1.5f, 0)]
@@ -65,13 +44,13 @@ namespace Game.Tests
         [InlineData("Crouch", 1f, 1)]
         public void HoldingVerticalMovesThePlayerForwardAtTheChosenPace(string control, float speed, int locomotionStyle)
         {
-            Transform player = Spawn();
+            Transform player = TestGame.Player();
             string key = control == "WalkRun" ? DefinedControls.WalkRun : control == "Sprint" ? DefinedControls.Sprint : control == "Crouch" ? DefinedControls.Crouch : null;
             if (key != null) Input.SetKey(key, true);
             Input.SetAxis(DefinedControls.Vertical, 1);
             Engine.Seconds(2);
 
-            NoErrors();
+            TestGame.NoErrors();
             Assert.True(player.position.z > speed, "position " + player.position);
             Assert.InRange(Speed(player), speed * 0.85f, speed * 1.1f);
             Assert.Equal(locomotionStyle, player.GetComponent<Animator>().GetInteger("LocomotionStyle"));
@@ -80,7 +59,7 @@ namespace Game.Tests
         [Fact]
         public void JumpLiftsAMovingPlayerAndCostsEnergy()
         {
-            Transform player = Spawn();
+            Transform player = TestGame.Player();
             GroundedManager grounded = player.GetComponent<GroundedManager>();
             Input.SetAxis(DefinedControls.Vertical, 1);
             Engine.Seconds(0.5f);
@@ -88,7 +67,7 @@ namespace Game.Tests
             Input.SetKey(DefinedControls.Jump, true);
             Engine.Seconds(0.2f);
 
-            NoErrors();
+            TestGame.NoErrors();
             Assert.True(player.position.y > 0.3f, "position " + player.position);
             Assert.True(grounded.curEnergy < energy - grounded.jumpEnergy + 1f, "energy " + grounded.curEnergy);
         }
@@ -96,7 +75,7 @@ namespace Game.Tests
         [Fact]
         public void KickPushesABodyInFrontAndEndsSoThePlayerMovesAgain()
         {
-            Transform player = Spawn();
+            Transform player = TestGame.Player();
             GameObject crate = new GameObject("Crate", typeof(BoxCollider), typeof(Rigidbody));
             crate.transform.position = new Vector3(0, 0.5f, 1f);
             Engine.Frames(5);
@@ -110,21 +89,21 @@ namespace Game.Tests
             Assert.False(player.GetComponent<Animator>().GetBool("Kick"));
             Input.SetAxis(DefinedControls.Vertical, 1);
             Engine.Seconds(1);
-            NoErrors();
+            TestGame.NoErrors();
             Assert.True(Speed(player) > 1f, "speed " + Speed(player));
         }
 
         [Fact]
         public void SprintWithoutEnergyKeepsThePlayerRunning()
         {
-            Transform player = Spawn();
+            Transform player = TestGame.Player();
             player.GetComponent<GroundedManager>().curEnergy = 5;
             Input.SetKey(DefinedControls.Sprint, true);
             Input.SetKey(DefinedControls.WalkRun, true);
             Input.SetAxis(DefinedControls.Vertical, 1);
             Engine.Seconds(2);
 
-            NoErrors();
+            TestGame.NoErrors();
             Assert.InRange(Speed(player), 3.5f * 0.85f, 3.5f * 1.1f);
             Assert.NotNull(player.Find("SprintOver(Clone)"));
         }
@@ -132,7 +111,7 @@ namespace Game.Tests
         [Fact]
         public void TheCameraFollowsThePlayerAndTurnsWithTheMouseWithinItsLimits()
         {
-            Transform player = Spawn();
+            Transform player = TestGame.Player();
             var camera = PlayerSlot.Instance.tpsCamera;
             Input.SetAxis(DefinedControls.MouseX, 90f / (camera.sensitivityMultiplier.x * GameManager.mouseSensitivity));
             Engine.Frame();
@@ -140,7 +119,7 @@ namespace Game.Tests
             Input.SetAxis(DefinedControls.Vertical, 1);
             Engine.Seconds(1);
 
-            NoErrors();
+            TestGame.NoErrors();
             Assert.Equal(90f, PlayerSlot.Instance.moveRefer.eulerAngles.y, 1);
             Assert.True(player.position.x > 0.8f && Mathf.Abs(player.position.z) < 0.2f, "position " + player.position);
             Assert.True(Vector3.Distance(camera.transform.position, player.position) < 4f, "camera " + camera.transform.position);
@@ -154,19 +133,19 @@ namespace Game.Tests
         [Fact]
         public void WalkingUpToAWallWithARifleOutTakesCoverAndWalkingAwayLeavesIt()
         {
-            Transform player = Spawn(true);
+            Transform player = TestGame.Player(true);
             Box("Wall", new Vector3(0, 1, 3), new Vector3(4, 2, 0.5f));
             CoverManager cover = player.GetComponent<CoverManager>();
             Input.SetAxis(DefinedControls.Vertical, 1);
             Engine.Seconds(2.5f);
-            NoErrors();
+            TestGame.NoErrors();
             Assert.True(cover.IsCoverActive);
             Assert.Equal(1, player.GetComponent<Animator>().GetInteger("Cover"));
             Assert.Equal(1.2f, player.GetComponent<CapsuleCollider>().height, 2);
 
             Input.SetAxis(DefinedControls.Vertical, -1);
             Engine.Seconds(2.5f);
-            NoErrors();
+            TestGame.NoErrors();
             Assert.False(cover.IsCoverActive);
             Assert.Equal(0, player.GetComponent<Animator>().GetInteger("Cover"));
             Assert.Equal(1.8f, player.GetComponent<CapsuleCollider>().height, 2);
@@ -175,7 +154,7 @@ namespace Game.Tests
         [Fact]
         public void ALowerPriorityOverrideYieldsToTheWinnerAndTheDefaultComesBackWhenAllAreReleased()
         {
-            Transform player = Spawn();
+            Transform player = TestGame.Player();
             CapsuleColliderManager manager = player.GetComponent<CapsuleColliderManager>();
             CapsuleCollider capsule = player.GetComponent<CapsuleCollider>();
             var strong = new CapsuleColliderController(new CapsuleColliderProps { heightTarget = 1.2f });
@@ -196,22 +175,22 @@ namespace Game.Tests
             Engine.Seconds(1);
             Assert.Equal(1.8f, capsule.height, 2);
             Assert.False(manager.IsOverridenWithKey("weak"));
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void TheSightKeyLooksThroughTheRifleScopeAndPressedAgainBringsTheThirdPersonViewBack()
         {
-            Transform player = Spawn(true);
+            Transform player = TestGame.Player(true);
             var camera = PlayerSlot.Instance.tpsCamera;
             Press(DefinedControls.Sight);
-            NoErrors();
+            TestGame.NoErrors();
             Assert.True(camera.fps);
             Assert.True(Vector3.Distance(camera.transform.position, camera.FpsFollowTransform.position) < 0.01f, "camera " + camera.transform.position);
             Assert.Equal(22f, camera.Cam.fieldOfView, 0);
 
             Press(DefinedControls.Sight);
-            NoErrors();
+            TestGame.NoErrors();
             Assert.False(camera.fps);
             Assert.False(player.GetComponent<Animator>().GetBool("Aim"));
             Assert.True(Vector3.Distance(camera.transform.position, player.position) > 2f, "camera " + camera.transform.position);
@@ -221,17 +200,17 @@ namespace Game.Tests
         [Fact]
         public void TheNightVisionKeyTurnsTheGogglesAndTheCameraEffectOnAndOff()
         {
-            Transform player = Spawn(true);
+            Transform player = TestGame.Player(true);
             NVG goggles = player.GetComponentInChildren<NVG>();
             var effect = PlayerSlot.Instance.tpsCamera.Cam.GetComponent<DeferredNightVisionEffect>();
             Press(DefinedControls.NightVision);
-            NoErrors();
+            TestGame.NoErrors();
             Assert.Same(goggles, player.GetComponent<PlayerWeaponManager>().NVG);
             Assert.True(effect.enabled);
             Assert.True(goggles.GetComponent<Animator>().GetBool("nvgOn"));
 
             Press(DefinedControls.NightVision);
-            NoErrors();
+            TestGame.NoErrors();
             Assert.False(effect.enabled);
             Assert.False(goggles.GetComponent<Animator>().GetBool("nvgOn"));
         }

@@ -19,18 +19,6 @@ namespace Game.Tests
     /// <summary>The world props and the level pieces that the player meets: aircraft, mine, loot boxes, cloth, save point, exit.</summary>
     public class PropsTests
     {
-        /// <summary>Boots, starts a new game or continues from the campaign's SaveTag, and picks the character.</summary>
-        static Transform StartLevel(bool newGame = true, bool restart = false)
-        {
-            if (restart) TestGame.Restart(); else TestGame.Boot();
-            SaveTag tag = UnityEngine.Object.FindObjectOfType<SaveTag>();
-            Assert.True(PointerHost.Click((newGame ? tag.newGameButton : tag.continueButton).gameObject));
-            Engine.Seconds(3);
-            Assert.True(PointerHost.Click("CharacterOk"));
-            Engine.Frames(2);
-            return PlayerSlot.playerTransform;
-        }
-
         /// <summary>Puts the player just before the object, facing it, and presses Use.</summary>
         static void Use(Vector3 at)
         {
@@ -44,7 +32,6 @@ namespace Game.Tests
 
         static string SavedPosition => XmlSerializeDeserialize.GetMatchingMissionData(1, "", false).playerSavePosition;
 
-        static void NoErrors() => Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors.Distinct()));
 
         [Fact]
         public void AircraftFliesItsWaypointLoopAndExplodesWhenItsHealthRunsOut()
@@ -63,13 +50,13 @@ namespace Game.Tests
             Assert.False(aircraft.GetComponent<Rigidbody>().isKinematic);
             Engine.Seconds(2.1f);
             Assert.False(aircraft.gameObject.activeSelf);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
         public void MineExplodesUnderThePlayerHurtsHimAndLeavesTheLevelObjects()
         {
-            AgentHealth health = StartLevel().GetComponent<AgentHealth>();
+            AgentHealth health = TestGame.StartLevel().GetComponent<AgentHealth>();
             Vector3 at = new Vector3(3, 0, 0);
             Mine mine = Props.Mine(at);
             Engine.Frames(2);
@@ -81,7 +68,7 @@ namespace Game.Tests
             Assert.True(mine == null);
             Assert.DoesNotContain(level._levelObjects, o => o.levelObjectId == Props.MineID);
             Assert.Equal(100 - mine.explosionDamage * GameManager.playerDamageMuti, health.health, 3);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Theory]
@@ -89,7 +76,7 @@ namespace Game.Tests
         [InlineData(true)]
         public void UseKeyOpensTheBoxWhichDropsItsItemsAndClosesForTheNextUse(bool guns)
         {
-            StartLevel();
+            TestGame.StartLevel();
             Vector3 at = new Vector3(3, 0, 3);
             ObjectGenerater box = guns ? (ObjectGenerater)Props.GunBox(at, 2, Gear.FullID(Gear.RifleID)) : Props.Box(at, 2, Gear.MedkitID);
             Use(at);
@@ -102,7 +89,7 @@ namespace Game.Tests
             if (guns) Assert.All(drops, d => Assert.Equal(Gear.NoParts, d.GetComponent<RangedWeapon>().GunID));
             Engine.Seconds(4);
             Assert.False(box.uesed);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -119,25 +106,25 @@ namespace Game.Tests
         [Fact]
         public void SavePointSavesTheGameThereAndTheNextStartContinuesFromIt()
         {
-            Transform player = StartLevel();
+            Transform player = TestGame.StartLevel();
             GameManager.english = true;
             Use(Levels.SavePointPosition);
             Assert.Equal("Game saved.", MainUI.Instance.dialogueWindow.Line.text);
             Assert.Equal(Boot.MapName + "-" + Levels.SaveEntrance, SavedPosition);
             Engine.Seconds(1.5f);
             Assert.True(player == null);
-            NoErrors();
+            TestGame.NoErrors();
 
-            player = StartLevel(false, true);
+            player = TestGame.StartLevel(false, true);
             SavePoint save = UnityEngine.Object.FindObjectOfType<SavePoint>();
             Assert.True(Vector3.Distance(save.spawnPoint.position, player.position) < 0.1f, "player at " + player.position);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         /// <summary>Starts level1 in English and walks into its exit to level2.</summary>
         static Transform ToLevel2()
         {
-            Transform player = StartLevel();
+            Transform player = TestGame.StartLevel();
             GameManager.english = true;
             PlayerSlot.Instance.MovePlayer(Levels.ExitPosition, Quaternion.identity);
             Engine.Seconds(4);
@@ -153,7 +140,7 @@ namespace Game.Tests
             Assert.Same(player, PlayerSlot.playerTransform);
             Assert.True(Vector3.Distance(Levels.Level2Entrance, player.position) < 0.1f, "player at " + player.position);
             Assert.Equal(Levels.Map2Name + "-" + Levels.FromLevel1, SavedPosition);
-            NoErrors();
+            TestGame.NoErrors();
         }
 
         [Fact]
@@ -173,7 +160,7 @@ namespace Game.Tests
             Engine.Seconds(10);
             Assert.Equal("The boss is down.", MainUI.Instance.dialogueWindow.Line.text);
             Assert.Equal(1f, Time.timeScale);
-            NoErrors();
+            TestGame.NoErrors();
         }
     }
 }

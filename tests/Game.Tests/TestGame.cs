@@ -5,7 +5,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
+using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
+using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab.ItemOptions;
+using Assets.IntenseTPS.Scripts.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -53,6 +60,65 @@ namespace Game.Tests
             Run.Boot.RegisterAll();
             Run.Boot.BootScene();
         }
+
+        /// <summary>The boot scene, a floor, and the registered character spawned by PlayerSlot (with its rifle out if armed).</summary>
+        public static Transform Player(bool armed = false)
+        {
+            Boot();
+            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+            PlayerSlot._curPlayerPerf = GenSingleton<GameManager>.Instance.characters[0];
+            PlayerSlot.Instance.PlayerSpawn();
+            Engine.Frames(2);
+            if (armed)
+            {
+                PlayerSlot.playerTransform.GetComponent<PlayerWeaponManager>().LoadGuns(Run.Gear.FullID(Run.Gear.RifleID), "", 0, 0, 0, 0);
+                Engine.Frames(2);
+                Input.SetKey(DefinedControls.SwitchGun, true);
+                Engine.Frame();
+                Input.SetKey(DefinedControls.SwitchGun, false);
+                Engine.Seconds(1);
+            }
+            return PlayerSlot.playerTransform;
+        }
+
+        /// <summary>Boots (or restarts), starts the campaign from its SaveTag's new-game or continue button, waits for the
+        /// level and picks the character.</summary>
+        public static Transform StartLevel(bool newGame = true, bool restart = false)
+        {
+            if (restart) Restart(); else Boot();
+            SaveTag tag = UnityEngine.Object.FindObjectOfType<SaveTag>();
+            Assert.True(PointerHost.Click((newGame ? tag.newGameButton : tag.continueButton).gameObject));
+            Engine.Seconds(3);
+            Assert.True(PointerHost.Click("CharacterOk"));
+            Engine.Frames(2);
+            return PlayerSlot.playerTransform;
+        }
+
+        /// <summary>Puts the item into the player's inventory as if collected.</summary>
+        public static void Collect(int itemID, int count) =>
+            PlayerSlot.Instance.itemTab.CollectItemQuick(Run.Gear.WorldItem(itemID, new Vector3(0, 0, 1)), true, count);
+
+        /// <summary>Clicks the item's cell in the open player menu, then the option of that name.</summary>
+        public static void ClickOption(int itemID, string option)
+        {
+            ItemMenuCell cell = PlayerSlot.Instance.itemTab._ItemMatrix.Matrix.SelectMany(r => r).First(c => c.IsStartCell && c.Item.ItemID == itemID);
+            Assert.True(PointerHost.Click(cell.gameObject));
+            ItemOptionMono button = UnityEngine.Object.FindObjectsOfType<ItemOptionMono>().First(o => o.optionScriptableClone.OptionName == option);
+            Assert.True(PointerHost.Click(button.gameObject));
+        }
+
+        /// <summary>Presses the key for one frame and releases it for one.</summary>
+        public static void Tap(string key)
+        {
+            Input.SetKey(key, true);
+            Engine.Frame();
+            Input.SetKey(key, false);
+            Engine.Frame();
+        }
+
+        public static void NoErrors() => Assert.True(Errors.Count == 0, string.Join("\n----\n", Errors.Distinct()));
 
         /// <summary>The program started again: the engine reset, the game's statics set back and the boot scene built; the data folder is kept.</summary>
         public static void Restart()
