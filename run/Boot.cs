@@ -511,10 +511,11 @@ namespace Run
 
         // Scene building blocks: plain UI objects, as a scene file holds them.
 
-        static GameObject Child(string name, Transform parent)
+        internal static GameObject Child(string name, Transform parent, Vector3 localPosition = default)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
+            go.transform.localPosition = localPosition;
             return go;
         }
 

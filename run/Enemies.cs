@@ -18,6 +18,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 
+using static Run.Boot;
+using static Run.Humanoid;
+
 namespace Run
 {
     /// <summary>Enemy agents as the game joins them: an AgentHealth with the faction and an AIMonoShooter whose set assets are filled.</summary>
@@ -58,8 +61,8 @@ namespace Run
             GameObject go = new GameObject("Soldier");
             go.transform.SetParent(Boot.Prefabs.transform, false);
             go.layer = EnemyLayer;
-            Transform head = Child("Head", go.transform, new Vector3(0, 1.65f, 0));
-            Child("VisionSensorEye", head, Vector3.zero);
+            Transform head = Child("Head", go.transform, new Vector3(0, 1.65f, 0)).transform;
+            Child("VisionSensorEye", head);
             Child("LeftHand", go.transform, new Vector3(-0.4f, 1f, 0.1f));
             Child("RightHand", go.transform, new Vector3(0.4f, 1f, 0.1f));
             Animator animator = go.AddComponent<Animator>();
@@ -121,7 +124,7 @@ namespace Run
             AISensorSlingThrowablePosFinder throwPositions = Fields.Set(A<AISensorSlingThrowablePosFinder>(), "mainCharactersNLevelMask", (LayerMask)SightMask);
             Fields.Set(ai, "sensorSet", Set<AISensorSet, AISensor>("sensors", vision, A<AISensorHearing>(), A<AISensorDamageListener>(), A<AISensorEnemyManager>(), A<AISensorWeaponListener>(),
                 covers, throwPositions));
-            PredictDummyMono dummy = Child("PredictDummy", Boot.Prefabs.transform, Vector3.zero).gameObject.AddComponent<PredictDummyMono>();
+            PredictDummyMono dummy = Child("PredictDummy", Boot.Prefabs.transform).AddComponent<PredictDummyMono>();
             dummy.gameObject.AddComponent<SphereCollider>().isTrigger = true;
             Fields.Set(ai, "systemSet", Set<AISystemSet, AISystem>("systems", A<AISystemTargetSelector>(), Fields.Set(A<AISystemSuspicionPredict>(), "dummyPrefab", dummy), A<AISystemDangerChecker>()));
             Fields.Set(ai, "goalSet", Set<AIGoalSet, AIGoal>("goals", A<AIGoalRelax>(), A<AIGoalKillTarget>(), A<AIGoalCheckSuspicion>(), Danger()));
@@ -156,15 +159,6 @@ namespace Run
 
         static TSet Set<TSet, T>(string field, params T[] items) where TSet : ScriptableObject => Fields.Set(A<TSet>(), field, new List<T>(items));
 
-        static AnimLayerProps LayerProps(string id) => Fields.Set(new AnimLayerProps(), "iD", id);
-
-        static T Props<T>(string id) where T : ScriptableObject
-        {
-            T props = A<T>();
-            props.name = id;
-            return Fields.Set(props, typeof(T) == typeof(LocomotionProps) ? "id" : "iD", id);
-        }
-
         static LocomotionProps Locomotion(string id)
         {
             LocomotionProps props = Props<LocomotionProps>(id);
@@ -181,28 +175,5 @@ namespace Run
             return Fields.Set(props, "run", run);
         }
 
-        static LocomotionSpeedProps Speed(float fullSpeed)
-        {
-            LocomotionSpeedProps props = A<LocomotionSpeedProps>();
-            Fields.Set(props.Physics, "fullSpeed", fullSpeed);
-            Fields.Set(props.NavAgent, "navAgentSpeed", fullSpeed);
-            return props;
-        }
-
-        static void Limb(GameObject go, LimbIKManager.LimbBodyBone bone, string weaponId)
-        {
-            LimbIKManager limb = go.AddComponent<LimbIKManager>();
-            Fields.Set(limb, "limbBodyBone", bone);
-            Fields.Set(limb, "defProps", Props<LimbIKProps>("Default"));
-            Fields.Set(limb, "PredefinedLimbIKProps", new List<LimbIKProps> { Props<LimbIKProps>(weaponId), Props<LimbIKProps>("Throwable") });
-        }
-
-        static Transform Child(string name, Transform parent, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            go.transform.localPosition = localPosition;
-            return go.transform;
-        }
     }
 }

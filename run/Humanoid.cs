@@ -14,6 +14,8 @@ using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player;
 using Assets.IntenseTPS.Scripts.Controls;
 using UnityEngine;
 
+using static Run.Boot;
+
 namespace Run
 {
     /// <summary>
@@ -263,7 +265,7 @@ namespace Run
             return props;
         }
 
-        static LocomotionSpeedProps Speed(float fullSpeed)
+        internal static LocomotionSpeedProps Speed(float fullSpeed)
         {
             LocomotionSpeedProps props = ScriptableObject.CreateInstance<LocomotionSpeedProps>();
             Fields.Set(props.Physics, "fullSpeed", fullSpeed);
@@ -285,9 +287,9 @@ namespace Run
             return props;
         }
 
-        static AnimLayerProps LayerProps(string id) => Fields.Set(new AnimLayerProps(), "iD", id);
+        internal static AnimLayerProps LayerProps(string id) => Fields.Set(new AnimLayerProps(), "iD", id);
 
-        static T Props<T>(string id) where T : ScriptableObject
+        internal static T Props<T>(string id) where T : ScriptableObject
         {
             T props = ScriptableObject.CreateInstance<T>();
             props.name = id;
@@ -295,7 +297,7 @@ namespace Run
             return props;
         }
 
-        static void Limb(GameObject go, LimbIKManager.LimbBodyBone bone, string weaponId)
+        internal static void Limb(GameObject go, LimbIKManager.LimbBodyBone bone, string weaponId)
         {
             LimbIKManager limb = go.AddComponent<LimbIKManager>();
             Fields.Set(limb, "limbBodyBone", bone);
@@ -312,11 +314,5 @@ namespace Run
             return source;
         }
 
-        static GameObject Child(string name, Transform parent)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go;
-        }
     }
 }

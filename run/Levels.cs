@@ -7,6 +7,8 @@ using Assets.IntenseTPS.Scripts.Level;
 using Assets.IntenseTPS.Scripts.Vehicles;
 using UnityEngine;
 
+using static Run.Boot;
+
 namespace Run
 {
     /// <summary>
@@ -225,12 +227,5 @@ namespace Run
             go.AddComponent<InterconTrigger>().target = target;
         }
 
-        static GameObject Child(string name, Transform parent, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            go.transform.localPosition = localPosition;
-            return go;
-        }
     }
 }

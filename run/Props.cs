@@ -4,6 +4,8 @@ using Assets.IntenseTPS.Scripts.Level;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
+using static Run.Boot;
+
 namespace Run
 {
     /// <summary>
@@ -111,12 +113,5 @@ namespace Run
             return go;
         }
 
-        static GameObject Child(string name, Transform parent, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            go.transform.localPosition = localPosition;
-            return go;
-        }
     }
 }
