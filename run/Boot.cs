@@ -519,7 +519,7 @@ namespace Run
             return go;
         }
 
-        static GameObject Ui(string name, Transform parent, params Type[] components)
+        internal static GameObject Ui(string name, Transform parent, params Type[] components)
         {
             var types = new List<Type> { typeof(RectTransform) };
             types.AddRange(components);

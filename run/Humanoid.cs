@@ -313,6 +313,5 @@ namespace Run
             source.clip = Boot.Clip(name);
             return source;
         }
-
     }
 }
