@@ -61,20 +61,8 @@ namespace Run
             GameObject go = new GameObject("Soldier");
             go.transform.SetParent(Boot.Prefabs.transform, false);
             go.layer = EnemyLayer;
-            Transform head = Child("Head", go.transform, new Vector3(0, 1.65f, 0)).transform;
-            Child("VisionSensorEye", head);
-            Child("LeftHand", go.transform, new Vector3(-0.4f, 1f, 0.1f));
-            Child("RightHand", go.transform, new Vector3(0.4f, 1f, 0.1f));
-            Animator animator = go.AddComponent<Animator>();
-            animator.runtimeAnimatorController = Humanoid.Controller();
-            animator.MapBone(HumanBodyBones.Head, "Head");
-            animator.MapBone(HumanBodyBones.LeftHand, "LeftHand");
-            animator.MapBone(HumanBodyBones.RightHand, "RightHand");
-            go.AddComponent<Rigidbody>().mass = 60f;
-            CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
-            capsule.center = new Vector3(0, 0.9f, 0);
-            capsule.height = 1.8f;
-            capsule.radius = 0.3f;
+            Body(go);
+            Child("VisionSensorEye", go.transform.Find("Head"));
             go.AddComponent<AgentHealth>().faction = Faction.Red;
             Targetable(go);
 

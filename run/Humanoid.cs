@@ -43,24 +43,11 @@ namespace Run
             go.transform.SetParent(holder.transform, false);
             go.layer = PlayerLayer;
             go.tag = "Player";
-            Bone(go, "Head", new Vector3(0, 1.65f, 0));
-            Bone(go, "LeftHand", new Vector3(-0.4f, 1f, 0.1f));
-            Bone(go, "RightHand", new Vector3(0.4f, 1f, 0.1f));
+            Body(go);
             GameObject kickPoint = new GameObject("KickPoint");
             kickPoint.transform.SetParent(go.transform, false);
             kickPoint.transform.localPosition = new Vector3(0, 0.6f, 0.6f);
 
-            Animator animator = go.AddComponent<Animator>();
-            animator.runtimeAnimatorController = Controller();
-            animator.MapBone(HumanBodyBones.Head, "Head");
-            animator.MapBone(HumanBodyBones.LeftHand, "LeftHand");
-            animator.MapBone(HumanBodyBones.RightHand, "RightHand");
-
-            go.AddComponent<Rigidbody>().mass = 60f;
-            CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
-            capsule.center = new Vector3(0, 0.9f, 0);
-            capsule.height = 1.8f;
-            capsule.radius = 0.3f;
             Fields.Set(go.AddComponent<AgentHealth>(), "player", true).faction = Faction.Blue;
 
             CharacterManager character = go.AddComponent<CharacterManager>();
@@ -305,7 +292,23 @@ namespace Run
             Fields.Set(limb, "PredefinedLimbIKProps", new List<LimbIKProps> { Props<LimbIKProps>(weaponId), Props<LimbIKProps>("Throwable") });
         }
 
-        static void Bone(GameObject go, string name, Vector3 localPosition) => Child(name, go.transform).transform.localPosition = localPosition;
+        /// <summary>What every humanoid has: the bones the Animator maps, the Animator with the controller, the body and its capsule.</summary>
+        internal static void Body(GameObject go)
+        {
+            Child("Head", go.transform, new Vector3(0, 1.65f, 0));
+            Child("LeftHand", go.transform, new Vector3(-0.4f, 1f, 0.1f));
+            Child("RightHand", go.transform, new Vector3(0.4f, 1f, 0.1f));
+            Animator animator = go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = Controller();
+            animator.MapBone(HumanBodyBones.Head, "Head");
+            animator.MapBone(HumanBodyBones.LeftHand, "LeftHand");
+            animator.MapBone(HumanBodyBones.RightHand, "RightHand");
+            go.AddComponent<Rigidbody>().mass = 60f;
+            CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+            capsule.center = new Vector3(0, 0.9f, 0);
+            capsule.height = 1.8f;
+            capsule.radius = 0.3f;
+        }
 
         static AudioSource Sound(string name)
         {
