@@ -110,6 +110,7 @@ namespace Run
             AISensorCoverFinder covers = Fields.Set(A<AISensorCoverFinder>(), "coverCheckProps", Fields.Set(A<CoverCheckProps>(), "rayMask", (LayerMask)Humanoid.WorldMask));
             Fields.Set(covers, "castMask", (LayerMask)(Humanoid.WorldMask | 1 << Humanoid.PlayerLayer));
             AISensorSlingThrowablePosFinder throwPositions = Fields.Set(A<AISensorSlingThrowablePosFinder>(), "mainCharactersNLevelMask", (LayerMask)SightMask);
+            Fields.Set(throwPositions, "infoExpireTime", 2f);
             Fields.Set(ai, "sensorSet", Set<AISensorSet, AISensor>("sensors", vision, A<AISensorHearing>(), A<AISensorDamageListener>(), A<AISensorEnemyManager>(), A<AISensorWeaponListener>(),
                 covers, throwPositions));
             PredictDummyMono dummy = Child("PredictDummy", Boot.Prefabs.transform).AddComponent<PredictDummyMono>();

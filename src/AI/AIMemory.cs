@@ -8,8 +8,8 @@ using UnityEngine;
 namespace Assets.IntenseTPS.Scripts.AI
 {
     /// <summary>
-    /// An agent's store of mem infos, and its link to the friends of its faction. Messages sent to
-    /// an agent wait in its memory until its next Update hands them to its message handler.
+    /// An agent's store of mem infos, and its link to the friends of its faction. Infos added join
+    /// Items, and messages sent to an agent reach its message handler, at its next Update.
     /// </summary>
     [Serializable]
     public class AIMemory
@@ -18,6 +18,7 @@ namespace Assets.IntenseTPS.Scripts.AI
         private static List<AIMemory> memories = new List<AIMemory>();
 
         private List<AIMemInfo> items = new List<AIMemInfo>();
+        private List<AIMemInfo> added = new List<AIMemInfo>();
         private List<AIMemory> friends = new List<AIMemory>();
         private Queue<IAIMessage> messages = new Queue<IAIMessage>();
         private IAIMessageHandler handler;
@@ -55,10 +56,13 @@ namespace Assets.IntenseTPS.Scripts.AI
         }
 
         /// <summary>
-        /// Hands the messages received since the last update to the handler, oldest first.
+        /// Adds the infos added since the last update to Items, then hands the messages received
+        /// since then to the handler, oldest first.
         /// </summary>
         public void Update()
         {
+            items.AddRange(added);
+            added.Clear();
             while (messages.Count > 0)
                 messages.Dequeue().DispatchToProcessMessage(handler);
         }
@@ -71,22 +75,24 @@ namespace Assets.IntenseTPS.Scripts.AI
             friends.Clear();
             messages.Clear();
             items.Clear();
+            added.Clear();
         }
 
         public void Add(AIMemInfo info)
         {
-            items.Add(info);
+            added.Add(info);
         }
 
         public void Remove(AIMemInfo info)
         {
             items.Remove(info);
+            added.Remove(info);
         }
 
         public void Remove(IEnumerable<AIMemInfo> infos)
         {
             foreach (var info in infos)
-                items.Remove(info);
+                Remove(info);
         }
 
         /// <summary>

@@ -1,8 +1,11 @@
 using System;
 using System.Linq;
+using Assets.IntenseTPS.Scripts.AI.AIMemInfos;
+using Assets.IntenseTPS.Scripts.AI.Other;
 using Assets.IntenseTPS.Scripts.AI.ShooterAI;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThrowables;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Inventory;
@@ -14,10 +17,11 @@ namespace Game.Tests
 {
     public class AICombatTests
     {
-        /// <summary>The armed player as AITests spawns him, a soldier facing him 15 m away and, if asked, a low wall 5 m in front of the soldier, off the player's line of fire.</summary>
-        static (AgentHealth player, AIMonoShooter soldier) Fight(bool wall = true)
+        /// <summary>The armed player as AITests spawns him, a soldier facing him 15 m away and, if asked, a low wall 5 m in front of the soldier, off the player's line of fire; the soldier comes after the given seconds.</summary>
+        static (AgentHealth player, AIMonoShooter soldier) Fight(bool wall = true, float soldierAfter = 0)
         {
             TestGame.Player(true);
+            Engine.Seconds(soldierAfter);
             if (wall)
                 Wall(new Vector3(-4, 0.5f, 10), new Vector3(6, 1, 0.4f));
             AIMonoShooter soldier = UnityEngine.Object.Instantiate(Enemies.Soldier(), new Vector3(0.5f, 0, 15), Quaternion.Euler(0, 180, 0)).GetComponent<AIMonoShooter>();
@@ -60,15 +64,38 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASoldierWithNoCoverThrowsAGrenadeAtThePlayerAndItsBlastHurtsHim()
+        public void ASoldierWhoLostThePlayerGoesToLookWhereHeWas()
         {
             var (player, soldier) = Fight(false);
+            player.health = player.maxHealth = 1000;
+            Assert.True(Until(() => soldier.Brain != null && soldier.AIMemory.Items.OfType<AIMemInfoEnemy>().Any(e => e.IsPossibleTarget), 10), State(soldier));
+            Vector3 lostAt = player.transform.position;
+            float distance = Vector3.Distance(soldier.transform.position, lostAt);
+            PlayerSlot.Instance.MovePlayer(new Vector3(0, 0, -45), Quaternion.identity);
+
+            Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<PredictDummyMono>(), 20), State(soldier));
+            Assert.True(Until(() => Vector3.Distance(soldier.transform.position, lostAt) < distance - 5, 20), State(soldier));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void ASoldierWithNoCoverThrowsAGrenadeWhereThePlayerStandsAndItsBlastHurtsHim()
+        {
+            var (player, soldier) = Fight(false, 5);
             // Sturdy enough to outlive the soldier's rifle until his throw's cooldown has run out.
             player.health = player.maxHealth = 1000;
             float blast = 0;
             player.OnDamageDealed += (from, bone, damage, type, dir, point, force, dead) => { if (type == DamageDealType.Explosion) blast += damage; };
+            PlayerSlot.Instance.MovePlayer(new Vector3(0, 0, -20), Quaternion.identity);
+            Assert.True(Until(() => soldier.Brain != null && soldier.AIMemory.Items.OfType<AIMemInfoEnemy>().Any(e => e.IsPossibleTarget), 10), State(soldier));
+            PlayerSlot.Instance.MovePlayer(new Vector3(-20, 0, -20), Quaternion.identity);
 
-            Assert.True(Until(() => blast > 0, 60), State(soldier));
+            FragGrenade grenade = null;
+            Assert.True(Until(() => grenade = UnityEngine.Object.FindObjectsOfType<FragGrenade>().FirstOrDefault(g => g.IsThrownClone), 60), State(soldier));
+            Vector3 landed = grenade.transform.position;
+            Assert.True(Until(() => { if (grenade) landed = grenade.transform.position; return !grenade; }, 10));
+            Assert.True(Vector3.Distance(landed, player.transform.position) < 3, "landed at " + landed);
+            Assert.True(blast > 0);
             TestGame.NoErrors();
         }
     }
