@@ -15,6 +15,7 @@ using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LimbIK;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -52,8 +53,10 @@ namespace Run
         /// <summary>
         /// The red soldier prefab, as a level's EnemyGenerator spawns it: the humanoid managers of the player with the
         /// AI's NavMesh order modder, its four directors (a rifle and grenades from ItemPrefabDictionary) and its brain
-        /// (sight, hearing, damage and incoming fire, cover and throw positions; target, suspicion and danger systems; relax,
-        /// kill, check-suspicion and react-to-danger goals). Firing from a found cover costs least, then a throw, then firing in the open.
+        /// (sight, hearing, damage and incoming fire, cover and throw positions that last 2 s, a check that no other agent stands on
+        /// a position it goes to; target, suspicion and danger systems; relax, kill, check-suspicion and react-to-danger goals). When
+        /// calm it idles or patrols the route that a level gives its locomotion director. Firing from a found cover costs least, then
+        /// a throw, then firing in the open.
         /// </summary>
         public static GameObject Soldier()
         {
@@ -66,13 +69,7 @@ namespace Run
             go.AddComponent<AgentHealth>().faction = Faction.Red;
             Targetable(go);
 
-            Fields.Set(go.AddComponent<AnimatorLayerWeightManager>(), "PredefinedAnimLayerProps", new List<AnimLayerProps> { LayerProps("Weapon"), LayerProps("Throw") });
-            Fields.Set(go.AddComponent<CapsuleColliderManager>(), "defProps", new CapsuleColliderProps { radiusTarget = 0.3f });
-            LocomotionManager locom = go.AddComponent<LocomotionManager>();
-            Fields.Set(locom, "smbUpdaterID", "Locomotion");
-            Fields.Set(locom, "predefinedProps", new List<LocomotionProps> { Locomotion("Default"), Locomotion("Rifle") });
-            go.AddComponent<NavMeshAgent>();
-            go.AddComponent<LocomotionManagerOrderModder>();
+            Walker(go);
             CoverManager cover = go.AddComponent<CoverManager>();
             Fields.Set(cover, "smbUpdaterID", "Cover");
             CoverProps coverProps = Fields.Set(new CoverProps(), "coverAnimLayerProps", LayerProps("Cover"));
@@ -111,8 +108,9 @@ namespace Run
             Fields.Set(covers, "castMask", (LayerMask)(Humanoid.WorldMask | 1 << Humanoid.PlayerLayer));
             AISensorSlingThrowablePosFinder throwPositions = Fields.Set(A<AISensorSlingThrowablePosFinder>(), "mainCharactersNLevelMask", (LayerMask)SightMask);
             Fields.Set(throwPositions, "infoExpireTime", 2f);
+            AISensorPositionValidator validator = Fields.Set(A<AISensorPositionValidator>(), "invalidateMask", (LayerMask)(1 << EnemyLayer));
             Fields.Set(ai, "sensorSet", Set<AISensorSet, AISensor>("sensors", vision, A<AISensorHearing>(), A<AISensorDamageListener>(), A<AISensorEnemyManager>(), A<AISensorWeaponListener>(),
-                covers, throwPositions));
+                covers, throwPositions, validator));
             PredictDummyMono dummy = Child("PredictDummy", Boot.Prefabs.transform).AddComponent<PredictDummyMono>();
             dummy.gameObject.AddComponent<SphereCollider>().isTrigger = true;
             Fields.Set(ai, "systemSet", Set<AISystemSet, AISystem>("systems", A<AISystemTargetSelector>(), Fields.Set(A<AISystemSuspicionPredict>(), "dummyPrefab", dummy), A<AISystemDangerChecker>()));
@@ -120,8 +118,43 @@ namespace Run
             Fields.Set(ai, "actionSet", Set<AIActionSet, AIAction>("actions", A<AIActionIdle>(), A<AIActionGoTo>(), A<AIActionPullOutWeapon>(), A<AIActionAimSight>(),
                 Fields.Set(A<AIActionFire>(), "randCost", new Vector2(9f, 10f)), A<AIActionReloadWeapon>(), A<AIActionGoToAimingSightToPredict>(), A<AIActionGoCheckSuspicion>(),
                 A<AIActionUnAim>(), A<AIActionEnterCover>(), A<AIActionExitCover>(), A<AIActionPeekFireFromCover>(), A<AIActionBlindFireFromCover>(), A<AIActionReloadCover>(),
-                A<AIActionHideInCover>(), Fields.Set(A<AIActionThrowExplosive>(), "randCost", new Vector2(5f, 6f))));
+                A<AIActionHideInCover>(), Fields.Set(A<AIActionThrowExplosive>(), "randCost", new Vector2(5f, 6f)), A<AIActionPatrol>(), A<AIActionHolsterWeapon>()));
             return soldier = go;
+        }
+
+        static GameObject scout;
+
+        /// <summary>
+        /// The red scout prefab: the soldier's body, directors, senses and systems, but no cover: it finds open spots to fire from
+        /// and wanders around where it came when calm. It fires from such a spot or while it walks rather than standing in the open.
+        /// </summary>
+        public static GameObject Scout()
+        {
+            if (scout) return scout;
+            GameObject go = Object.Instantiate(Soldier(), Boot.Prefabs.transform);
+            go.name = "Scout";
+            AIMonoShooter ai = go.GetComponent<AIMonoShooter>();
+            var senses = Fields.Get<List<AISensor>>(Fields.Get(ai, "sensorSet"), "sensors").Where(x => !(x is AISensorCoverFinder)).ToList();
+            AISensorFreeToFirePosFinder openSpots = Fields.Set(A<AISensorFreeToFirePosFinder>(), "enemyMainNLevelMask", (LayerMask)(Humanoid.WorldMask | 1 << Humanoid.PlayerLayer));
+            senses.AddRange(new AISensor[] { A<AISensorWanderPointGenerator>(), Fields.Set(openSpots, "maxSphereCastDistance", 50f) });
+            Fields.Set(ai, "sensorSet", Set<AISensorSet, AISensor>("sensors", senses.ToArray()));
+            Fields.Set(ai, "goalSet", Set<AIGoalSet, AIGoal>("goals", A<AIGoalRelax>(), A<AIGoalKillTarget>(), A<AIGoalCheckSuspicion>()));
+            Fields.Set(ai, "actionSet", Set<AIActionSet, AIAction>("actions", A<AIActionBetterIdle>(), A<AIActionGoTo>(), A<AIActionWander>(), A<AIActionPullOutWeapon>(), A<AIActionAimSight>(),
+                Fields.Set(A<AIActionFire>(), "randCost", new Vector2(9f, 10f)), A<AIActionGoToFiring>(), A<AIActionFireFromFreeToFirePos>(), A<AIActionReloadWeapon>(),
+                A<AIActionGoToAimingSightToPredict>(), A<AIActionGoCheckSuspicion>(), A<AIActionUnAim>(), A<AIActionHolsterWeapon>(), Fields.Set(A<AIActionThrowExplosive>(), "randCost", new Vector2(5f, 6f))));
+            return scout = go;
+        }
+
+        /// <summary>What a humanoid needs to walk where it is sent: its animator layers and capsule, its locomotion and the NavMesh order modder.</summary>
+        public static void Walker(GameObject go)
+        {
+            Fields.Set(go.AddComponent<AnimatorLayerWeightManager>(), "PredefinedAnimLayerProps", new List<AnimLayerProps> { LayerProps("Weapon"), LayerProps("Throw") });
+            Fields.Set(go.AddComponent<CapsuleColliderManager>(), "defProps", new CapsuleColliderProps { radiusTarget = 0.3f });
+            LocomotionManager locom = go.AddComponent<LocomotionManager>();
+            Fields.Set(locom, "smbUpdaterID", "Locomotion");
+            Fields.Set(locom, "predefinedProps", new List<LocomotionProps> { Locomotion("Default"), Locomotion("Rifle") });
+            go.AddComponent<NavMeshAgent>();
+            go.AddComponent<LocomotionManagerOrderModder>();
         }
 
         /// <summary>What the AI needs of an agent to see and hit it: its body collider as a vision check and a damage receiver on it.</summary>

@@ -1,11 +1,17 @@
 using System.Collections.Generic;
+using Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid;
+using Assets.IntenseTPS.Scripts.AI.Debugging;
+using Assets.IntenseTPS.Scripts.AI.Other;
+using Assets.IntenseTPS.Scripts.AI.ShooterAI;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.GameCameras;
 using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Level;
 using Assets.IntenseTPS.Scripts.Vehicles;
 using UnityEngine;
+using UnityEngine.UI;
 
 using static Run.Boot;
 
@@ -14,8 +20,8 @@ namespace Run
     /// <summary>
     /// The maps' scenes, built when GameManager loads them. level1: a floor, its LevelManager with the start entrance
     /// named by the campaign's new-game code, the car spot that the LevelManager builds as a level object, a sign whose
-    /// trigger starts a dialogue, the level's end, and an enemy generator that spawns a soldier when the player comes near;
-    /// a save point that the player uses, and an exit whose trigger leads to level2.
+    /// trigger starts a dialogue, the level's end, and two enemy generators that spawn a patrolling soldier and a wandering scout
+    /// when the player comes near; the AI's debug tools; a save point that the player uses, and an exit whose trigger leads to level2.
     /// </summary>
     public static class Levels
     {
@@ -73,7 +79,8 @@ namespace Run
             end.ending.endingTextC = "你离开了小镇。";
             Trigger("EndTrigger", end);
 
-            Child("EnemyGenerator", go.transform, EnemyPosition).AddComponent<EnemyGenerator>().enemys = new List<GameObject> { Enemies.Soldier() };
+            Guards(go.transform);
+            AIDebugging(go.transform);
 
             GameObject savePoint = Child("SavePoint", go.transform, SavePointPosition);
             savePoint.layer = Humanoid.ItemLayer;
@@ -96,6 +103,76 @@ namespace Run
             level.mapEntrance.Add(exit);
 
             go.SetActive(true);
+        }
+
+        public static readonly Vector3 ScoutPosition = new Vector3(12, 0, -74);
+        public static readonly Vector3 DropPosition = new Vector3(-60, 0, -60);
+        public static readonly Vector3 WalkerPosition = new Vector3(15, 0, 10);
+
+        /// <summary>
+        /// The generators' soldiers, of one faction: at <see cref="EnemyPosition"/> a soldier who patrols the level's route around it;
+        /// at <see cref="ScoutPosition"/> a scout who wanders and, as its generator is not important, sleeps while the player is far.
+        /// </summary>
+        static void Guards(Transform level)
+        {
+            PatrolRoute route = Child("PatrolRoute", level, EnemyPosition).AddComponent<PatrolRoute>();
+            Fields.Set(route, "patrolPositions", new List<Vector3> { new Vector3(-8, 0, 0), new Vector3(-8, 0, -10), new Vector3(8, 0, -10), new Vector3(8, 0, 0) });
+            GameObject templates = Child("SoldierTemplates", level);
+            templates.SetActive(false);
+            GameObject patroller = Object.Instantiate(Enemies.Soldier(), templates.transform);
+            patroller.name = "Soldier";
+            Fields.Set(patroller.GetComponent<AIDirectorLocomotion>(), "patrolRoute", route);
+            Child("EnemyGenerator", level, EnemyPosition).AddComponent<EnemyGenerator>().enemys = new List<GameObject> { patroller };
+
+            EnemyGenerator scouts = Child("ScoutGenerator", level, ScoutPosition).AddComponent<EnemyGenerator>();
+            scouts.important = false;
+            scouts.enemys = new List<GameObject> { Enemies.Scout() };
+        }
+
+        /// <summary>
+        /// The AI's debug tools: a shooter dropper whose key drops a soldier that shows its brain's plan and goals on a panel over
+        /// its head, and a walker that the locomotion order tester sends on to its next point on the same key.
+        /// </summary>
+        static void AIDebugging(Transform level)
+        {
+            ShooterDropper dropper = Child("ShooterDropper", level).AddComponent<ShooterDropper>();
+            dropper.soldierDropPoints = new List<Transform> { Child("DropPoint", dropper.transform, DropPosition).transform };
+            dropper.soldierPrefabs = new List<GameObject> { DebugSoldier() };
+            dropper.soldierParent = dropper.transform;
+
+            GameObject walker = Child("Walker", level, WalkerPosition);
+            walker.layer = Enemies.EnemyLayer;
+            Humanoid.Body(walker);
+            Enemies.Walker(walker);
+            LocomOrderTester tester = walker.AddComponent<LocomOrderTester>();
+            tester.speed = LocomSpeedType.Walk;
+            tester._testTransforms = new List<Transform>();
+            foreach (Vector3 point in new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 10) })
+                tester._testTransforms.Add(Child("WalkerPoint", level, WalkerPosition + point).transform);
+        }
+
+        static GameObject debugSoldier;
+
+        /// <summary>The soldier with two brain debuggers on a panel over his head: his active plan and his goals in order.</summary>
+        static GameObject DebugSoldier()
+        {
+            if (debugSoldier) return debugSoldier;
+            GameObject go = Object.Instantiate(Enemies.Soldier(), Boot.Prefabs.transform);
+            go.name = "DebugSoldier";
+            GameObject panel = Ui("BrainPanel", go.transform, typeof(Canvas));
+            panel.transform.localPosition = new Vector3(0, 2.2f, 0);
+            GameObject entry = Ui("Entry", panel.transform);
+            Ui("Text", entry.transform, typeof(Text));
+            foreach (DebugType what in new[] { DebugType.ActivePlan, DebugType.GoalOrder })
+            {
+                AIBrainSceneDebugger debugger = Ui(what.ToString(), panel.transform).AddComponent<AIBrainSceneDebugger>();
+                Fields.Set(debugger, "aiMono", go.GetComponent<AIMonoShooter>());
+                Fields.Set(debugger, "debugWhat", what);
+                Fields.Set(debugger, "scrollEntry", entry);
+                Fields.Set(debugger, "titleText", Ui("Title", debugger.transform, typeof(Text)).GetComponent<Text>());
+                Fields.Set(debugger, "content_gr", Ui("Content", debugger.transform, typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>());
+            }
+            return debugSoldier = go;
         }
 
         /// <summary>level2: a floor and its LevelManager with the entrance that level1's exit leads to, and a boss that comes when the player is near.</summary>

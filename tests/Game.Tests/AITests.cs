@@ -95,7 +95,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(0, false)]
         [InlineData(-40, true)]
-        public void TheLevelsGeneratorSpawnsAnArmedSoldierWhenThePlayerEntersItsRing(float playerZ, bool spawns)
+        public void TheLevelsGeneratorsSpawnTwoArmedFriendsWhenThePlayerEntersTheirRings(float playerZ, bool spawns)
         {
             TestGame.Player();
             SceneManager.LoadScene(Boot.MapName);
@@ -104,14 +104,61 @@ namespace Game.Tests
 
             Engine.Seconds(4);
 
-            AIMonoShooter soldier = UnityEngine.Object.FindObjectOfType<AIMonoShooter>();
-            Assert.Equal(spawns, soldier != null);
+            AIMonoShooter[] soldiers = UnityEngine.Object.FindObjectsOfType<AIMonoShooter>().OrderBy(s => s.name).ToArray();
+            Assert.Equal(spawns ? 2 : 0, soldiers.Length);
             if (spawns)
             {
-                Assert.True(Vector3.Distance(Levels.EnemyPosition, soldier.transform.position) < 0.1f, "soldier at " + soldier.transform.position);
-                Assert.Equal(1, MainUI.Instance.levelManager.EnemyCount);
-                Assert.True(((RangedWeapon)soldier.GetComponent<AIDirectorShooterWeaponManager>().CurrentActiveGear).IsPulledOut);
+                Assert.Equal(new[] { "Scout(Clone)", "Soldier(Clone)" }, soldiers.Select(s => s.name));
+                Assert.True(Vector3.Distance(Levels.ScoutPosition, soldiers[0].transform.position) < 0.1f, "scout at " + soldiers[0].transform.position);
+                Assert.True(Vector3.Distance(Levels.EnemyPosition, soldiers[1].transform.position) < 0.1f, "soldier at " + soldiers[1].transform.position);
+                Assert.Equal(2, MainUI.Instance.levelManager.EnemyCount);
+                Assert.All(soldiers, s => Assert.True(((RangedWeapon)s.GetComponent<AIDirectorShooterWeaponManager>().CurrentActiveGear).IsPulledOut));
+                Assert.Equal(new[] { soldiers[1].AIMemory }, soldiers[0].AIMemory.Friends);
             }
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void CalmGuardsPatrolTheirRouteAndWanderAndTheScoutSleepsWhileThePlayerIsFar()
+        {
+            TestGame.StartLevel();
+            PlayerSlot.Instance.MovePlayer(new Vector3(0, 0, -16), Quaternion.identity);
+            Engine.Seconds(4);
+            AIMonoShooter[] guards = UnityEngine.Object.FindObjectsOfType<AIMonoShooter>().OrderBy(s => s.name).ToArray();
+            AIMonoShooter scout = guards[0], soldier = guards[1];
+            Vector3[] route = { new Vector3(-8, 0, 0), new Vector3(-8, 0, -10), new Vector3(8, 0, -10) };
+            int reached = 0;
+            for (float t = 0; t < 60 && reached < route.Length; t += Engine.FrameTime)
+            {
+                Engine.Frame();
+                if (Vector3.Distance(soldier.transform.position, Levels.EnemyPosition + route[reached]) < 1) reached++;
+            }
+
+            Assert.True(reached == route.Length, "reached " + reached + ", soldier at " + soldier.transform.position);
+            Assert.True(Vector3.Distance(Levels.ScoutPosition, scout.transform.position) > 3, "scout at " + scout.transform.position);
+            PlayerSlot.Instance.MovePlayer(new Vector3(0, 0, 20), Quaternion.identity);
+            Engine.Seconds(8);
+            Assert.True(scout.tempClose);
+            Assert.False(soldier.tempClose);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void TheShooterDropperDropsASoldierWhoseBrainDebuggerShowsHisPlanAndTheWalkerGoesOnOnTheSameKey()
+        {
+            TestGame.StartLevel();
+            Transform walker = GameObject.Find("Walker").transform;
+            Vector3 walkerFrom = walker.position;
+
+            TestGame.Tap("t");
+            Engine.Seconds(3);
+
+            GameObject dropped = GameObject.Find("DebugSoldier(Clone)");
+            Assert.True(Vector3.Distance(Levels.DropPosition, dropped.transform.position) < 0.5f, "dropped at " + dropped.transform.position);
+            string[] shown = dropped.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
+            Assert.Contains("1 - AIActionIdle", shown);
+            Assert.Contains("GoalOrder", shown);
+            Assert.True(walker.position.x - walkerFrom.x > 3, "walker at " + walker.position);
             TestGame.NoErrors();
         }
 
