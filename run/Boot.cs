@@ -116,7 +116,7 @@ namespace Run
             BuildPlayerSlot(Root.transform);
 
             Child("AudioManager", Root.transform).AddComponent<AudioManager>();
-            Child("ItemPrefabDictionary", Root.transform).AddComponent<ItemPrefabDictionary>().objList.Add(Levels.CarSpot());
+            Child("ItemPrefabDictionary", Root.transform).AddComponent<ItemPrefabDictionary>().objList.AddRange(new[] { Levels.CarSpot(), Props.Mine() });
 
             Root.SetActive(true);
             Gear.RegisterItems();

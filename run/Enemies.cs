@@ -53,7 +53,8 @@ namespace Run
         /// The red soldier prefab, as a level's EnemyGenerator spawns it: the humanoid managers of the player with the
         /// AI's NavMesh order modder, its four directors (a rifle and grenades from ItemPrefabDictionary) and its brain
         /// (sight, hearing, damage and incoming fire, cover and throw positions; target, suspicion and danger systems; relax,
-        /// kill, check-suspicion and react-to-danger goals). Firing from a found cover costs least, then a throw, then firing in the open.
+        /// kill, check-suspicion and react-to-danger goals), and a quarter recovery point as the reward for its kill.
+        /// Firing from a found cover costs least, then a throw, then firing in the open.
         /// </summary>
         public static GameObject Soldier()
         {
@@ -63,7 +64,9 @@ namespace Run
             go.layer = EnemyLayer;
             Body(go);
             Child("VisionSensorEye", go.transform.Find("Head"));
-            go.AddComponent<AgentHealth>().faction = Faction.Red;
+            AgentHealth health = go.AddComponent<AgentHealth>();
+            health.faction = Faction.Red;
+            health.killreward = 0.25f;
             Targetable(go);
 
             Fields.Set(go.AddComponent<AnimatorLayerWeightManager>(), "PredefinedAnimLayerProps", new List<AnimLayerProps> { LayerProps("Weapon"), LayerProps("Throw") });

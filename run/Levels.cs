@@ -3,6 +3,7 @@ using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.GameCameras;
 using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
 using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Inventory;
 using Assets.IntenseTPS.Scripts.Level;
 using Assets.IntenseTPS.Scripts.Vehicles;
 using UnityEngine;
@@ -15,7 +16,8 @@ namespace Run
     /// The maps' scenes, built when GameManager loads them. level1: a floor, its LevelManager with the start entrance
     /// named by the campaign's new-game code, the car spot that the LevelManager builds as a level object, a sign whose
     /// trigger starts a dialogue, the level's end, and an enemy generator that spawns a soldier when the player comes near;
-    /// a save point that the player uses, and an exit whose trigger leads to level2.
+    /// a save point that the player uses, an exit whose trigger leads to level2, and the gear, walls, mine and props of
+    /// <see cref="Depot"/>.
     /// </summary>
     public static class Levels
     {
@@ -34,6 +36,11 @@ namespace Run
         public static readonly Vector3 ExitPosition = new Vector3(-20, 0, 20);
         public static readonly Vector3 Level2Entrance = new Vector3(5, 0, 5);
         public static readonly Vector3 BossPosition = new Vector3(0, 0, 40);
+        public static readonly Vector3 GunBoxPosition = new Vector3(3f, 0, 5.6f);
+        public static readonly Vector3 LootBoxPosition = new Vector3(4.2f, 0, 5.6f);
+        public static readonly Vector3 CoverWallPosition = new Vector3(4, 0, -3);
+        public static readonly Vector3 EnemyWallPosition = new Vector3(0, 0, -60);
+        public static readonly Vector3 MinePosition = new Vector3(7.6f, 0, -4.5f);
 
         public static void Level1()
         {
@@ -95,7 +102,55 @@ namespace Run
             Trigger("ExitTrigger", exit);
             level.mapEntrance.Add(exit);
 
+            Depot(level);
             go.SetActive(true);
+        }
+
+        /// <summary>
+        /// What level1 holds to fight with: near the start a gun box (any gun but the rifle) and a loot box (throwables,
+        /// food, ammo), the rifle, both of its ammo types, its flashlight and laser, two grenades and a medkit on the floor
+        /// before them, a low wall to take cover behind and the spot of a mine beyond its end that the LevelManager builds
+        /// as a level object; a low wall before the enemy generator that the soldier takes cover behind; a flag beside the
+        /// start and an aircraft circling above.
+        /// </summary>
+        static void Depot(LevelManager level)
+        {
+            Loot(Gear.BulletID, new Vector3(3.1f, 0, 2.6f));
+            Loot(Gear.ApBulletID, new Vector3(4.1f, 0, 2.6f));
+            Loot(Gear.MedkitID, new Vector3(3.6f, 0, 2.9f));
+            Loot(Gear.GrenadeID, new Vector3(3.1f, 0, 3.5f));
+            Loot(Gear.GrenadeID, new Vector3(4.1f, 0, 3.5f));
+            Loot(Gear.FlashlightID, new Vector3(3.6f, 0, 3.8f));
+            Loot(Gear.LaserID, new Vector3(3.05f, 0, 4.35f));
+            Loot(Gear.RifleID, new Vector3(3.6f, 0, 4.65f)).transform.rotation = Quaternion.Euler(0, 90, 0);
+            Props.GunBox(GunBoxPosition, 1, Gear.FullID(Gear.AkID), Gear.FullID(Gear.PistolID), Gear.FullID(Gear.SemiautoID),
+                Gear.FullID(Gear.BoltActionID), Gear.FullID(Gear.MgID), Gear.FullID(Gear.RpgID));
+            Props.Box(LootBoxPosition, 2, Gear.GrenadeID, Gear.PokeBallID, Gear.MedkitID, Gear.RationID, Gear.BulletID, Gear.RocketID);
+            Wall("CoverWall", CoverWallPosition, new Vector3(3, 0.9f, 0.3f));
+            Wall("EnemyWall", EnemyWallPosition, new Vector3(1.5f, 0.9f, 0.3f));
+            LevelObjBuilder mine = Child("MineBuilder", level.transform, MinePosition).AddComponent<LevelObjBuilder>();
+            mine.levelObjId = Props.MineID;
+            level.levelObjBuilders.Add(mine);
+            Props.Flag(new Vector3(-3, 0, -2));
+            Props.Aircraft(new Vector3(0, 30, 0), 5f, new Vector3(40, 30, 0), new Vector3(40, 30, 40), new Vector3(0, 30, 40));
+        }
+
+        /// <summary>An item on the floor as the world holds it: ammo in its box, anything else itself.</summary>
+        static GameObject Loot(int itemID, Vector3 position)
+        {
+            InventoryItem item = ItemPrefabDictionary.GetItemFromDictionary(itemID);
+            DropContainer box = item.GetComponent<DropContainer>();
+            return Object.Instantiate(box ? box.ContainerPrefab : item.gameObject, position + Vector3.up * 0.15f, Quaternion.identity);
+        }
+
+        /// <summary>A low wall of the world's layer, standing on the floor.</summary>
+        static void Wall(string name, Vector3 position, Vector3 size)
+        {
+            GameObject wall = new GameObject(name);
+            wall.transform.position = position;
+            BoxCollider box = wall.AddComponent<BoxCollider>();
+            box.size = size;
+            box.center = new Vector3(0, size.y / 2, 0);
         }
 
         /// <summary>level2: a floor and its LevelManager with the entrance that level1's exit leads to, and a boss that comes when the player is near.</summary>

@@ -15,6 +15,8 @@ namespace Run
     public static class Props
     {
         public const int MineID = 2;
+        /// <summary>Where a box drops its items: on the floor before its front, out of its trigger.</summary>
+        static readonly Vector3 DropPoint = new Vector3(0, 0.3f, -0.55f);
 
         public static SimpleAircraft Aircraft(Vector3 position, float moveSpeed, params Vector3[] waypoints)
         {
@@ -35,12 +37,13 @@ namespace Run
             return aircraft;
         }
 
-        /// <summary>A level object that explodes when the player steps within its trigger radius.</summary>
-        public static Mine Mine(Vector3 position)
+        /// <summary>
+        /// The level object prefab that ItemPrefabDictionary lists, placed by a level's builder: a mine that explodes when
+        /// the player steps within its trigger radius.
+        /// </summary>
+        public static LevelObject Mine()
         {
-            GameObject go = new GameObject("Mine");
-            go.SetActive(false);
-            go.transform.position = position;
+            GameObject go = Child("Mine", Boot.Prefabs.transform);
             LevelObject levelObject = go.AddComponent<LevelObject>();
             levelObject.levelObjectId = MineID;
             levelObject.ObjectNameE = "Mine";
@@ -48,8 +51,7 @@ namespace Run
             Mine mine = go.AddComponent<Mine>();
             Fields.Set(mine, "mineEnableLayerMask", (LayerMask)(1 << Humanoid.PlayerLayer));
             mine.explosionFx = Explosion();
-            go.SetActive(true);
-            return mine;
+            return levelObject;
         }
 
         /// <summary>A box that drops maxCount of the items, picked at random, and closes again.</summary>
@@ -59,7 +61,7 @@ namespace Run
             box.MaxCount = maxCount;
             box.autoReset = true;
             box.cover = Child("Cover", box.transform, new Vector3(0, 0.5f, -0.3f)).transform;
-            box.theInstantiatePt = Child("DropPoint", box.transform, new Vector3(0, 1f, 0)).transform;
+            box.theInstantiatePt = Child("DropPoint", box.transform, DropPoint).transform;
             box.normalObjects = new List<int>(itemIDs);
             box.gameObject.SetActive(true);
             return box;
@@ -72,7 +74,7 @@ namespace Run
             box.MaxCount = maxCount;
             box.autoReset = true;
             box.cover = Child("Cover", box.transform, new Vector3(0, 0.5f, -0.3f)).transform;
-            box.theInstantiatePt = Child("DropPoint", box.transform, new Vector3(0, 1f, 0)).transform;
+            box.theInstantiatePt = Child("DropPoint", box.transform, DropPoint).transform;
             box.normalGuns = new List<string>(guns);
             box.gameObject.SetActive(true);
             return box;
@@ -89,7 +91,7 @@ namespace Run
             return cloth;
         }
 
-        /// <summary>An inactive object on the item layer with a trigger box, that the player's Use key finds.</summary>
+        /// <summary>An inactive crate on the item layer with a trigger box, that the player's Use key finds.</summary>
         static T Usable<T>(string name, Vector3 position) where T : Interconvertible
         {
             GameObject go = new GameObject(name);
@@ -97,8 +99,8 @@ namespace Run
             go.transform.position = position;
             go.layer = Humanoid.ItemLayer;
             BoxCollider box = go.AddComponent<BoxCollider>();
-            box.size = new Vector3(1f, 1f, 1f);
-            box.center = new Vector3(0, 0.5f, 0);
+            box.size = new Vector3(0.6f, 0.6f, 0.6f);
+            box.center = new Vector3(0, 0.3f, 0);
             box.isTrigger = true;
             T usable = go.AddComponent<T>();
             usable.TipTextE = "Open";

@@ -45,7 +45,7 @@ namespace Game.Tests
             Input.SetKey(DefinedControls.Fire1, false);
             Assert.True(soldierHealth.IsDead);
             Assert.Null(soldier.Brain);
-            Assert.Contains(UnityEngine.Object.FindObjectsOfType<InventoryItemID>(), i => i.ItemID == Gear.BulletID && Vector3.Distance(i.transform.position, soldier.transform.position) < 1);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<PrefabContainer>(), c => c.InventoryItemId == Gear.BulletID && Vector3.Distance(c.transform.position, soldier.transform.position) < 1);
             float health = player.health;
             Engine.Seconds(GameManager.deadAgentDestroyTime);
             Assert.True(soldier == null);

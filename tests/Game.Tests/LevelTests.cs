@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Level;
@@ -132,7 +133,7 @@ namespace Game.Tests
             TestGame.Restart();
             PointerHost.Click(UnityEngine.Object.FindObjectOfType<SaveTag>().continueButton.gameObject);
             Engine.Seconds(3);
-            LevelObject spot = UnityEngine.Object.FindObjectOfType<LevelObject>();
+            LevelObject spot = UnityEngine.Object.FindObjectsOfType<LevelObject>().Single(o => o.levelObjectId == Levels.CarSpotID);
             Assert.True(Vector3.Distance(stopped, spot.transform.position) < 0.1f, "car spot at " + spot.transform.position + ", car stopped at " + stopped);
             TestGame.NoErrors();
         }

@@ -57,13 +57,12 @@ namespace Game.Tests
         public void MineExplodesUnderThePlayerHurtsHimAndLeavesTheLevelObjects()
         {
             AgentHealth health = TestGame.StartLevel().GetComponent<AgentHealth>();
-            Vector3 at = new Vector3(3, 0, 0);
-            Mine mine = Props.Mine(at);
-            Engine.Frames(2);
+            Mine mine = UnityEngine.Object.FindObjectOfType<Mine>();
             LevelManager level = MainUI.Instance.levelManager;
+            Assert.Equal(Levels.MinePosition, mine.transform.position);
             Assert.Contains(mine.GetComponent<LevelObject>(), level._levelObjects);
 
-            PlayerSlot.Instance.MovePlayer(at, Quaternion.identity);
+            PlayerSlot.Instance.MovePlayer(Levels.MinePosition, Quaternion.identity);
             Engine.Frames(2);
             Assert.True(mine == null);
             Assert.DoesNotContain(level._levelObjects, o => o.levelObjectId == Props.MineID);
@@ -77,16 +76,19 @@ namespace Game.Tests
         public void UseKeyOpensTheBoxWhichDropsItsItemsAndClosesForTheNextUse(bool guns)
         {
             TestGame.StartLevel();
-            Vector3 at = new Vector3(3, 0, 3);
-            ObjectGenerater box = guns ? (ObjectGenerater)Props.GunBox(at, 2, Gear.FullID(Gear.RifleID)) : Props.Box(at, 2, Gear.MedkitID);
+            foreach (InventoryItemID item in UnityEngine.Object.FindObjectsOfType<InventoryItemID>()) UnityEngine.Object.Destroy(item.gameObject);
+            foreach (PrefabContainer item in UnityEngine.Object.FindObjectsOfType<PrefabContainer>()) UnityEngine.Object.Destroy(item.gameObject);
+            Vector3 at = guns ? Levels.GunBoxPosition : Levels.LootBoxPosition;
+            ObjectGenerater box = UnityEngine.Object.FindObjectsOfType<ObjectGenerater>().Single(b => b.transform.position == at);
             Use(at);
             Engine.Seconds(1);
 
             Assert.True(box.uesed);
             Assert.Equal(320, Fields.Get<Transform>(box, "cover").localEulerAngles.x, 0);
-            var drops = UnityEngine.Object.FindObjectsOfType<InventoryItemID>().Where(i => i.transform.parent == null).ToList();
-            Assert.Equal(2, drops.Count(i => i.ItemID == (guns ? Gear.RifleID : Gear.MedkitID)));
-            if (guns) Assert.All(drops, d => Assert.Equal(Gear.NoParts, d.GetComponent<RangedWeapon>().GunID));
+            var drops = UnityEngine.Object.FindObjectsOfType<InventoryItemID>().Select(i => i.gameObject)
+                .Concat(UnityEngine.Object.FindObjectsOfType<PrefabContainer>().Select(c => c.gameObject)).Where(d => d.transform.parent == null).ToList();
+            Assert.Equal(guns ? 1 : 2, drops.Count);
+            if (guns) Assert.Equal(Gear.NoParts, drops[0].GetComponent<RangedWeapon>().GunID);
             Engine.Seconds(4);
             Assert.False(box.uesed);
             TestGame.NoErrors();

@@ -134,8 +134,8 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
         }
 
         /// <summary>
-        /// Puts up to _count of the world item or container into the grid; with _destroyCollected the
-        /// world object goes once nothing is left in it.
+        /// Puts up to _count of the world item, or as much of a container as fits, into the grid; with
+        /// _destroyCollected the world object goes once nothing is left in it.
         /// </summary>
         public void CollectItemQuick(GameObject _go, bool _destroyCollected, int _count)
         {
@@ -162,7 +162,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
             PrefabContainer _container = _go.GetComponent<PrefabContainer>();
             if (_container && _container.InventoryItem)
             {
-                int _tryCount = Mathf.Min(_count, _container.currentCount);
+                int _tryCount = _container.currentCount;
                 int _collected = _tryCount - _ItemMatrix.TryInsertItemSequenced(_container.InventoryItem, "-1", _tryCount);
                 _container.currentCount -= _collected;
                 if (_collected > 0)
