@@ -18,7 +18,7 @@ namespace Run
     /// <summary>The start: does Unity's part (builds the boot scene, runs frames, reads typed commands).</summary>
     public static class Program
     {
-        const string Help = "commands: wait <s> | frames <n> | key <name> | hold <name> <s> | axis <name> <v> | mouse <x> <y> | click <object> | enter <object> | exit <object> | drag <from> <to> | ui | show <object> | console <command> | quit";
+        const string Help = "commands: wait <s> | frames <n> | key <name> | hold <name> <s> | axis <name> <v> | mouse <x> <y> | click <object> [<x> <y>] | enter <object> | exit <object> | drag <from> <to> [<x> <y>] | ui | show <object> | console <command> | quit";
 
         public static int Main(string[] args)
         {
@@ -96,13 +96,16 @@ namespace Run
                     Engine.Frame();
                     break;
                 case "click":
-                    return Pointer(PointerHost.Click(rest), rest);
+                    Vector2 place = Place(ref rest);
+                    return Pointer(PointerHost.Click(Active(rest), place), rest);
                 case "enter":
-                    return Pointer(PointerHost.Enter(rest), rest);
+                    return Pointer(PointerHost.Enter(Active(rest)), rest);
                 case "exit":
-                    return Pointer(PointerHost.Exit(rest), rest);
+                    return Pointer(PointerHost.Exit(Active(rest)), rest);
                 case "drag":
-                    return Pointer(PointerHost.Drag(words[0], words[1]), rest);
+                    place = Place(ref rest);
+                    words = rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                    return Pointer(PointerHost.Drag(Active(words[0]), Active(words[1]), place), rest);
                 case "ui":
                     foreach (string s in ScreenLines()) Console.WriteLine(s);
                     return false;
@@ -122,6 +125,39 @@ namespace Run
         }
 
         static float Number(string text) => float.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
+
+        /// <summary>The place on the object given by the last two words (fractions of its width and height from its lower
+        /// left), taken off the words; the centre when they are not numbers.</summary>
+        static Vector2 Place(ref string rest)
+        {
+            string[] words = rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length < 3 || !float.TryParse(words[words.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                || !float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+                return new Vector2(0.5f, 0.5f);
+            rest = string.Join(" ", words.Take(words.Length - 2));
+            return new Vector2(x, y);
+        }
+
+        /// <summary>The n-th active object (from 1, in hierarchy order) of a name or path written "name#n"; without "#n",
+        /// the first.</summary>
+        static GameObject Active(string name)
+        {
+            int n = 1, mark = name.LastIndexOf('#');
+            if (mark > 0 && int.TryParse(name.Substring(mark + 1), out n)) name = name.Substring(0, mark);
+            else n = 1;
+            string[] path = name.Trim('/').Split('/');
+            foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+                foreach (Transform t in root.GetComponentsInChildren<Transform>())
+                    if (Named(t, path, name.StartsWith("/")) && --n == 0) return t.gameObject;
+            return null;
+        }
+
+        static bool Named(Transform t, string[] path, bool fromRoot)
+        {
+            for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.name != path[i]) return false;
+            return !fromRoot || t == null;
+        }
 
         static bool Pointer(bool received, string target)
         {
@@ -183,7 +219,7 @@ namespace Run
 
         static GameObject Find(string name)
         {
-            GameObject found = GameObject.Find(name);
+            GameObject found = Active(name);
             if (found) return found;
             foreach (GameObject root in new[] { Boot.Root, Boot.Prefabs })
             {

@@ -617,6 +617,7 @@ public static byte[] ReadPNG(string path)
 
         private IEnumerator LoadScene(string _tagScene)
         {
+            nowProcess = targetProcess = 0;
             AsyncOperation =  SceneManager.LoadSceneAsync(_tagScene);
             AsyncOperation.allowSceneActivation = false;
             yield return AsyncOperation;

@@ -257,7 +257,7 @@ namespace Assets.IntenseTPS.Scripts.Level
 
 		private void LoadOneObject(XmlSerializeDeserialize.LevelObjectPosition _levelObject)
 		{
-			LevelObject objGo = ItemPrefabDictionary.levelObjDictionary[_levelObject.levelObjectId];
+			ItemPrefabDictionary.levelObjDictionary.TryGetValue(_levelObject.levelObjectId, out LevelObject objGo);
 			if(objGo)
 			{
 				Instantiate(objGo, _levelObject.objectPos,_levelObject.objectRot);

@@ -11,7 +11,7 @@ namespace Assets.IntenseTPS.Scripts.Level
 
 		public bool BuildLevel()
 		{
-			LevelObject objPrefab = ItemPrefabDictionary.levelObjDictionary[levelObjId];
+			ItemPrefabDictionary.levelObjDictionary.TryGetValue(levelObjId, out LevelObject objPrefab);
 			bool err;
 			if(objPrefab)
 			{

@@ -173,10 +173,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UseOptionReachesTheListenerOfTheItemsType()
+        public void UseOptionReachesTheListenerOfTheItemsTypeOnceAfterARespawn()
         {
-            GameObject player = NewPlayer();
-            AgentHealth health = player.GetComponent<AgentHealth>();
+            NewPlayer();
+            PlayerSlot.Instance.ReloadPlayer(Vector3.zero);
+            Engine.Seconds(1.2f);
+            Assert.True(UnityEngine.EventSystems.PointerHost.Click("CharacterOk"));
+            Engine.Frames(2);
+            AgentHealth health = PlayerSlot.playerTransform.GetComponent<AgentHealth>();
             health.health = 40;
             TestGame.Collect(Gear.MedkitID, 2);
 

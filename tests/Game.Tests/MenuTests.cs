@@ -141,13 +141,17 @@ namespace Game.Tests
             TestGame.Boot();
             Click("SettingsButton");
             SettingWindow window = MainUI.Instance.settingWindow;
-            window.ContrastSlider.value = 40;
-            window.maSlider.value = -20;
-            window.diffcultyDropdown.value = 2;
+            Assert.True(PointerHost.Click(window.ContrastSlider.gameObject, new Vector2(0.7f, 0.5f)));
+            Assert.True(PointerHost.Drag(window.maSlider.gameObject, window.maSlider.gameObject, new Vector2(0.75f, 0.5f)));
+            Assert.True(PointerHost.Click(window.SensitivitySlider.gameObject, new Vector2(0.8f, 0.5f)));
+            Click("Difficulty");
+            Click("Item 2: Normal");
+            Assert.Null(GameObject.Find("Dropdown List"));
             Click("MotionBlur");
 
-            Assert.Equal(40, Grading(window).contrast.value);
+            Assert.Equal(40, Grading(window).contrast.value, 3);
             Assert.True(window.audioMixer.GetFloat("masterVolume", out float volume) && volume == -20);
+            Assert.Equal(0.8f, GameManager.mouseSensitivity, 3);
             Assert.Equal(2, GameManager.difficulty);
             Assert.True(window.diffculty2tip.activeSelf);
             window.PPVolume.profile.TryGetSettings(out MotionBlur blur);
@@ -156,9 +160,10 @@ namespace Game.Tests
             Click("SaveSettings");
             TestGame.Restart();
             window = MainUI.Instance.settingWindow;
-            Assert.Equal(40, Settings.Instance.contrast);
-            Assert.Equal(40, Grading(window).contrast.value);
+            Assert.Equal(40, Settings.Instance.contrast, 3);
+            Assert.Equal(40, Grading(window).contrast.value, 3);
             Assert.True(window.audioMixer.GetFloat("masterVolume", out volume) && volume == -20);
+            Assert.Equal(0.8f, GameManager.mouseSensitivity, 3);
             Assert.Equal(2, GameManager.difficulty);
             Assert.Equal(2.5f, GameManager.overallDamageMuti);
             Assert.False(window.motionBlurToggle.isOn);
@@ -308,6 +313,30 @@ namespace Game.Tests
 
             Assert.Equal(60, TestGame.StartLevel(false, true).GetComponent<AgentHealth>().health);
             Assert.Equal(new Vector3(3, 0, 9), Object.FindObjectOfType<LevelObject>().transform.position);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void AContinuedLevelWhoseSaveNamesAnUnknownLevelObjectSaysSoAndStarts()
+        {
+            TestGame.StartLevel();
+            GameManager.Instance.EndGame();
+            Engine.Seconds(1.2f);
+            string data = Path.Combine(Application.streamingAssetsPath, "level_data.xml");
+            File.WriteAllText(data, File.ReadAllText(data).Replace("<levelObjectId>1</levelObjectId>", "<levelObjectId>99</levelObjectId>"));
+            var logs = new List<string>();
+            Action<string, LogType> log = (text, type) => logs.Add(text);
+            UnityEngine.Debug.logged += log;
+            try
+            {
+                Assert.NotNull(TestGame.StartLevel(false, true));
+            }
+            finally
+            {
+                UnityEngine.Debug.logged -= log;
+            }
+            Assert.Contains("level obj Not Found with this id: 99", logs);
+            Assert.Null(Object.FindObjectOfType<LevelObject>());
             TestGame.NoErrors();
         }
 

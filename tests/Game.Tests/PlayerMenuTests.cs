@@ -61,6 +61,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGunDraggedOntoItsSlotIsCarriedHolsteredIntoLevel2AndPulledOutThereAndADraggedItemTakesItsNewCell()
+        {
+            PlayerWeaponManager weapons = TestGame.StartLevel().GetComponent<PlayerWeaponManager>();
+            GameObject pistol = Gear.WorldItem(Gear.PistolID, new Vector3(0, 0, 1));
+            Engine.Frame();
+            Tab.CollectItemQuick(pistol, true, 1);
+            TestGame.Collect(Gear.MedkitID, 3);
+            Engine.Seconds(1.2f);
+            TestGame.Tap(DefinedControls.Inventory);
+            Engine.Seconds(1.2f);
+            ItemMatrix matrix = Tab._ItemMatrix;
+            ItemMenuCell medkit = matrix.Matrix[0][1];
+
+            Assert.True(PointerHost.Drag(matrix.Matrix[0][0].gameObject, Tab.CellMatrixProps.secondaryWeaponSlot.gameObject));
+            Assert.Equal(Gear.FullID(Gear.PistolID), weapons.secondaryID);
+            Assert.Equal(0, Tab.GetItemCount(Gear.PistolID));
+            Assert.True(PointerHost.Drag(medkit.gameObject, matrix.Matrix[1][3].gameObject));
+            Assert.True(matrix.Matrix[0][1].IsEmpty);
+            Assert.Equal(3, matrix.Matrix[1][3].CurOverlapCount);
+
+            TestGame.Tap(DefinedControls.Inventory);
+            Engine.Seconds(1.2f);
+            PlayerSlot.Instance.MovePlayer(Levels.ExitPosition, Quaternion.identity);
+            Engine.Seconds(4);
+            Assert.Equal(Levels.Map2Name, MainUI.Instance.levelManager.MapName);
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            Assert.Equal("Pistol(Clone)", weapons.CurrentActiveGear.name);
+            Assert.True(weapons.CurrentActiveGear.transform.IsChildOf(weapons.transform));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
         public void HeadLooksAtTheMenuAndThenAtTheCellUnderThePointer()
         {
             LookIKManager lookIK = NewPlayer().GetComponent<LookIKManager>();

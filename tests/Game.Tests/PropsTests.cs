@@ -121,13 +121,15 @@ namespace Game.Tests
             TestGame.NoErrors();
         }
 
-        /// <summary>Starts level1 in English and walks into its exit to level2.</summary>
+        /// <summary>Starts level1 in English and walks into its exit to level2, whose load bar starts from empty again.</summary>
         static Transform ToLevel2()
         {
             Transform player = TestGame.StartLevel();
             GameManager.english = true;
             PlayerSlot.Instance.MovePlayer(Levels.ExitPosition, Quaternion.identity);
-            Engine.Seconds(4);
+            Engine.Seconds(1.5f);
+            Assert.InRange(MainUI.Instance.loadSlider.value, 0f, 0.5f);
+            Engine.Seconds(2.5f);
             return player;
         }
 

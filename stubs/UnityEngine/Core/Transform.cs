@@ -4,7 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Position, rotation and scale of an object, and its place in the hierarchy.</summary>
+    /// <summary>
+    /// Position, rotation and scale of an object, and its place in the hierarchy. An object taken out to the root stays in
+    /// the scene of its former root, as in Unity (kept on load if that root was).
+    /// </summary>
     public class Transform : Component, IEnumerable
     {
         Vector3 m_localPosition;
@@ -83,6 +86,7 @@ namespace UnityEngine
             if (p == m_parent) return;
             bool was = gameObject.activeInHierarchy;
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
+            if (p == null && m_parent != null) gameObject.dontDestroyOnLoad = root.gameObject.dontDestroyOnLoad;
             m_parent?.children.Remove(this);
             m_parent = p;
             p?.children.Add(this);

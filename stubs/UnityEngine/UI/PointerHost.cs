@@ -7,21 +7,27 @@ namespace UnityEngine.EventSystems
     /// The host's mouse on the UI: clicks, hovers and drags on an active object found by name, sent to the
     /// handlers of the object or of its nearest parent that has one, as Unity's event system does.
     /// Each call returns false when no active object that receives the pointer has that name.
+    /// The pointer is at a place on the object (its rect's fractions from the lower left; the centre unless given),
+    /// passed as a screen point: an overlay canvas's world point as it is, else seen through the canvas's camera
+    /// (Camera.main for a world-space canvas without one, or for an object under no canvas).
     /// </summary>
     public static class PointerHost
     {
         static GameObject hovered;
+        static readonly Vector2 Centre = new Vector2(0.5f, 0.5f);
 
         public static bool Click(string name) => Click(GameObject.Find(name));
         public static bool Enter(string name) => Enter(GameObject.Find(name));
         public static bool Exit(string name) => Exit(GameObject.Find(name));
         public static bool Drag(string from, string to) => Drag(GameObject.Find(from), GameObject.Find(to));
 
-        /// <summary>Pointer down, up and click on the object, where the pointer is.</summary>
-        public static bool Click(GameObject target)
+        public static bool Click(GameObject target) => Click(target, Centre);
+
+        /// <summary>Pointer down, up and click on the object, at that place on it.</summary>
+        public static bool Click(GameObject target, Vector2 place)
         {
             if (!Receives(target)) return false;
-            var data = new PointerEventData { position = target.transform.position };
+            var data = new PointerEventData { position = ScreenPoint(target, place), pressEventCamera = EventCamera(target) };
             GameObject press = ExecuteHierarchy<IPointerDownHandler>(target, h => h.OnPointerDown(data))
                 ?? EventHandler<IPointerClickHandler>(target);
             Release(press, target, data);
@@ -32,7 +38,7 @@ namespace UnityEngine.EventSystems
         public static bool Enter(GameObject target)
         {
             if (!Receives(target)) return false;
-            MoveTo(target, new PointerEventData { position = target.transform.position });
+            MoveTo(target, new PointerEventData { position = ScreenPoint(target, Centre) });
             return true;
         }
 
@@ -41,15 +47,17 @@ namespace UnityEngine.EventSystems
         {
             if (!target || !hovered || !hovered.transform.IsChildOf(target.transform)) return false;
             Transform parent = target.transform.parent;
-            MoveTo(parent ? parent.gameObject : null, new PointerEventData { position = target.transform.position });
+            MoveTo(parent ? parent.gameObject : null, new PointerEventData { position = ScreenPoint(target, Centre) });
             return true;
         }
 
-        /// <summary>Presses on 'from', begins a drag there, moves onto 'to', drags, releases, drops on 'to' and ends the drag.</summary>
-        public static bool Drag(GameObject from, GameObject to)
+        public static bool Drag(GameObject from, GameObject to) => Drag(from, to, Centre);
+
+        /// <summary>Presses on 'from', begins a drag there, moves to that place on 'to', drags, releases, drops on 'to' and ends the drag.</summary>
+        public static bool Drag(GameObject from, GameObject to, Vector2 place)
         {
             if (!Receives(from) || !Receives(to)) return false;
-            var data = new PointerEventData { position = from.transform.position };
+            var data = new PointerEventData { position = ScreenPoint(from, Centre), pressEventCamera = EventCamera(from) };
             MoveTo(from, data);
             GameObject press = ExecuteHierarchy<IPointerDownHandler>(from, h => h.OnPointerDown(data))
                 ?? EventHandler<IPointerClickHandler>(from);
@@ -63,7 +71,7 @@ namespace UnityEngine.EventSystems
                     press = null;
                 }
             }
-            data.position = to.transform.position;
+            data.position = ScreenPoint(to, place);
             MoveTo(to, data);
             if (drag) Execute<IDragHandler>(drag, h => h.OnDrag(data));
             Release(press, to, data);
@@ -73,6 +81,33 @@ namespace UnityEngine.EventSystems
                 Execute<IEndDragHandler>(drag, h => h.OnEndDrag(data));
             }
             return true;
+        }
+
+        /// <summary>The camera that sees the object: none for an overlay canvas, whose world points are screen points.</summary>
+        static Camera EventCamera(GameObject target)
+        {
+            Canvas canvas = target.GetComponentInParent<Canvas>(true);
+            if (canvas && canvas.renderMode == RenderMode.ScreenSpaceOverlay) return null;
+            return canvas && canvas.worldCamera ? canvas.worldCamera : Camera.main;
+        }
+
+        static Vector2 ScreenPoint(GameObject target, Vector2 place)
+        {
+            Vector3 world = target.transform.position;
+            if (target.transform is RectTransform rect)
+                world = rect.TransformPoint(new Vector3(rect.rect.x + place.x * rect.rect.width, rect.rect.y + place.y * rect.rect.height, 0f));
+            Camera camera = EventCamera(target);
+            return camera ? (Vector2)camera.WorldToScreenPoint(world) : (Vector2)world;
+        }
+
+        /// <summary>The point of the rect's plane under the screen point, in the rect's local space.</summary>
+        internal static Vector2 ScreenToLocal(RectTransform rect, Vector2 screen, Camera camera)
+        {
+            Ray ray = camera ? camera.ScreenPointToRay(screen) : new Ray(new Vector3(screen.x, screen.y, 0f), Vector3.forward);
+            Vector3 normal = rect.forward;
+            float along = Vector3.Dot(normal, ray.direction);
+            float t = Mathf.Abs(along) < 1e-6f ? 0f : Vector3.Dot(normal, rect.position - ray.origin) / along;
+            return rect.InverseTransformPoint(ray.origin + ray.direction * t);
         }
 
         static void Release(GameObject press, GameObject over, PointerEventData data)

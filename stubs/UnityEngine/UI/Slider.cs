@@ -1,11 +1,16 @@
 // Stand-in for the Unity engine, written from this project's callers.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>A UI slider: value kept within minValue..maxValue; a change raises onValueChanged.</summary>
-    public class Slider : Selectable
+    /// <summary>
+    /// A UI slider: value kept within minValue..maxValue; a change raises onValueChanged. A press or drag on an active,
+    /// interactable slider sets the value from the pointer's place along its rect (left to right; the rect stands for
+    /// the handle's area).
+    /// </summary>
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -23,6 +28,18 @@ namespace UnityEngine.UI
         public float value { get => m_Value; set => Set(value, true); }
 
         public void SetValueWithoutNotify(float input) => Set(input, false);
+
+        public void OnPointerDown(PointerEventData eventData) => UpdateDrag(eventData);
+
+        public void OnDrag(PointerEventData eventData) => UpdateDrag(eventData);
+
+        void UpdateDrag(PointerEventData eventData)
+        {
+            var rect = transform as RectTransform;
+            if (!IsActive() || !IsInteractable() || !rect || rect.rect.width <= 0) return;
+            Vector2 local = PointerHost.ScreenToLocal(rect, eventData.position, eventData.pressEventCamera);
+            Set(Mathf.Lerp(m_MinValue, m_MaxValue, Mathf.Clamp01((local.x - rect.rect.x) / rect.rect.width)), true);
+        }
 
         void Set(float input, bool sendCallback)
         {

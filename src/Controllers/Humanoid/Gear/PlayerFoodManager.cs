@@ -25,6 +25,11 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear {
                 ItemTab._ItemMatrix.AddItemOptionListener(ItemType.Health, OptionActionType.ONCLICKOPTION, OnItemOptionClick);
             }
         }
+        private void OnDestroy() {
+            if (ItemTab && ItemTab._ItemMatrix != null) {
+                ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Health, OptionActionType.ONCLICKOPTION, OnItemOptionClick);
+            }
+        }
         private void OnItemOptionClick(ItemOptionEventArgs args) {
             if (args.ItemOption.OptionName == GameManager.eatItemOptionName) {
                 var food = args.InventoryItem.gameObject;

@@ -171,6 +171,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon
                 return;
 
             RangedWeapon instantiatedClone = Instantiate(gearPrefab.gameObject).GetComponent<RangedWeapon>();
+            DontDestroyOnLoad(instantiatedClone.gameObject);
             instantiatedClone.GunID = gunID;
             // Restores the clip stored for the slot in hand.
             instantiatedClone.SetInt(true);
