@@ -94,6 +94,7 @@ namespace Run
             Settings settings = Child("Settings", Root.transform).AddComponent<Settings>();
             settings.patches = new List<bool> { false };
             settings.characterDetailSetting = new List<bool>();
+            settings.characterCode = "player1";
 
             Child("XmlSerializeDeserialize", Root.transform).AddComponent<XmlSerializeDeserialize>();
 
@@ -201,10 +202,12 @@ namespace Run
             ui.settingWindow = BuildSettingWindow(canvas.transform);
             ui.achievementWindow = BuildAchievementWindow(canvas.transform);
             ui.modWindow = BuildModWindow(canvas.transform);
+            LevelWindow levelWindow = BuildLevelWindow(canvas.transform);
 
             MakeButton("SettingsButton", menu.transform, "Settings", ui.settingWindow.WindowShow);
             MakeButton("AchievementsButton", menu.transform, "Achievements", ui.achievementWindow.WindowShow);
             MakeButton("ModsButton", menu.transform, "Mods", ui.modWindow.WindowShow);
+            MakeButton("LevelsButton", menu.transform, "Levels", levelWindow.WindowShow);
             MakeButton("BackToMenuButton", menu.transform, "Main menu", ui.BackToMainMuen);
             MakeButton("QuitButton", menu.transform, "Quit", () => GenSingleton<GameManager>.Instance.EndGame());
         }
@@ -354,11 +357,39 @@ namespace Run
             button.achievementId = 0;
             button.AchievementNameE = "First steps";
             button.AchievementNameC = "第一步";
-            button.AchievementDisE = "Finish the first mission.";
-            button.AchievementDisC = "完成第一个任务。";
+            button.AchievementDisE = "Defeat the boss.";
+            button.AchievementDisC = "击败头目。";
             button.steamApiCode = "ACH_FIRST_STEPS";
+            button.badge = Child("FirstStepsBadge", Prefabs.transform);
             button.text = Label("Name", go.transform, "");
             MakeButton("CloseAchievements", window.transform, "Close", window.WindowClose);
+            return window;
+        }
+
+        /// <summary>Level select: an entrance per map, shown by plot progress; a click selects one and Start loads its scene.</summary>
+        static LevelWindow BuildLevelWindow(Transform parent)
+        {
+            LevelWindow window = Window<LevelWindow>("LevelWindow", parent, "Levels");
+            window.LevelColor = Color.white;
+            window.SeletLevelColor = Color.green;
+            window.WinBgm = Clip("win");
+            window.LoseBgm = Clip("lose");
+            window.LevelDescribeText = Label("LevelDescription", window.transform, "");
+            window.Levelimage = Ui("LevelImage", window.transform, typeof(Image)).GetComponent<Image>();
+            string[,] levels = { { MapName, "Level 1", "The town and its car." }, { Levels.Map2Name, "Level 2", "The boss's yard." } };
+            for (int i = 0; i < levels.GetLength(0); i++)
+            {
+                LevelEntrance entrance = Ui("LevelEntrance-" + levels[i, 0], window.transform, typeof(Image)).AddComponent<LevelEntrance>();
+                entrance.levelWindow = window;
+                entrance.TextBox = Label("Name", entrance.transform, "");
+                entrance.SceneCode = levels[i, 0];
+                entrance.LevelName = levels[i, 1];
+                entrance.LevelDescribe = levels[i, 2];
+                entrance.LevelImage = EmptySprite(levels[i, 0]);
+            }
+            window.StartButtton = MakeButton("StartLevel", window.transform, "Start", window.OnpeLevel).gameObject;
+            window.StartButtton.SetActive(false);
+            MakeButton("CloseLevels", window.transform, "Close", window.WindowClose);
             return window;
         }
 

@@ -59,6 +59,11 @@ namespace Run
             character.describeC = "一名士兵。";
             character.characterIcon = Boot.EmptySprite("playerIcon");
             character.logo = Boot.EmptySprite("playerLogo");
+            character.characterDetails = new List<CharacterDetail>
+            {
+                new CharacterDetail { nameE = "Helmet", nameC = "头盔", describeE = "A steel helmet.", describeC = "一顶钢盔。", detailObject = Child("Helmet", go.transform.Find("Head")) },
+                new CharacterDetail { nameE = "Backpack", nameC = "背包", describeE = "A pack on the back.", describeC = "背上的背包。", def = false, detailObject = Child("Backpack", go.transform) }
+            };
 
             go.AddComponent<UserInput>();
 

@@ -98,7 +98,7 @@ namespace Run
             go.SetActive(true);
         }
 
-        /// <summary>level2: a floor and its LevelManager with the entrance that level1's exit leads to, and a boss that comes when the player is near.</summary>
+        /// <summary>level2: a floor and its LevelManager with the entrance that level1's exit leads to, and a boss that comes when the player is near; its end line unlocks achievement 0.</summary>
         public static void Level2()
         {
             GameObject floor = new GameObject("Floor", typeof(BoxCollider));
@@ -124,6 +124,7 @@ namespace Run
             boss.enemys = new List<GameObject> { Enemies.Soldier() };
             boss.startDialogue = Line("BossTalk", "You will not leave.", "你走不了。");
             boss.endDialogue = Line("BossDown", "The boss is down.", "头目倒下了。");
+            boss.endDialogue.patchToUnlockId = 0;
 
             go.SetActive(true);
         }

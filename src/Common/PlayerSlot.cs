@@ -107,6 +107,8 @@ namespace Assets.IntenseTPS.Scripts.Common
 			itemTabLogo.sprite=_cm.logo;
 			playerTransform =player.transform;
 			_wp=player.GetComponent<Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.PlayerWeaponManager>();
+			GenSingleton<MainUI>.Instance.achievementWindow.playerWeapon=_wp;
+			GenSingleton<MainUI>.Instance.achievementWindow.SetFormSave();
 			_saveFileName=_cm.saveFileName;
 			 
 			MainUI.ActiveHud(true);

@@ -153,6 +153,7 @@ namespace Assets.IntenseTPS.Scripts.Level
             CloseWindow();
             showButton.SetActive(false);
             SaveCharacter();
+            GenSingleton<MainUI>.Instance.achievementWindow.SaveSelet();
             PlayerSlot.Instance.PlayerSpawn();
             PlayerSlot.Instance.LoadFileForPlayer();
             GameManager.FindAllMissionTagForACharacter(PlayerSlot._curPlayerCode);

@@ -301,7 +301,7 @@ namespace Assets.IntenseTPS.Scripts.Level
         public void SetFormSave()
         {
             //input to the right keys
-            _tempKeyBinds = Assets.IntenseTPS.Scripts.Common.Settings.Instance.keyBinds;//用一个缓存存储keybind
+            _tempKeyBinds = (string[])Assets.IntenseTPS.Scripts.Common.Settings.Instance.keyBinds.Clone();//用一个缓存存储keybind
             ResetKeyButtons();
 
             float tempContrast = Assets.IntenseTPS.Scripts.Common.Settings.Instance.contrast;
@@ -395,7 +395,7 @@ namespace Assets.IntenseTPS.Scripts.Level
 
         public void SaveValues()
         {
-            Assets.IntenseTPS.Scripts.Common.Settings.Instance.keyBinds = _tempKeyBinds;
+            Assets.IntenseTPS.Scripts.Common.Settings.Instance.keyBinds = (string[])_tempKeyBinds.Clone();
             Assets.IntenseTPS.Scripts.Common.Settings.Instance.contrast = _ColorGrading.contrast.value;
             Assets.IntenseTPS.Scripts.Common.Settings.Instance.temperature = _ColorGrading.temperature.value;
             Assets.IntenseTPS.Scripts.Common.Settings.Instance.saturation = _ColorGrading.saturation.value;

@@ -86,6 +86,7 @@ namespace Game.Tests
         [InlineData("SettingsButton", "SettingWindow", "CloseSettings")]
         [InlineData("AchievementsButton", "AchievementWindow", "CloseAchievements")]
         [InlineData("ModsButton", "ModWindow", "CloseMods")]
+        [InlineData("LevelsButton", "LevelWindow", "CloseLevels")]
         public void AMenuButtonOpensItsWindowAndItsCloseButtonClosesIt(string open, string windowName, string close)
         {
             TestGame.Boot();
@@ -119,7 +120,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALockedAchievementCannotBeChosenAndAnUnlockedOneIsMarkedWhenClicked()
+        public void ALockedAchievementCannotBeChosenAndAnUnlockedOneChosenIsKeptAtCharacterOkAndWornByThePlayer()
         {
             TestGame.Boot();
             Click("AchievementsButton");
@@ -132,6 +133,31 @@ namespace Game.Tests
             Assert.NotEqual(window.achievementDisableColor, badge.color);
             Click("Achievement0");
             Assert.Equal(window.achievementSetColor, badge.color);
+            Click("CloseAchievements");
+            Click("NewGame");
+            Engine.Seconds(3);
+            Click("CharacterOk");
+
+            Transform player = TestGame.StartLevel(false, true);
+            Assert.Equal(window.achievementSetColor, GameObject.Find("Achievement0").GetComponent<Image>().color);
+            Assert.NotNull(player.Find("BadgePoint/FirstStepsBadge(Clone)"));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void ALevelChosenInTheLevelWindowIsStartedAndTheFirstStartShowsTheSavedCharactersDetails()
+        {
+            TestGame.Boot();
+            Click("LevelsButton");
+            Assert.False(GameObject.Find("StartLevel"));
+            Click("LevelEntrance-" + Run.Levels.Map2Name);
+            Assert.Equal("The boss's yard.", MainUI.Instance.GetComponentInChildren<LevelWindow>().LevelDescribeText.text);
+            Click("StartLevel");
+            Engine.Seconds(3);
+            Assert.Equal(2, PlayerSlot.Instance.characterWindow.charactersDetailLsit.childCount);
+            Click("CharacterOk");
+            Assert.Equal(Run.Levels.Map2Name, MainUI.Instance.levelManager.MapName);
+            Assert.NotNull(PlayerSlot.playerTransform);
             TestGame.NoErrors();
         }
 
@@ -166,7 +192,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARebindToAKeyInUseMarksBothActionsAndAFreeKeyIsSavedForTheNextStart()
+        public void ARebindToAKeyInUseMarksBothActionsAndOnlyASavedOneIsKeptForTheNextStart()
         {
             TestGame.Boot();
             Click("SettingsButton");
@@ -176,8 +202,15 @@ namespace Game.Tests
             BindJumpTo("j");
             Assert.Equal("j", Key("Jump"));
             Assert.Equal("c", Key("Crouch"));
+            Click("CloseSettings");
+            Assert.Equal("space", Settings.Instance.keyBinds[8]);
 
+            Click("SettingsButton");
+            BindJumpTo("j");
             Click("SaveSettings");
+            BindJumpTo("k");
+            Click("CloseSettings");
+            Assert.Equal("j", Settings.Instance.keyBinds[8]);
             TestGame.Restart();
             new GameObject("Input").AddComponent<UserInput>();
             Assert.Equal("j", DefinedControls.Jump);

@@ -144,7 +144,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BossComesWithItsLineAndItsDeathSlowsTimeAndShowsItsEndLine()
+        public void BossComesWithItsLineAndItsDeathSlowsTimeAndShowsItsEndLineThatUnlocksAnAchievement()
         {
             ToLevel2();
             Engine.Seconds(1.5f);
@@ -159,6 +159,7 @@ namespace Game.Tests
             Assert.Equal(1, level.kills);
             Engine.Seconds(10);
             Assert.Equal("The boss is down.", MainUI.Instance.dialogueWindow.Line.text);
+            Assert.True(Settings.Instance.patches[0]);
             Assert.Equal(1f, Time.timeScale);
             TestGame.NoErrors();
         }
