@@ -126,11 +126,11 @@ namespace Run
         /// <summary>What the AI needs of an agent to see and hit it: its body collider as a vision check and a damage receiver on it.</summary>
         public static void Targetable(GameObject agent)
         {
-            CapsuleCollider body = agent.GetComponent<CapsuleCollider>();
+            Collider body = agent.GetComponent<Collider>();
             AgentHealth health = agent.GetComponent<AgentHealth>();
             var check = new AIVisionCheck();
             Fields.Set(check, "collider", body);
-            Fields.Set(check, "centerPos", body.center);
+            Fields.Set(check, "centerPos", body is BoxCollider box ? box.center : ((CapsuleCollider)body).center);
             health.AiVisionChecks.Add(check);
             agent.AddComponent<DamageReceiver>()._agentHealth = health;
         }

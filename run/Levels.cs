@@ -22,7 +22,6 @@ namespace Run
         public const string StartEntrance = "start";
         public const int CarSpotID = 1;
         public const string CarCamID = "Car";
-        public const int VehicleLayer = 10;
         public static readonly Vector3 CarSpotPosition = new Vector3(0, 0, 4);
         public static readonly Vector3 SignPosition = new Vector3(-6, 0, 0);
         public static readonly Vector3 EndPosition = new Vector3(20, 0, -20);
@@ -191,13 +190,14 @@ namespace Run
         static GameObject Car(LevelObject spot)
         {
             GameObject go = Child("Car", Boot.Prefabs.transform, Vector3.zero);
-            go.layer = VehicleLayer;
+            go.layer = Humanoid.PlayerLayer;
             go.AddComponent<Rigidbody>().mass = 1000f;
             BoxCollider body = go.AddComponent<BoxCollider>();
             body.size = new Vector3(2f, 1f, 4f);
             body.center = new Vector3(0, 0.5f, 0);
             go.AddComponent<UserInput>();
             AgentHealth health = go.AddComponent<AgentHealth>();
+            Enemies.Targetable(go);
             ThirdPersonCamProps cam = ScriptableObject.CreateInstance<ThirdPersonCamProps>();
             cam.name = CarCamID;
             Fields.Set(cam, "iD", CarCamID);

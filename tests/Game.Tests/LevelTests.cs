@@ -137,6 +137,25 @@ namespace Game.Tests
             TestGame.NoErrors();
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheSoldiersFireDownsThePlayerOnFootOrInTheCarAndEndsTheLevelWithTheSummary(bool inCar)
+        {
+            TestGame.StartLevel();
+            GameManager.english = true;
+            if (inCar)
+                GetInCar();
+            PlayerSlot.Instance.MovePlayer(Levels.EnemyPosition + new Vector3(0, 0, 30), Quaternion.identity);
+            AgentHealth health = inCar ? PlayerSlot.playerTransform.GetComponent<CarManagerInputModder>().health : PlayerSlot.playerTransform.GetComponent<AgentHealth>();
+            for (float t = 0; t < 120 && MainUI.Instance.summarWindow.ResultName.text != "Down"; t++)
+                Engine.Seconds(1);
+
+            Assert.True(health.IsDead, "health " + health.health);
+            Assert.Equal("Down", MainUI.Instance.summarWindow.ResultName.text);
+            TestGame.NoErrors();
+        }
+
         [Fact]
         public void DialogueQueuesOneSequenceWhileAnImportantOneCutsIn()
         {

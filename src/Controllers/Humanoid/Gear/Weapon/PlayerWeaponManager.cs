@@ -34,7 +34,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon
         public WeaponBackPoint weaponBackPoint;
         public Transform badgePoint;
         /// <summary>
-        /// The plot ending handed to a car that this player drives; the car ends the level with it.
+        /// The plot ending with which this player's death ends the level, on foot or in a car that he drives.
         /// </summary>
         public PlotEnding downEnding;
         [SerializeField]
@@ -188,6 +188,18 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon
             if (oldGear)
             {
                 Destroy(oldGear.gameObject);
+            }
+        }
+
+        /// <summary>
+        /// The player's death on foot ends the level as a car's does: with downEnding, else MainUI's hunmanDown.
+        /// </summary>
+        protected override void OnAgentDead()
+        {
+            base.OnAgentDead();
+            if (MainUI.Instance.levelManager)
+            {
+                MainUI.Instance.levelManager.GameOver(downEnding ? downEnding : MainUI.Instance.hunmanDown);
             }
         }
 
