@@ -22,7 +22,6 @@ namespace Run
         public const string StartEntrance = "start";
         public const int CarSpotID = 1;
         public const string CarCamID = "Car";
-        public const int VehicleLayer = 10;
         public static readonly Vector3 CarSpotPosition = new Vector3(0, 0, 4);
         public static readonly Vector3 SignPosition = new Vector3(-6, 0, 0);
         public static readonly Vector3 EndPosition = new Vector3(20, 0, -20);
@@ -98,7 +97,7 @@ namespace Run
             go.SetActive(true);
         }
 
-        /// <summary>level2: a floor and its LevelManager with the entrance that level1's exit leads to, and a boss that comes when the player is near.</summary>
+        /// <summary>level2: a floor and its LevelManager with the entrance that level1's exit leads to, and a boss that comes when the player is near; its end line unlocks achievement 0.</summary>
         public static void Level2()
         {
             GameObject floor = new GameObject("Floor", typeof(BoxCollider));
@@ -124,6 +123,7 @@ namespace Run
             boss.enemys = new List<GameObject> { Enemies.Soldier() };
             boss.startDialogue = Line("BossTalk", "You will not leave.", "你走不了。");
             boss.endDialogue = Line("BossDown", "The boss is down.", "头目倒下了。");
+            boss.endDialogue.patchToUnlockId = 0;
 
             go.SetActive(true);
         }
@@ -191,13 +191,14 @@ namespace Run
         static GameObject Car(LevelObject spot)
         {
             GameObject go = Child("Car", Boot.Prefabs.transform, Vector3.zero);
-            go.layer = VehicleLayer;
+            go.layer = Humanoid.PlayerLayer;
             go.AddComponent<Rigidbody>().mass = 1000f;
             BoxCollider body = go.AddComponent<BoxCollider>();
             body.size = new Vector3(2f, 1f, 4f);
             body.center = new Vector3(0, 0.5f, 0);
             go.AddComponent<UserInput>();
             AgentHealth health = go.AddComponent<AgentHealth>();
+            Enemies.Targetable(go);
             ThirdPersonCamProps cam = ScriptableObject.CreateInstance<ThirdPersonCamProps>();
             cam.name = CarCamID;
             Fields.Set(cam, "iD", CarCamID);
