@@ -86,6 +86,7 @@ namespace Game.Tests
         [InlineData("SettingsButton", "SettingWindow", "CloseSettings")]
         [InlineData("AchievementsButton", "AchievementWindow", "CloseAchievements")]
         [InlineData("ModsButton", "ModWindow", "CloseMods")]
+        [InlineData("LevelsButton", "LevelWindow", "CloseLevels")]
         public void AMenuButtonOpensItsWindowAndItsCloseButtonClosesIt(string open, string windowName, string close)
         {
             TestGame.Boot();
@@ -119,7 +120,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALockedAchievementCannotBeChosenAndAnUnlockedOneIsMarkedWhenClicked()
+        public void ALockedAchievementCannotBeChosenAndAnUnlockedOneChosenIsKeptAtCharacterOkAndWornByThePlayer()
         {
             TestGame.Boot();
             Click("AchievementsButton");
@@ -132,6 +133,31 @@ namespace Game.Tests
             Assert.NotEqual(window.achievementDisableColor, badge.color);
             Click("Achievement0");
             Assert.Equal(window.achievementSetColor, badge.color);
+            Click("CloseAchievements");
+            Click("NewGame");
+            Engine.Seconds(3);
+            Click("CharacterOk");
+
+            Transform player = TestGame.StartLevel(false, true);
+            Assert.Equal(window.achievementSetColor, GameObject.Find("Achievement0").GetComponent<Image>().color);
+            Assert.NotNull(player.Find("BadgePoint/FirstStepsBadge(Clone)"));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void ALevelChosenInTheLevelWindowIsStartedAndTheFirstStartShowsTheSavedCharactersDetails()
+        {
+            TestGame.Boot();
+            Click("LevelsButton");
+            Assert.False(GameObject.Find("StartLevel"));
+            Click("LevelEntrance-" + Run.Levels.Map2Name);
+            Assert.Equal("The boss's yard.", MainUI.Instance.GetComponentInChildren<LevelWindow>().LevelDescribeText.text);
+            Click("StartLevel");
+            Engine.Seconds(3);
+            Assert.Equal(2, PlayerSlot.Instance.characterWindow.charactersDetailLsit.childCount);
+            Click("CharacterOk");
+            Assert.Equal(Run.Levels.Map2Name, MainUI.Instance.levelManager.MapName);
+            Assert.NotNull(PlayerSlot.playerTransform);
             TestGame.NoErrors();
         }
 
@@ -141,13 +167,17 @@ namespace Game.Tests
             TestGame.Boot();
             Click("SettingsButton");
             SettingWindow window = MainUI.Instance.settingWindow;
-            window.ContrastSlider.value = 40;
-            window.maSlider.value = -20;
-            window.diffcultyDropdown.value = 2;
+            Assert.True(PointerHost.Click(window.ContrastSlider.gameObject, new Vector2(0.7f, 0.5f)));
+            Assert.True(PointerHost.Drag(window.maSlider.gameObject, window.maSlider.gameObject, new Vector2(0.75f, 0.5f)));
+            Assert.True(PointerHost.Click(window.SensitivitySlider.gameObject, new Vector2(0.8f, 0.5f)));
+            Click("Difficulty");
+            Click("Item 2: Normal");
+            Assert.Null(GameObject.Find("Dropdown List"));
             Click("MotionBlur");
 
-            Assert.Equal(40, Grading(window).contrast.value);
+            Assert.Equal(40, Grading(window).contrast.value, 3);
             Assert.True(window.audioMixer.GetFloat("masterVolume", out float volume) && volume == -20);
+            Assert.Equal(0.8f, GameManager.mouseSensitivity, 3);
             Assert.Equal(2, GameManager.difficulty);
             Assert.True(window.diffculty2tip.activeSelf);
             window.PPVolume.profile.TryGetSettings(out MotionBlur blur);
@@ -156,9 +186,10 @@ namespace Game.Tests
             Click("SaveSettings");
             TestGame.Restart();
             window = MainUI.Instance.settingWindow;
-            Assert.Equal(40, Settings.Instance.contrast);
-            Assert.Equal(40, Grading(window).contrast.value);
+            Assert.Equal(40, Settings.Instance.contrast, 3);
+            Assert.Equal(40, Grading(window).contrast.value, 3);
             Assert.True(window.audioMixer.GetFloat("masterVolume", out volume) && volume == -20);
+            Assert.Equal(0.8f, GameManager.mouseSensitivity, 3);
             Assert.Equal(2, GameManager.difficulty);
             Assert.Equal(2.5f, GameManager.overallDamageMuti);
             Assert.False(window.motionBlurToggle.isOn);
@@ -166,7 +197,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARebindToAKeyInUseMarksBothActionsAndAFreeKeyIsSavedForTheNextStart()
+        public void ARebindToAKeyInUseMarksBothActionsAndOnlyASavedOneIsKeptForTheNextStart()
         {
             TestGame.Boot();
             Click("SettingsButton");
@@ -176,8 +207,15 @@ namespace Game.Tests
             BindJumpTo("j");
             Assert.Equal("j", Key("Jump"));
             Assert.Equal("c", Key("Crouch"));
+            Click("CloseSettings");
+            Assert.Equal("space", Settings.Instance.keyBinds[8]);
 
+            Click("SettingsButton");
+            BindJumpTo("j");
             Click("SaveSettings");
+            BindJumpTo("k");
+            Click("CloseSettings");
+            Assert.Equal("j", Settings.Instance.keyBinds[8]);
             TestGame.Restart();
             new GameObject("Input").AddComponent<UserInput>();
             Assert.Equal("j", DefinedControls.Jump);
@@ -308,6 +346,30 @@ namespace Game.Tests
 
             Assert.Equal(60, TestGame.StartLevel(false, true).GetComponent<AgentHealth>().health);
             Assert.Equal(new Vector3(3, 0, 9), Object.FindObjectOfType<LevelObject>().transform.position);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void AContinuedLevelWhoseSaveNamesAnUnknownLevelObjectSaysSoAndStarts()
+        {
+            TestGame.StartLevel();
+            GameManager.Instance.EndGame();
+            Engine.Seconds(1.2f);
+            string data = Path.Combine(Application.streamingAssetsPath, "level_data.xml");
+            File.WriteAllText(data, File.ReadAllText(data).Replace("<levelObjectId>1</levelObjectId>", "<levelObjectId>99</levelObjectId>"));
+            var logs = new List<string>();
+            Action<string, LogType> log = (text, type) => logs.Add(text);
+            UnityEngine.Debug.logged += log;
+            try
+            {
+                Assert.NotNull(TestGame.StartLevel(false, true));
+            }
+            finally
+            {
+                UnityEngine.Debug.logged -= log;
+            }
+            Assert.Contains("level obj Not Found with this id: 99", logs);
+            Assert.DoesNotContain(Object.FindObjectsOfType<LevelObject>(), o => o.levelObjectId == Run.Levels.CarSpotID);
             TestGame.NoErrors();
         }
 
