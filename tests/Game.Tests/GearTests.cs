@@ -137,6 +137,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLightKeyTurnsTheFlashlightOnTheRifleOnAndHeldTheLaser()
+        {
+            PlayerWeaponManager weapons = NewPlayer().GetComponent<PlayerWeaponManager>();
+            string parts = MainUI.GetGunIDFromPart(MainUI.GetGunIDFromPart(Gear.NoParts, 8, Gear.FlashlightID), 9, Gear.LaserID);
+            weapons.LoadGuns(Gear.RifleID + parts, "", 0, 0, 0, 0);
+            Engine.Frames(2);
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            Assert.False(Gun(weapons)._flashLight.enabled);
+            Assert.False(Gun(weapons)._laserRender.enabled);
+
+            TestGame.Tap(DefinedControls.Light);
+            Assert.True(Gun(weapons)._flashLight.enabled);
+            Hold(DefinedControls.Light, 1f);
+            Assert.True(Gun(weapons)._laserRender.enabled);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
         public void CollectedGrenadeIsEquippedThrownAndExplodesOnWhatIsNear()
         {
             GameObject player = NewPlayer();

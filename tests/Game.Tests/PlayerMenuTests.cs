@@ -138,12 +138,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ExaminingAGunShowsItsFiguresAndPutsTheSameGunBack()
+        public void ExaminingAGunShowsItsFiguresAndPutsItBackWithThePartAttachedOnItsRail()
         {
             NewPlayer();
             GameObject rifle = Gear.WorldItem(Gear.RifleID, new Vector3(0, 0, 1));
             Engine.Frame();
             Tab.CollectItemQuick(rifle, true, 1);
+            TestGame.Collect(Gear.LaserID, 1);
             TestGame.Tap(DefinedControls.Inventory);
             ExaminePanel panel = Menu.ExaminePanel;
 
@@ -154,10 +155,15 @@ namespace Game.Tests
             Assert.Equal("#" + Gear.FullID(Gear.RifleID), panel.GunID.text);
             Assert.EndsWith("kg", panel.Weight.text);
 
+            Assert.True(PointerHost.Click("PartCell(Clone)"));
+            Assert.True(PointerHost.Click("SelectBarCell(Clone)"));
+            string withLaser = MainUI.GetGunIDFromPart(Gear.NoParts, 8, Gear.LaserID);
+            Assert.Equal("#" + Gear.RifleID + withLaser, panel.GunID.text);
             Assert.True(PointerHost.Click("ExamineClose"));
             Engine.Seconds(1);
             Assert.Equal(1, Tab.GetItemCount(Gear.RifleID));
-            Assert.Single(Tab._ItemMatrix.Matrix.SelectMany(r => r), c => c.IsStartCell && c.Item.ItemID == Gear.RifleID && c.GunID == Gear.NoParts);
+            Assert.Equal(0, Tab.GetItemCount(Gear.LaserID));
+            Assert.Single(Tab._ItemMatrix.Matrix.SelectMany(r => r), c => c.IsStartCell && c.Item.ItemID == Gear.RifleID && c.GunID == withLaser);
             Assert.True(Menu.IsPlayerMenuActive);
             TestGame.NoErrors();
         }

@@ -95,6 +95,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheUseKeyPicksUpTheGearOnTheFloorAndEachAmmoBoxWhole()
+        {
+            TestGame.StartLevel();
+            PlayerSlot.Instance.MovePlayer(new Vector3(3.6f, 0, 2.3f), Quaternion.identity);
+            Engine.Seconds(0.5f);
+            for (int i = 0; i < 3; i++)
+            {
+                TestGame.Tap(DefinedControls.Use);
+                Engine.Seconds(0.3f);
+            }
+            var tab = PlayerSlot.Instance.itemTab;
+            Assert.Equal(30, tab.GetItemCount(Gear.BulletID));
+            Assert.Equal(30, tab.GetItemCount(Gear.ApBulletID));
+            Assert.Equal(1, tab.GetItemCount(Gear.MedkitID));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
         public void FlagClothIsSwitchedOnASecondAfterItStarts()
         {
             TestGame.Fresh();
