@@ -43,6 +43,7 @@ namespace Run
             SceneManager.RegisterBuilder(EmptySceneName, () => { });
             SceneManager.RegisterBuilder(MapName, Levels.Level1);
             SceneManager.RegisterBuilder(Levels.Map2Name, Levels.Level2);
+            Mods.Register();
         }
 
         /// <summary>Loads the boot scene through SceneManager and runs its first frame (Awake, then Start).</summary>
@@ -110,6 +111,7 @@ namespace Run
             gameManager.sightSound = Clip("sight");
             gameManager.voiceSet = gm.AddComponent<AudioSource>();
             gameManager.characters = new List<GameObject> { Humanoid.Player() };
+            gameManager.allAiAgents = new List<GameObject> { Enemies.Soldier() };
 
             Child("SteamScript", Root.transform).AddComponent<SteamScript>();
             BuildMainUI(Root.transform);
@@ -377,7 +379,7 @@ namespace Run
                 window.modTags[i] = tag;
             }
             window.swapTip = Child("SwapTip", t).AddComponent<MeshRenderer>();
-            window.layerMask = ~0;
+            window.layerMask = ~(1 << Humanoid.ItemLayer);
             window.inSawap = new Material { name = "inSwap" };
             window.inDelet = new Material { name = "inDelete" };
             window.inMove = new Material { name = "inMove" };
@@ -387,6 +389,10 @@ namespace Run
                 int type = i;
                 MakeButton("Mod" + types[i], t, types[i], () => window.ChangeType(type));
             }
+            MakeButton("ModMove", t, "Move", window.MoveMode);
+            MakeButton("ModDelete", t, "Delete", window.DeletMode);
+            MakeButton("ModSave", t, "Save", window.Save);
+            MakeButton("ModTime", t, "Time", window.TimeChang);
             MakeButton("ModPreviousPage", t, "<", window.PerPage);
             MakeButton("ModNextPage", t, ">", window.NextPage);
             MakeButton("CloseMods", t, "Close", window.WindowClose);

@@ -50,6 +50,7 @@ namespace Run
             level.mapImage = Boot.EmptySprite("level1Map");
             level.landMark = Child("LandMark", go.transform, Vector3.zero).transform;
             level.offsetCoefficient = 2f;
+            level.camStartPoints.Add(Child("CameraStart", go.transform, new Vector3(0, 4f, -6f)).transform);
 
             MapEntrance start = Child("StartEntrance", go.transform, Vector3.zero).AddComponent<MapEntrance>();
             start.entranceName = StartEntrance;
@@ -168,8 +169,8 @@ namespace Run
         }
 
         /// <summary>
-        /// The level object prefab that ItemPrefabDictionary lists: the car's spot, whose child VehicleEntance the player
-        /// uses to get in; the car leaves a copy of it where the player gets out.
+        /// The level object prefab that ItemPrefabDictionary lists: the car's spot, a small body that rests on the ground,
+        /// whose child VehicleEntance the player uses to get in; the car leaves a copy of it where the player gets out.
         /// </summary>
         public static LevelObject CarSpot()
         {
@@ -178,6 +179,10 @@ namespace Run
             spot.levelObjectId = CarSpotID;
             spot.ObjectNameE = "Car";
             spot.ObjectNameC = "汽车";
+            go.AddComponent<Rigidbody>();
+            BoxCollider body = go.AddComponent<BoxCollider>();
+            body.size = new Vector3(0.5f, 0.2f, 0.5f);
+            body.center = new Vector3(0, 0.1f, 0);
             GameObject door = Child("VehicleEntance", go.transform, new Vector3(0, 0.5f, 0));
             door.layer = Humanoid.ItemLayer;
             door.AddComponent<BoxCollider>().isTrigger = true;

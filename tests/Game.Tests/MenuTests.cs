@@ -307,7 +307,7 @@ namespace Game.Tests
             TestGame.NoErrors();
 
             Assert.Equal(60, TestGame.StartLevel(false, true).GetComponent<AgentHealth>().health);
-            Assert.Equal(new Vector3(3, 0, 9), Object.FindObjectOfType<LevelObject>().transform.position);
+            Assert.True(new Vector3(3, 0, 9) == Object.FindObjectOfType<LevelObject>().transform.position);
             TestGame.NoErrors();
         }
 

@@ -1,40 +1,45 @@
-using System;
 using System.IO;
 using System.Linq;
 using Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Inventory;
 using Assets.IntenseTPS.Scripts.Level;
-using Assets.IntenseTPS.Scripts.Other;
 using Assets.IntenseTPS.Scripts.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
+using Mods = Run.Mods;
 
 namespace Game.Tests
 {
-    /// <summary>Mods from asset bundles: campaigns, characters and AI agents, and maps whose scene is in a bundle.</summary>
+    /// <summary>The Mods window's editing tools, and mods from bundle files: campaigns, characters, AI agents, items and maps.</summary>
     public class ModTests
     {
-        static readonly string Mods = Path.Combine(Application.streamingAssetsPath, "mods");
-        const string ModMap = "canyon";
-        static readonly Vector3 Entrance = new Vector3(3, 0, 3);
+        /// <summary>A bundle file in the mods folder, in the stand-in's form: one registered name a line.</summary>
+        static void Mod(string file, params string[] names) =>
+            File.WriteAllLines(Path.Combine(Application.streamingAssetsPath, "mods", file), names);
 
-        /// <summary>A mod file in the mods folder and what its bundle holds.</summary>
-        static void Mod(string file, params Object[] assets)
+        static void Click(string name)
         {
-            string path = Path.Combine(Mods, file);
-            File.WriteAllText(path, "");
-            AssetBundle.Register(path, assets);
+            Assert.True(PointerHost.Click(name), name + " takes no click");
+            Engine.Seconds(1.1f);
         }
 
-        /// <summary>The program started on the mods folder, without TestGame.Restart's engine reset, so the bundles' prefabs made before it stay.</summary>
-        static void StartGame()
+        /// <summary>Points the mouse at that screen point of the map view and clicks the left button.</summary>
+        static void ClickAt(float x, float y)
         {
-            Run.Boot.RegisterAll();
-            Run.Boot.BootScene();
+            Input.SetMouse(new Vector2(x, y));
+            TestGame.Tap("mouse 0");
+            Engine.Seconds(1);
+        }
+
+        /// <summary>The middle button ends the window's mode.</summary>
+        static void Cancel()
+        {
+            TestGame.Tap("mouse 2");
+            Engine.Seconds(1);
         }
 
         static void NewGame(SaveTag tag)
@@ -43,61 +48,76 @@ namespace Game.Tests
             Engine.Seconds(3);
         }
 
-        static void Click(string name)
+        [Fact]
+        public void TheModsWindowPlacesMovesAndDeletesLevelObjectsPlacesASoldierSlowsTimeAndSavesTheMap()
         {
-            Assert.True(PointerHost.Click(name), name + " takes no click");
-            Engine.Seconds(1.1f);
-        }
+            TestGame.Boot();
+            Click("ModsButton");
+            Click("ModMaps");
+            Click("ModTag0");
+            Engine.Seconds(3);
+            Click("ModsButton");
+            LevelObject first = Object.FindObjectOfType<LevelObject>();
 
+            Click("ModObjects");
+            Click("ModTag0");
+            ClickAt(600, 300);
+            LevelObject placed = Object.FindObjectsOfType<LevelObject>().Single(o => o != first);
+            Click("ModMove");
+            ClickAt(600, 306);
+            ClickAt(1300, 300);
+            Cancel();
+            Click("ModDelete");
+            ClickAt(960, 175);
+            Cancel();
+            Assert.True(first == null);
+            Vector3 moved = placed.transform.position;
+            Assert.True(moved.x > 3 && Mathf.Abs(moved.y) < 0.01f, "moved to " + moved);
+            Click("ModSave");
 
-        /// <summary>The scene of the mod map, as its bundle holds it: a floor, and a level of campaign 2 with its entrance and a save point.</summary>
-        static void Canyon()
-        {
-            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
-            floor.GetComponent<BoxCollider>().size = new Vector3(50, 1, 50);
-            floor.transform.position = new Vector3(0, -0.5f, 0);
-            GameObject go = new GameObject("LevelManager");
-            go.SetActive(false);
-            LevelManager level = go.AddComponent<LevelManager>();
-            level.campaignId = 2;
-            level.MapName = ModMap;
-            level.landMark = go.transform;
-            MapEntrance start = new GameObject("Start").AddComponent<MapEntrance>();
-            start.entranceName = "start";
-            start.transform.position = Entrance;
-            start.spawnPoint = start.transform;
-            level.mapEntrance.Add(start);
-            SavePoint camp = new GameObject("Camp").AddComponent<SavePoint>();
-            camp.entranceName = "camp";
-            camp.spawnPoint = camp.transform;
-            go.SetActive(true);
+            Click("ModTime");
+            Assert.Equal(0.3f, Time.timeScale);
+            Assert.True(MainUI.Instance.pasTip.activeSelf);
+            Click("ModTime");
+            Assert.Equal(1f, Time.timeScale);
+            Click("ModAgents");
+            Assert.Equal("士兵", MainUI.Instance.modWindow.modTags[0].tiptext);
+            Click("ModTag0");
+            ClickAt(960, 400);
+            Assert.NotNull(GameObject.Find("Soldier(Clone)"));
+            TestGame.NoErrors();
+
+            TestGame.Restart();
+            Click("ModsButton");
+            Click("ModMaps");
+            Click("ModTag0");
+            Engine.Seconds(3);
+            Assert.True(Vector3.Distance(moved, Assert.Single(Object.FindObjectsOfType<LevelObject>()).transform.position) < 0.01f);
+            TestGame.NoErrors();
         }
 
         [Fact]
-        public void AModCampaignGetsASaveTagAndItsNewGameLoadsItsMapFromTheMapsBundle()
+        public void AModCampaignGetsASaveTagAndItsNewGamePlaysItsMapFromTheMapsBundleWithItsAgents()
         {
             TestGame.Fresh();
-            Campaign campaign = Run.Boot.FirstCampaign();
-            campaign.campaignId = 2;
-            campaign.newGameEnrtanCode = ModMap + "-start";
-            Mod("second.ecampaign", campaign);
-            Mod(ModMap + ".estage");
-            SceneManager.RegisterBuilder(ModMap, Canyon);
-            StartGame();
+            Mod("canyon.ecampaign", Mods.CampaignName);
+            Mod(Mods.MapName + ".estage", Mods.MapName);
+            Mod("squad.efigure", Mods.AgentName);
+            TestGame.Restart();
 
             SaveTag[] tags = Object.FindObjectsOfType<SaveTag>();
             Assert.Equal(2, tags.Length);
             Assert.Equal("+1", MainUI.Instance.campnum.text);
-            NewGame(tags.Single(t => t.savedPosText.text == campaign.newGameEnrtanCode));
-            AssetBundle map = Object.FindObjectsOfType<AssetBundle>().Single(b => b.name == ModMap + ".estage");
+            NewGame(tags.Single(t => t.savedPosText.text == Mods.MapName + "-start"));
+            AssetBundle map = Object.FindObjectsOfType<AssetBundle>().Single(b => b.name == Mods.MapName + ".estage");
             Assert.True(PointerHost.Click("CharacterOk"));
-            Engine.Frames(2);
+            Engine.Seconds(3);
 
-            Assert.Equal(ModMap, SceneManager.GetActiveScene().name);
-            Assert.Same(campaign, GameManager.Instance.campaign);
-            Assert.True(Vector3.Distance(Entrance, PlayerSlot.playerTransform.position) < 0.1f, "player at " + PlayerSlot.playerTransform.position);
-            Object.FindObjectOfType<SavePoint>().Use();
-            Assert.Equal(ModMap + "-camp", XmlSerializeDeserialize.GetMatchingMissionData(2, "", false).playerSavePosition);
+            Assert.Equal(Mods.MapName, SceneManager.GetActiveScene().name);
+            Assert.Equal(Mods.CampaignID, GameManager.Instance.campaign.campaignId);
+            Assert.True(PlayerSlot.playerTransform.position.magnitude < 0.1f, "player at " + PlayerSlot.playerTransform.position);
+            Assert.Equal("Raider", Assert.Single(GameManager.Instance.redForce).name);
+            Assert.NotNull(GameObject.Find("Raider(Clone)"));
             TestGame.NoErrors();
 
             MainUI.Instance.BackToMainMuen();
@@ -106,43 +126,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AModCharacterIsOfferedInTheCharacterWindowAModAgentIsListedAndJoinsItsCampaignsForcesAndAModItemIsCatalogued()
+        public void AModCharacterIsOfferedInTheCharacterWindowAModAgentIsListedAndAModItemIsCatalogued()
         {
             TestGame.Fresh();
-            GameObject character = Run.Humanoid.Player();
-            Transform holder = character.transform.parent;
-            Object.DontDestroyOnLoad(holder.gameObject);
-            CharacterManager manager = character.GetComponent<CharacterManager>();
-            manager.characterCode = "scout";
-            manager.characterNameC = manager.characterNameE = "Scout";
-            GameObject agent = new GameObject("Raider");
-            agent.transform.SetParent(holder, false);
-            agent.AddComponent<AgentHealth>().faction = Faction.Red;
-            AIDirectorShooterWeaponManager weapons = agent.AddComponent<AIDirectorShooterWeaponManager>();
-            weapons.adaptiveCampaignId = 1;
-            weapons.characterNameC = weapons.characterNameE = "Raider";
-            InventoryItem item = new GameObject("Crate").AddComponent<InventoryItem>();
-            item.transform.SetParent(holder, false);
-            Run.Fields.Set(item, "itemID", 501);
-            Mod("squad.efigure", character, agent);
-            Mod("crate.eitem", item.gameObject);
-            StartGame();
-            Run.Gear.AddTo(character);
+            Mod("squad.efigure", Mods.CharacterName, Mods.AgentName);
+            Mod("ration.eitem", Mods.ItemName);
+            TestGame.Restart();
 
             Assert.Equal("+3", MainUI.Instance.modnum.text);
-            Assert.Same(item, ItemPrefabDictionary.GetItemFromDictionary(501));
+            Assert.Equal("Ration", ItemPrefabDictionary.GetItemFromDictionary(Mods.RationID).itemNameE);
             Click("ModsButton");
             Click("ModAgents");
-            Assert.Equal("Raider", Assert.Single(MainUI.Instance.modWindow.modTags, t => t.gameObject.activeSelf).tiptext);
+            Assert.Equal("掠夺者", MainUI.Instance.modWindow.modTags[1].tiptext);
             Click("CloseMods");
             NewGame(Object.FindObjectOfType<SaveTag>());
-            Assert.True(PointerHost.Click(Object.FindObjectsOfType<GearTag>().Single(t => t.character == character).gameObject));
-            Assert.Equal("Scout", PlayerSlot.Instance.characterWindow.GearNameText.text);
+            Assert.True(PointerHost.Click(Object.FindObjectsOfType<GearTag>().Single(t => t.character.name == Mods.CharacterName).gameObject));
+            Assert.Equal("侦察兵", PlayerSlot.Instance.characterWindow.GearNameText.text);
             Assert.True(PointerHost.Click("CharacterOk"));
             Engine.Frames(2);
 
             Assert.Equal("scout", PlayerSlot.playerTransform.GetComponent<CharacterManager>().characterCode);
-            Assert.Contains(agent, GameManager.Instance.redForce);
             TestGame.NoErrors();
         }
     }

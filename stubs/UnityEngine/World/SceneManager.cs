@@ -21,6 +21,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>Host: the code that builds the scene of this name.</summary>
         public static void RegisterBuilder(string sceneName, Action builder) => builders[sceneName] = builder;
 
+        internal static void RemoveBuilder(string sceneName) => builders.Remove(sceneName);
+
         public static Scene GetActiveScene() => new Scene(activeScene);
 
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
