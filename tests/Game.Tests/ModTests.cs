@@ -1,9 +1,7 @@
 using System.IO;
 using System.Linq;
-using Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Inventory;
-using Assets.IntenseTPS.Scripts.Level;
 using Assets.IntenseTPS.Scripts.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
