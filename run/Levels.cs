@@ -125,7 +125,7 @@ namespace Run
             Loot(Gear.RifleID, new Vector3(3.6f, 0, 4.65f)).transform.rotation = Quaternion.Euler(0, 90, 0);
             Props.GunBox(GunBoxPosition, 1, Gear.FullID(Gear.AkID), Gear.FullID(Gear.PistolID), Gear.FullID(Gear.SemiautoID),
                 Gear.FullID(Gear.BoltActionID), Gear.FullID(Gear.MgID), Gear.FullID(Gear.RpgID));
-            Props.Box(LootBoxPosition, 2, Gear.GrenadeID, Gear.PokeBallID, Gear.MedkitID, Gear.RationID, Gear.BulletID, Gear.RocketID);
+            Props.Box(LootBoxPosition, 2, Gear.GrenadeID, Gear.PokeBallID, Gear.MedkitID, Gear.FoodID, Gear.BulletID, Gear.RocketID);
             Wall("CoverWall", CoverWallPosition, new Vector3(3, 0.9f, 0.3f));
             Wall("EnemyWall", EnemyWallPosition, new Vector3(1.5f, 0.9f, 0.3f));
             LevelObjBuilder mine = Child("MineBuilder", level.transform, MinePosition).AddComponent<LevelObjBuilder>();

@@ -55,12 +55,12 @@ namespace Game.Tests
             Click("ModTag0");
             Engine.Seconds(3);
             Click("ModsButton");
-            LevelObject first = Object.FindObjectOfType<LevelObject>();
+            LevelObject first = Object.FindObjectsOfType<LevelObject>().Single(o => o.levelObjectId == Run.Levels.CarSpotID);
 
             Click("ModObjects");
             Click("ModTag0");
             ClickAt(600, 300);
-            LevelObject placed = Object.FindObjectsOfType<LevelObject>().Single(o => o != first);
+            LevelObject placed = Object.FindObjectsOfType<LevelObject>().Single(o => o != first && o.levelObjectId == Run.Levels.CarSpotID);
             Click("ModMove");
             ClickAt(600, 306);
             ClickAt(1300, 300);
@@ -90,7 +90,7 @@ namespace Game.Tests
             Click("ModMaps");
             Click("ModTag0");
             Engine.Seconds(3);
-            Assert.True(Vector3.Distance(moved, Assert.Single(Object.FindObjectsOfType<LevelObject>()).transform.position) < 0.01f);
+            Assert.True(Vector3.Distance(moved, Assert.Single(Object.FindObjectsOfType<LevelObject>(), o => o.levelObjectId == Run.Levels.CarSpotID).transform.position) < 0.01f);
             TestGame.NoErrors();
         }
 
