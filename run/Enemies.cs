@@ -54,9 +54,9 @@ namespace Run
         /// The red soldier prefab, as a level's EnemyGenerator spawns it: the humanoid managers of the player with the
         /// AI's NavMesh order modder, its four directors (a rifle and grenades from ItemPrefabDictionary) and its brain
         /// (sight, hearing, damage and incoming fire, cover and throw positions that last 2 s, a check that no other agent stands on
-        /// a position it goes to; target, suspicion and danger systems; relax, kill, check-suspicion and react-to-danger goals). When
-        /// calm it idles or patrols the route that a level gives its locomotion director. Firing from a found cover costs least, then
-        /// a throw, then firing in the open.
+        /// a position it goes to; target, suspicion and danger systems; relax, kill, check-suspicion and react-to-danger goals), and a
+        /// quarter recovery point as the reward for its kill. When calm it idles or patrols the route that a level gives its locomotion
+        /// director. Firing from a found cover costs least, then a throw, then firing in the open.
         /// </summary>
         public static GameObject Soldier()
         {
@@ -66,7 +66,9 @@ namespace Run
             go.layer = EnemyLayer;
             Body(go);
             Child("VisionSensorEye", go.transform.Find("Head"));
-            go.AddComponent<AgentHealth>().faction = Faction.Red;
+            AgentHealth health = go.AddComponent<AgentHealth>();
+            health.faction = Faction.Red;
+            health.killreward = 0.25f;
             Targetable(go);
 
             Walker(go);
@@ -160,11 +162,11 @@ namespace Run
         /// <summary>What the AI needs of an agent to see and hit it: its body collider as a vision check and a damage receiver on it.</summary>
         public static void Targetable(GameObject agent)
         {
-            CapsuleCollider body = agent.GetComponent<CapsuleCollider>();
+            Collider body = agent.GetComponent<Collider>();
             AgentHealth health = agent.GetComponent<AgentHealth>();
             var check = new AIVisionCheck();
             Fields.Set(check, "collider", body);
-            Fields.Set(check, "centerPos", body.center);
+            Fields.Set(check, "centerPos", body is BoxCollider box ? box.center : ((CapsuleCollider)body).center);
             health.AiVisionChecks.Add(check);
             agent.AddComponent<DamageReceiver>()._agentHealth = health;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Level;
@@ -132,8 +133,27 @@ namespace Game.Tests
             TestGame.Restart();
             PointerHost.Click(UnityEngine.Object.FindObjectOfType<SaveTag>().continueButton.gameObject);
             Engine.Seconds(3);
-            LevelObject spot = UnityEngine.Object.FindObjectOfType<LevelObject>();
+            LevelObject spot = UnityEngine.Object.FindObjectsOfType<LevelObject>().Single(o => o.levelObjectId == Levels.CarSpotID);
             Assert.True(Vector3.Distance(stopped, spot.transform.position) < 0.1f, "car spot at " + spot.transform.position + ", car stopped at " + stopped);
+            TestGame.NoErrors();
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheSoldiersFireDownsThePlayerOnFootOrInTheCarAndEndsTheLevelWithTheSummary(bool inCar)
+        {
+            TestGame.StartLevel();
+            GameManager.english = true;
+            if (inCar)
+                GetInCar();
+            PlayerSlot.Instance.MovePlayer(Levels.EnemyPosition + new Vector3(0, 0, 30), Quaternion.identity);
+            AgentHealth health = inCar ? PlayerSlot.playerTransform.GetComponent<CarManagerInputModder>().health : PlayerSlot.playerTransform.GetComponent<AgentHealth>();
+            for (float t = 0; t < 120 && MainUI.Instance.summarWindow.ResultName.text != "Down"; t++)
+                Engine.Seconds(1);
+
+            Assert.True(health.IsDead, "health " + health.health);
+            Assert.Equal("Down", MainUI.Instance.summarWindow.ResultName.text);
             TestGame.NoErrors();
         }
 

@@ -61,6 +61,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGunDraggedOntoItsSlotIsCarriedHolsteredIntoLevel2AndPulledOutThereAndADraggedItemTakesItsNewCell()
+        {
+            PlayerWeaponManager weapons = TestGame.StartLevel().GetComponent<PlayerWeaponManager>();
+            GameObject pistol = Gear.WorldItem(Gear.PistolID, new Vector3(0, 0, 1));
+            Engine.Frame();
+            Tab.CollectItemQuick(pistol, true, 1);
+            TestGame.Collect(Gear.MedkitID, 3);
+            Engine.Seconds(1.2f);
+            TestGame.Tap(DefinedControls.Inventory);
+            Engine.Seconds(1.2f);
+            ItemMatrix matrix = Tab._ItemMatrix;
+            ItemMenuCell medkit = matrix.Matrix[0][1];
+
+            Assert.True(PointerHost.Drag(matrix.Matrix[0][0].gameObject, Tab.CellMatrixProps.secondaryWeaponSlot.gameObject));
+            Assert.Equal(Gear.FullID(Gear.PistolID), weapons.secondaryID);
+            Assert.Equal(0, Tab.GetItemCount(Gear.PistolID));
+            Assert.True(PointerHost.Drag(medkit.gameObject, matrix.Matrix[1][3].gameObject));
+            Assert.True(matrix.Matrix[0][1].IsEmpty);
+            Assert.Equal(3, matrix.Matrix[1][3].CurOverlapCount);
+
+            TestGame.Tap(DefinedControls.Inventory);
+            Engine.Seconds(1.2f);
+            PlayerSlot.Instance.MovePlayer(Levels.ExitPosition, Quaternion.identity);
+            Engine.Seconds(4);
+            Assert.Equal(Levels.Map2Name, MainUI.Instance.levelManager.MapName);
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            Assert.Equal("Pistol(Clone)", weapons.CurrentActiveGear.name);
+            Assert.True(weapons.CurrentActiveGear.transform.IsChildOf(weapons.transform));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
         public void HeadLooksAtTheMenuAndThenAtTheCellUnderThePointer()
         {
             LookIKManager lookIK = NewPlayer().GetComponent<LookIKManager>();
@@ -105,12 +138,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ExaminingAGunShowsItsFiguresAndPutsTheSameGunBack()
+        public void ExaminingAGunShowsItsFiguresAndPutsItBackWithThePartAttachedOnItsRail()
         {
             NewPlayer();
             GameObject rifle = Gear.WorldItem(Gear.RifleID, new Vector3(0, 0, 1));
             Engine.Frame();
             Tab.CollectItemQuick(rifle, true, 1);
+            TestGame.Collect(Gear.LaserID, 1);
             TestGame.Tap(DefinedControls.Inventory);
             ExaminePanel panel = Menu.ExaminePanel;
 
@@ -121,10 +155,15 @@ namespace Game.Tests
             Assert.Equal("#" + Gear.FullID(Gear.RifleID), panel.GunID.text);
             Assert.EndsWith("kg", panel.Weight.text);
 
+            Assert.True(PointerHost.Click("PartCell(Clone)"));
+            Assert.True(PointerHost.Click("SelectBarCell(Clone)"));
+            string withLaser = MainUI.GetGunIDFromPart(Gear.NoParts, 8, Gear.LaserID);
+            Assert.Equal("#" + Gear.RifleID + withLaser, panel.GunID.text);
             Assert.True(PointerHost.Click("ExamineClose"));
             Engine.Seconds(1);
             Assert.Equal(1, Tab.GetItemCount(Gear.RifleID));
-            Assert.Single(Tab._ItemMatrix.Matrix.SelectMany(r => r), c => c.IsStartCell && c.Item.ItemID == Gear.RifleID && c.GunID == Gear.NoParts);
+            Assert.Equal(0, Tab.GetItemCount(Gear.LaserID));
+            Assert.Single(Tab._ItemMatrix.Matrix.SelectMany(r => r), c => c.IsStartCell && c.Item.ItemID == Gear.RifleID && c.GunID == withLaser);
             Assert.True(Menu.IsPlayerMenuActive);
             TestGame.NoErrors();
         }
