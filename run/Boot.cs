@@ -4,6 +4,7 @@ using System.Reflection;
 using Assets.IntenseTPS.Scripts.Audio;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
+using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras.CameraShakers;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Inventory;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu;
@@ -53,6 +54,13 @@ namespace Run
         }
 
         public static AudioClip Clip(string name) => AudioClip.Create(name, 44100, 1, 44100, false);
+
+        public static CamShakerBase Shaker(string name)
+        {
+            CamShakerBase shaker = ScriptableObject.CreateInstance<CamShakerBase>();
+            shaker.name = name;
+            return shaker;
+        }
 
         public static Sprite EmptySprite(string name)
         {
@@ -110,6 +118,10 @@ namespace Run
             gameManager.sightSound = Clip("sight");
             gameManager.voiceSet = gm.AddComponent<AudioSource>();
             gameManager.characters = new List<GameObject> { Humanoid.Player() };
+            gameManager.fireCamShakersLevel0 = new List<CamShakerBase> { Shaker("FireShake0") };
+            gameManager.fireCamShakersLevel1 = new List<CamShakerBase> { Shaker("FireShake1") };
+            gameManager.fireCamShakersLevel2 = new List<CamShakerBase> { Shaker("FireShake2") };
+            gameManager.fireCamShakersLevel3 = new List<CamShakerBase> { Shaker("FireShake3") };
 
             Child("SteamScript", Root.transform).AddComponent<SteamScript>();
             BuildMainUI(Root.transform);
@@ -153,13 +165,15 @@ namespace Run
             ui.eng = ToggleWithLabel("English", menu.transform, "English");
             ui.eng.onValueChanged.AddListener(ui.ChangeLang);
 
-            GameObject hud = Ui("Hud", canvas.transform, typeof(CanvasGroup));
+            GameObject play = Ui("PlayUI", parent, typeof(Canvas));
+            GameObject hud = Ui("Hud", play.transform, typeof(CanvasGroup));
             ui.hudGroup = hud.GetComponent<CanvasGroup>();
             ui.statusBar = BuildStatusBar(hud.transform);
             ui.miniMap = BuildMiniMap(hud.transform);
             ui.HitGrop = Ui("HitRing", hud.transform, typeof(CanvasGroup), typeof(Image)).GetComponent<CanvasGroup>();
             ui.HitColor = Color.red;
             ui.NoHitColor = Color.white;
+            ui.HitCamShakers = new List<CamShakerBase> { Shaker("HitShake") };
             ui.noHitGrop = Ui("NoHit", hud.transform, typeof(CanvasGroup), typeof(Image)).GetComponent<CanvasGroup>();
             ui.KillCrop = Ui("KillReward", hud.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
             ui.KillCrop.alpha = 0;
@@ -185,7 +199,7 @@ namespace Run
             ui.renderCamera.targetTexture = new RenderTexture(256, 256, 16);
             ui.renderLight = Child("RenderLight", canvas.transform).AddComponent<Light>();
             ui.renderLight.gameObject.SetActive(false);
-            ui.veiwerImage = Ui("ItemViewer", canvas.transform, typeof(RawImage)).GetComponent<RawImage>();
+            ui.veiwerImage = Ui("ItemViewer", play.transform, typeof(RawImage)).GetComponent<RawImage>();
             ui.veiwerImage.gameObject.SetActive(false);
 
             ui.hunmanDown = ScriptableObject.CreateInstance<PlotEnding>();
@@ -195,7 +209,7 @@ namespace Run
             ui.hunmanDown.endingTextE = "You are down.";
             ui.hunmanDown.endingTextC = "你倒下了。";
 
-            ui.dialogueWindow = BuildDialogueWindow(canvas.transform);
+            ui.dialogueWindow = BuildDialogueWindow(play.transform);
             ui.newGame = Window<WindowBase>("NewGameWindow", canvas.transform, "New game");
             ui.summarWindow = BuildSummarWindow(canvas.transform);
             ui.settingWindow = BuildSettingWindow(canvas.transform);

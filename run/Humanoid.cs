@@ -80,7 +80,9 @@ namespace Run
             grounded.kickSound = Sound("Kick");
             grounded.hitSound = Sound("KickHit");
             grounded.hitObjectSound = Sound("KickObject");
-            go.AddComponent<FootStep>();
+            FootStep foot = go.AddComponent<FootStep>();
+            foot.jumpCamShakers.Add(Boot.Shaker("JumpShake"));
+            foot.kickCamShakers.Add(Boot.Shaker("KickShake"));
 
             Fields.Set(go.AddComponent<CameraManager>(), "_predefinedThirdPersonCamProps", new List<ThirdPersonCamProps>
             {

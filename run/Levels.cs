@@ -95,6 +95,13 @@ namespace Run
             Trigger("ExitTrigger", exit);
             level.mapEntrance.Add(exit);
 
+            Marker("CarMarker", go.transform, CarSpotPosition, 0);
+            Marker("EndMarker", go.transform, EndPosition, 1);
+            level.ChatLines = new List<DialogueSequence> { Line("Chat", "Stay out of sight.", "别被发现。") };
+            level.AlarmLines = new List<DialogueSequence> { Line("AlarmChat", "Keep moving!", "别停下！") };
+            level.AlarmUpLine = Line("AlarmUp", "They have seen you!", "你被发现了！");
+            level.AlarmDownLine = Line("AlarmDown", "They lost you.", "他们跟丢了。");
+
             go.SetActive(true);
         }
 
@@ -215,6 +222,14 @@ namespace Run
             input.offCarPoint = new List<Transform> { exit.transform };
             input.vehicleEntance = spot.gameObject;
             return go;
+        }
+
+        /// <summary>A plot marker of the campaign's one mission: the minimap's tag points at it while its phase is the current one.</summary>
+        static void Marker(string name, Transform parent, Vector3 position, int phase)
+        {
+            ContentControl marker = Child(name, parent, position).AddComponent<ContentControl>();
+            marker.phasesCodes = new List<int> { phase };
+            marker.isTarget = true;
         }
 
         /// <summary>A trigger box beside the target that uses it when anything enters.</summary>

@@ -135,7 +135,7 @@ namespace Run
             return true;
         }
 
-        /// <summary>What the screen shows: the main UI, the console, each window, and the text of each visible Text, one a line.</summary>
+        /// <summary>What the screen shows: the main UI, the hud and its hit ring, the console, each window, and the text of each visible Text, one a line.</summary>
         static List<string> ScreenLines()
         {
             var lines = new List<string>();
@@ -145,6 +145,7 @@ namespace Run
                 CanvasGroup group = main.GetComponent<CanvasGroup>();
                 lines.Add("main UI: " + (group.alpha > 0 ? "shown" : "hidden") + (group.interactable ? "" : ", not interactable"));
                 lines.Add("hud: " + (main.hudGroup.alpha > 0 ? "shown" : "hidden"));
+                lines.Add("hit ring: " + (main.HitGrop.alpha > 0 && Visible(main.HitGrop.transform) ? "shown" : "hidden"));
             }
             lines.Add("console window: " + (DebugLogManager.instance.isLogWindowVisible ? "shown" : "hidden"));
             foreach (WindowBase window in UnityEngine.Object.FindObjectsOfType<WindowBase>())
@@ -194,7 +195,7 @@ namespace Run
             return null;
         }
 
-        /// <summary>The object's active state and position, and the public fields and properties of its components.</summary>
+        /// <summary>The object's active state, position and rotation, and the public fields and properties of its components.</summary>
         static void Show(string name)
         {
             GameObject go = Find(name);
@@ -204,7 +205,7 @@ namespace Run
                 return;
             }
             Console.WriteLine(PathOf(go.transform) + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "inactive (a parent is inactive)" : "inactive")
-                + ", position " + go.transform.position + ", children " + go.transform.childCount);
+                + ", position " + go.transform.position + ", rotation " + go.transform.eulerAngles + ", children " + go.transform.childCount);
             foreach (Component c in go.GetComponents<Component>())
             {
                 if (c is Transform) continue;

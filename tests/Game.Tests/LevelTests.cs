@@ -172,13 +172,19 @@ namespace Game.Tests
             TestGame.StartLevel();
             GameManager.english = true;
             DialogueWindow window = MainUI.Instance.dialogueWindow;
+            Transform tag = MainUI.Instance.miniMap.mapImage.transform.GetChild(0);
+            Assert.Equal(new Vector3(Levels.CarSpotPosition.x, Levels.CarSpotPosition.z, 0) * 2, tag.localPosition);
             PlayerSlot.Instance.MovePlayer(Levels.SignPosition, Quaternion.identity);
             Engine.Frames(3);
 
             Assert.Equal(1, window.canvasGroup.alpha);
+            Assert.DoesNotContain(window.Line.GetComponentsInParent<CanvasGroup>(), g => g.alpha <= 0);
             Assert.Equal("The car is yours.", window.Line.text);
             Assert.Equal("Guide:", window.Name.text);
-            Assert.Equal("Leave the town", MainUI.Instance.miniMap.mapImage.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            tag = MainUI.Instance.miniMap.mapImage.transform.GetChild(0);
+            Assert.Equal("Leave the town", tag.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Assert.Equal(new Vector3(Levels.EndPosition.x, Levels.EndPosition.z, 0) * 2, tag.localPosition);
+            Assert.DoesNotContain(tag.GetComponentsInParent<CanvasGroup>(), g => g.alpha <= 0);
             Engine.Seconds(3 + 17 * window.delaytimer + 0.2f);
             Assert.Equal("Drive it away.", window.Line.text);
             Engine.Seconds(6);

@@ -64,12 +64,17 @@ namespace Game.Tests
             Input.SetAxis(DefinedControls.Vertical, 1);
             Engine.Seconds(0.5f);
             float energy = grounded.curEnergy;
+            Transform camera = PlayerSlot.Instance.tpsCamera.transform;
             Input.SetKey(DefinedControls.Jump, true);
+            Engine.Frame();
+            float shaken = Quaternion.Angle(camera.rotation, Quaternion.identity);
             Engine.Seconds(0.2f);
 
             TestGame.NoErrors();
             Assert.True(player.position.y > 0.3f, "position " + player.position);
             Assert.True(grounded.curEnergy < energy - grounded.jumpEnergy + 1f, "energy " + grounded.curEnergy);
+            Assert.True(shaken > 0.1f, "shake " + shaken);
+            Assert.Equal(0, Quaternion.Angle(camera.rotation, Quaternion.identity), 2);
         }
 
         [Fact]
