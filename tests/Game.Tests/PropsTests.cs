@@ -121,13 +121,15 @@ namespace Game.Tests
             TestGame.NoErrors();
         }
 
-        /// <summary>Starts level1 in English and walks into its exit to level2.</summary>
+        /// <summary>Starts level1 in English and walks into its exit to level2, whose load bar starts from empty again.</summary>
         static Transform ToLevel2()
         {
             Transform player = TestGame.StartLevel();
             GameManager.english = true;
             PlayerSlot.Instance.MovePlayer(Levels.ExitPosition, Quaternion.identity);
-            Engine.Seconds(4);
+            Engine.Seconds(1.5f);
+            Assert.InRange(MainUI.Instance.loadSlider.value, 0f, 0.5f);
+            Engine.Seconds(2.5f);
             return player;
         }
 
@@ -144,7 +146,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BossComesWithItsLineAndItsDeathSlowsTimeAndShowsItsEndLine()
+        public void BossComesWithItsLineAndItsDeathSlowsTimeAndShowsItsEndLineThatUnlocksAnAchievement()
         {
             ToLevel2();
             Engine.Seconds(1.5f);
@@ -159,6 +161,7 @@ namespace Game.Tests
             Assert.Equal(1, level.kills);
             Engine.Seconds(10);
             Assert.Equal("The boss is down.", MainUI.Instance.dialogueWindow.Line.text);
+            Assert.True(Settings.Instance.patches[0]);
             Assert.Equal(1f, Time.timeScale);
             TestGame.NoErrors();
         }
