@@ -44,6 +44,7 @@ namespace Run
             SceneManager.RegisterBuilder(EmptySceneName, () => { });
             SceneManager.RegisterBuilder(MapName, Levels.Level1);
             SceneManager.RegisterBuilder(Levels.Map2Name, Levels.Level2);
+            Mods.Register();
         }
 
         /// <summary>Loads the boot scene through SceneManager and runs its first frame (Awake, then Start).</summary>
@@ -123,13 +124,14 @@ namespace Run
             gameManager.fireCamShakersLevel1 = new List<CamShakerBase> { Shaker("FireShake1") };
             gameManager.fireCamShakersLevel2 = new List<CamShakerBase> { Shaker("FireShake2") };
             gameManager.fireCamShakersLevel3 = new List<CamShakerBase> { Shaker("FireShake3") };
+            gameManager.allAiAgents = new List<GameObject> { Enemies.Soldier() };
 
             Child("SteamScript", Root.transform).AddComponent<SteamScript>();
             BuildMainUI(Root.transform);
             BuildPlayerSlot(Root.transform);
 
             Child("AudioManager", Root.transform).AddComponent<AudioManager>();
-            Child("ItemPrefabDictionary", Root.transform).AddComponent<ItemPrefabDictionary>().objList.Add(Levels.CarSpot());
+            Child("ItemPrefabDictionary", Root.transform).AddComponent<ItemPrefabDictionary>().objList.AddRange(new[] { Levels.CarSpot(), Props.Mine() });
 
             Root.SetActive(true);
             Gear.RegisterItems();
@@ -422,7 +424,7 @@ namespace Run
                 window.modTags[i] = tag;
             }
             window.swapTip = Child("SwapTip", t).AddComponent<MeshRenderer>();
-            window.layerMask = ~0;
+            window.layerMask = ~(1 << Humanoid.ItemLayer);
             window.inSawap = new Material { name = "inSwap" };
             window.inDelet = new Material { name = "inDelete" };
             window.inMove = new Material { name = "inMove" };
@@ -432,6 +434,10 @@ namespace Run
                 int type = i;
                 MakeButton("Mod" + types[i], t, types[i], () => window.ChangeType(type));
             }
+            MakeButton("ModMove", t, "Move", window.MoveMode);
+            MakeButton("ModDelete", t, "Delete", window.DeletMode);
+            MakeButton("ModSave", t, "Save", window.Save);
+            MakeButton("ModTime", t, "Time", window.TimeChang);
             MakeButton("ModPreviousPage", t, "<", window.PerPage);
             MakeButton("ModNextPage", t, ">", window.NextPage);
             MakeButton("CloseMods", t, "Close", window.WindowClose);

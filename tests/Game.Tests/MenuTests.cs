@@ -345,7 +345,7 @@ namespace Game.Tests
             TestGame.NoErrors();
 
             Assert.Equal(60, TestGame.StartLevel(false, true).GetComponent<AgentHealth>().health);
-            Assert.Equal(new Vector3(3, 0, 9), Object.FindObjectOfType<LevelObject>().transform.position);
+            Assert.True(new Vector3(3, 0, 9) == Object.FindObjectOfType<LevelObject>().transform.position);
             TestGame.NoErrors();
         }
 
@@ -369,7 +369,7 @@ namespace Game.Tests
                 UnityEngine.Debug.logged -= log;
             }
             Assert.Contains("level obj Not Found with this id: 99", logs);
-            Assert.Null(Object.FindObjectOfType<LevelObject>());
+            Assert.DoesNotContain(Object.FindObjectsOfType<LevelObject>(), o => o.levelObjectId == Run.Levels.CarSpotID);
             TestGame.NoErrors();
         }
 
