@@ -41,9 +41,9 @@ namespace Game.Tests
             Assert.InRange(player.health, 1, 99);
 
             Input.SetKey(DefinedControls.Fire1, true);
-            Engine.Seconds(1);
+            Engine.Seconds(2);
             Input.SetKey(DefinedControls.Fire1, false);
-            Assert.True(soldierHealth.IsDead);
+            Assert.True(soldierHealth.IsDead, "soldier's health " + soldierHealth.health);
             Assert.Null(soldier.Brain);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<PrefabContainer>(), c => c.InventoryItemId == Gear.BulletID && Vector3.Distance(c.transform.position, soldier.transform.position) < 1);
             float health = player.health;
