@@ -49,18 +49,8 @@ namespace Run
 
         public static void Level1()
         {
-            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
-            floor.GetComponent<BoxCollider>().size = new Vector3(200, 1, 200);
-            floor.transform.position = new Vector3(0, -0.5f, 0);
-
-            GameObject go = new GameObject("LevelManager");
-            go.SetActive(false);
-            LevelManager level = go.AddComponent<LevelManager>();
-            level.campaignId = 1;
-            level.MapName = Boot.MapName;
-            level.levelObjectCode = 1;
-            level.mapImage = Boot.EmptySprite("level1Map");
-            level.landMark = Child("LandMark", go.transform, Vector3.zero).transform;
+            LevelManager level = MapScene(200, 1, Boot.MapName, 1);
+            GameObject go = level.gameObject;
             level.offsetCoefficient = 2f;
             level.camStartPoints.Add(Child("CameraStart", go.transform, new Vector3(0, 4f, -6f)).transform);
 
@@ -239,18 +229,8 @@ namespace Run
         /// <summary>level2: a floor and its LevelManager with the entrance that level1's exit leads to, and a boss that comes when the player is near; its end line unlocks achievement 0; the AI's debug tools.</summary>
         public static void Level2()
         {
-            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
-            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            floor.transform.position = new Vector3(0, -0.5f, 0);
-
-            GameObject go = new GameObject("LevelManager");
-            go.SetActive(false);
-            LevelManager level = go.AddComponent<LevelManager>();
-            level.campaignId = 1;
-            level.MapName = Map2Name;
-            level.levelObjectCode = 2;
-            level.mapImage = Boot.EmptySprite("level2Map");
-            level.landMark = Child("LandMark", go.transform, Vector3.zero).transform;
+            LevelManager level = MapScene(100, 1, Map2Name, 2);
+            GameObject go = level.gameObject;
             level.offsetCoefficient = 2f;
 
             MapEntrance entrance = Child("FromLevel1", go.transform, Level2Entrance).AddComponent<MapEntrance>();
@@ -267,6 +247,24 @@ namespace Run
             AIDebugging(go.transform);
 
             go.SetActive(true);
+        }
+
+        /// <summary>A map's floor and its LevelManager, inactive until the map's objects are set.</summary>
+        internal static LevelManager MapScene(float floorSize, int campaignId, string mapName, int levelObjectCode)
+        {
+            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
+            floor.GetComponent<BoxCollider>().size = new Vector3(floorSize, 1, floorSize);
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+
+            GameObject go = new GameObject("LevelManager");
+            go.SetActive(false);
+            LevelManager level = go.AddComponent<LevelManager>();
+            level.campaignId = campaignId;
+            level.MapName = mapName;
+            level.levelObjectCode = levelObjectCode;
+            level.mapImage = Boot.EmptySprite(mapName + "Map");
+            level.landMark = Child("LandMark", go.transform, Vector3.zero).transform;
+            return level;
         }
 
         /// <summary>The campaign's one mission: find the car, then leave the town, both in level1.</summary>

@@ -44,18 +44,8 @@ namespace Run
 
         static void Canyon()
         {
-            GameObject floor = new GameObject("Floor", typeof(BoxCollider));
-            floor.GetComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-            floor.transform.position = new Vector3(0, -0.5f, 0);
-
-            GameObject go = new GameObject("LevelManager");
-            go.SetActive(false);
-            LevelManager level = go.AddComponent<LevelManager>();
-            level.campaignId = CampaignID;
-            level.MapName = MapName;
-            level.levelObjectCode = 3;
-            level.mapImage = EmptySprite("canyonMap");
-            level.landMark = Child("LandMark", go.transform).transform;
+            LevelManager level = Levels.MapScene(100, CampaignID, MapName, 3);
+            GameObject go = level.gameObject;
             MapEntrance start = Child("StartEntrance", go.transform).AddComponent<MapEntrance>();
             start.entranceName = Levels.StartEntrance;
             start.spawnPoint = start.transform;
