@@ -137,6 +137,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBoltActionCyclesItsBoltBetweenShotsAndFiresAgainWithinTwoSeconds()
+        {
+            PlayerWeaponManager weapons = NewPlayer().GetComponent<PlayerWeaponManager>();
+            TestGame.Collect(Gear.BulletID, 30);
+            weapons.LoadGuns(Gear.FullID(Gear.BoltActionID), "", 0, 0, 0, 0);
+            Engine.Frames(2);
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            var clips = new int[5];
+            for (int i = 0; i < clips.Length; i++)
+            {
+                TestGame.Tap(DefinedControls.Fire1);
+                Engine.Seconds(0.6f);
+                clips[i] = Gun(weapons).CurClipProjectileCount;
+            }
+            Assert.Equal(new[] { 30, 29, 29, 29, 28 }, clips);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
         public void TheLightKeyTurnsTheFlashlightOnTheRifleOnAndHeldTheLaser()
         {
             PlayerWeaponManager weapons = NewPlayer().GetComponent<PlayerWeaponManager>();

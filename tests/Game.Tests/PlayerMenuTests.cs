@@ -61,13 +61,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGunDraggedOntoItsSlotIsCarriedHolsteredIntoLevel2AndPulledOutThereAndADraggedItemTakesItsNewCell()
+        public void GunsDraggedOntoTheirSlotsAreCarriedHolsteredIntoLevel2AndPulledOutThereAndADraggedItemTakesItsNewCell()
         {
             PlayerWeaponManager weapons = TestGame.StartLevel().GetComponent<PlayerWeaponManager>();
-            GameObject pistol = Gear.WorldItem(Gear.PistolID, new Vector3(0, 0, 1));
+            GameObject pistol = Gear.WorldItem(Gear.PistolID, new Vector3(0, 0, 1)), rifle = Gear.WorldItem(Gear.RifleID, new Vector3(0, 0, 1));
             Engine.Frame();
             Tab.CollectItemQuick(pistol, true, 1);
             TestGame.Collect(Gear.MedkitID, 3);
+            Tab.CollectItemQuick(rifle, true, 1);
             Engine.Seconds(1.2f);
             TestGame.Tap(DefinedControls.Inventory);
             Engine.Seconds(1.2f);
@@ -80,6 +81,13 @@ namespace Game.Tests
             Assert.True(PointerHost.Drag(medkit.gameObject, matrix.Matrix[1][3].gameObject));
             Assert.True(matrix.Matrix[0][1].IsEmpty);
             Assert.Equal(3, matrix.Matrix[1][3].CurOverlapCount);
+            Assert.All(matrix.Matrix[0].GetRange(2, 3), c => Assert.Equal(Gear.RifleID, c.Item.ItemID));
+            Assert.True(PointerHost.Drag(matrix.Matrix[0][3].gameObject, Tab.CellMatrixProps.secondaryWeaponSlot.gameObject));
+            Assert.Equal("", weapons.primaryID);
+            Assert.Equal(Gear.FullID(Gear.PistolID), weapons.secondaryID);
+            Assert.True(PointerHost.Drag(matrix.Matrix[0][3].gameObject, Tab.CellMatrixProps.primaryWeaponSlot.gameObject));
+            Assert.Equal(Gear.FullID(Gear.RifleID), weapons.primaryID);
+            Assert.True(matrix.Matrix[0][2].IsEmpty);
 
             TestGame.Tap(DefinedControls.Inventory);
             Engine.Seconds(1.2f);
