@@ -424,7 +424,7 @@ namespace Run
                 window.modTags[i] = tag;
             }
             window.swapTip = Child("SwapTip", t).AddComponent<MeshRenderer>();
-            window.layerMask = ~(1 << Humanoid.ItemLayer);
+            window.layerMask = ~(1 << Humanoid.UsableLayer);
             window.inSawap = new Material { name = "inSwap" };
             window.inDelet = new Material { name = "inDelete" };
             window.inMove = new Material { name = "inMove" };

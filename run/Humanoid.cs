@@ -28,6 +28,8 @@ namespace Run
         public const int PlayerLayer = 8;
         public const int WorldMask = 1;
         public const int ItemLayer = 9;
+        /// <summary>The triggers that the Use key finds beside the items (boxes, the save point, the car's door), which the Mods window's ray passes through.</summary>
+        public const int UsableLayer = 10;
 
         static GameObject holder;
 
@@ -131,8 +133,8 @@ namespace Run
             Fields.Set(coverInput, "coverModderProps", new InputCoverModderProps());
 
             ItemCollectManager collector = go.AddComponent<ItemCollectManager>();
-            Fields.Set(collector, "collectableItemLayers", (LayerMask)(1 << ItemLayer));
-            Fields.Set(collector, "collectablesNearRayMask", (LayerMask)(WorldMask | 1 << ItemLayer));
+            Fields.Set(collector, "collectableItemLayers", (LayerMask)(1 << ItemLayer | 1 << UsableLayer));
+            Fields.Set(collector, "collectablesNearRayMask", (LayerMask)(WorldMask | 1 << ItemLayer | 1 << UsableLayer));
             go.AddComponent<PlayerDisabler>();
             go.AddComponent<PlayerMenuNHudManager>();
             return go;

@@ -79,7 +79,7 @@ namespace Run
             Guards(go.transform);
 
             GameObject savePoint = Child("SavePoint", go.transform, SavePointPosition);
-            savePoint.layer = Humanoid.ItemLayer;
+            savePoint.layer = Humanoid.UsableLayer;
             BoxCollider saveBox = savePoint.AddComponent<BoxCollider>();
             saveBox.center = new Vector3(0, 0.5f, 0);
             saveBox.isTrigger = true;
@@ -322,7 +322,7 @@ namespace Run
             body.size = new Vector3(0.5f, 0.2f, 0.5f);
             body.center = new Vector3(0, 0.1f, 0);
             GameObject door = Child("VehicleEntance", go.transform, new Vector3(0, 0.5f, 0));
-            door.layer = Humanoid.ItemLayer;
+            door.layer = Humanoid.UsableLayer;
             door.AddComponent<BoxCollider>().isTrigger = true;
             VehicleEntance entrance = door.AddComponent<VehicleEntance>();
             entrance.TipTextE = "Drive";

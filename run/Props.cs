@@ -39,11 +39,15 @@ namespace Run
 
         /// <summary>
         /// The level object prefab that ItemPrefabDictionary lists, placed by a level's builder: a mine that explodes when
-        /// the player steps within its trigger radius.
+        /// the player steps within its trigger radius, with a trigger box on the item layer that the Mods window's ray picks.
         /// </summary>
         public static LevelObject Mine()
         {
             GameObject go = Child("Mine", Boot.Prefabs.transform);
+            go.layer = Humanoid.ItemLayer;
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.size = new Vector3(0.3f, 0.1f, 0.3f);
+            box.isTrigger = true;
             LevelObject levelObject = go.AddComponent<LevelObject>();
             levelObject.levelObjectId = MineID;
             levelObject.ObjectNameE = "Mine";
@@ -91,13 +95,13 @@ namespace Run
             return cloth;
         }
 
-        /// <summary>An inactive crate on the item layer with a trigger box, that the player's Use key finds.</summary>
+        /// <summary>An inactive crate on the usable layer with a trigger box, that the player's Use key finds.</summary>
         static T Usable<T>(string name, Vector3 position) where T : Interconvertible
         {
             GameObject go = new GameObject(name);
             go.SetActive(false);
             go.transform.position = position;
-            go.layer = Humanoid.ItemLayer;
+            go.layer = Humanoid.UsableLayer;
             BoxCollider box = go.AddComponent<BoxCollider>();
             box.size = new Vector3(0.6f, 0.6f, 0.6f);
             box.center = new Vector3(0, 0.3f, 0);

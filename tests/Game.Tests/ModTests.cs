@@ -47,7 +47,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheModsWindowPlacesMovesAndDeletesLevelObjectsPlacesASoldierSlowsTimeAndSavesTheMap()
+        public void TheModsWindowPlacesMovesAndDeletesLevelObjectsAndItemsPlacesASoldierSlowsTimeAndSavesTheMap()
         {
             TestGame.Boot();
             Click("ModsButton");
@@ -71,6 +71,20 @@ namespace Game.Tests
             Assert.True(first == null);
             Vector3 moved = placed.transform.position;
             Assert.True(moved.x > 3 && Mathf.Abs(moved.y) < 0.01f, "moved to " + moved);
+
+            Click("ModItems");
+            Click("ModTag3");
+            ClickAt(600, 300);
+            InventoryItemID rifle = Object.FindObjectsOfType<InventoryItemID>().Single(i => i.ItemID == Run.Gear.RifleID && i.transform.position.x < -5);
+            Click("ModMove");
+            ClickAt(600, 306);
+            ClickAt(800, 250);
+            Cancel();
+            Assert.True(Mathf.Abs(rifle.transform.position.x + 2.2f) < 0.1f, "moved to " + rifle.transform.position);
+            Click("ModDelete");
+            ClickAt(800, 256);
+            Cancel();
+            Assert.True(rifle == null);
             Click("ModSave");
 
             Click("ModTime");
