@@ -28,7 +28,8 @@ namespace Run
         public const int PlayerLayer = 8;
         public const int WorldMask = 1;
         public const int ItemLayer = 9;
-        /// <summary>The triggers that the Use key finds beside the items (boxes, the save point, the car's door), which the Mods window's ray passes through.</summary>
+        /// <summary>The triggers that the Use key finds beside the items (boxes, the save point, the car's door), which the
+        /// Mods window's ray passes through.</summary>
         public const int UsableLayer = 10;
 
         static GameObject holder;
