@@ -173,11 +173,11 @@ namespace Run
 
         static T A<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
 
-        /// <summary>Danger outranks killing while suppressed.</summary>
+        /// <summary>Danger outranks killing while suppressed: the priority falls from 5 to 0.5 as the danger level rises to its maximum.</summary>
         static AIGoalReactToDanger Danger()
         {
             AIGoalReactToDanger goal = A<AIGoalReactToDanger>();
-            goal.priorityRange = new Vector2(0.5f, 5f);
+            goal.priorityRange = new Vector2(5f, 0.5f);
             return goal;
         }
 

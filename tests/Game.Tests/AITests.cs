@@ -313,6 +313,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFullySuppressedShootersReactToDangerGoalTakesTheEndOfItsPriorityRange()
+        {
+            TestGame.Fresh();
+            AIMonoShooter ai = Enemies.Shooter(Faction.Red, new AIGoal[] { A<AIGoalRelax>(), A<AIGoalReactToDanger>() }, new AIAction[] { A<AIActionIdle>() },
+                null, new AISystem[] { A<AISystemDangerChecker>() });
+            for (int i = 0; i < 5; i++)
+                ai.AIMemory.Add(new AIMemInfoEnemyBullet(new Vector3(0, 1, 10), -Vector3.forward, 0) { AngleConfidence = 1 });
+
+            Engine.Seconds(0.5f);
+
+            Assert.True(ai.Brain.WorldState.CompareKey(AIWorldKeys.haveDangerType, AIDangerType.Supressed));
+            AIGoalReactToDanger goal = Fields.Get<System.Collections.Generic.List<AIGoal>>(ai.Brain, "goals").OfType<AIGoalReactToDanger>().Single();
+            Assert.Equal(goal.priorityRange.y, goal.Priority, 2);
+            Assert.Empty(TestGame.Errors);
+        }
+
+        [Fact]
         public void FriendsAreTheLivingAgentsOfTheSameFactionAndLaterOnesJoin()
         {
             TestGame.Fresh();

@@ -24,7 +24,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AIMemInfos
         }
 
         public AIDangerType DangerType { get; private set; }
-        public virtual float MaxLevel { get { return 100; } }
+        public virtual float MaxLevel { get { return 1; } }
 
         public override bool IsValid { get { return (DangerType != AIDangerType.None); } }
         public override float Confidence
