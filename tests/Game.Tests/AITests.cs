@@ -329,6 +329,41 @@ namespace Game.Tests
             Assert.Empty(TestGame.Errors);
         }
 
+        // Covers 6 m behind an agent who stands 1.5 m from the enemy; covers 20 m from the enemy with a wall between,
+        // 15 m from them and so beyond the agent's 10 m from the enemy. A cover 1 m beside the enemy is never taken.
+        [Theory]
+        [InlineData(1.5f, -6f, false, true)]
+        [InlineData(10f, -10f, true, false)]
+        public void TheCoverFinderKeepsCoversAwayFromTheEnemyThatHaveAClearShotAtHim(float enemyZ, float coverZ, bool wall, bool clearShot)
+        {
+            TestGame.Fresh();
+            AISensorCoverFinder finder = Fields.Set(A<AISensorCoverFinder>(), "coverCheckProps", A<Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover.CoverCheckProps>());
+            Fields.Set(Fields.Set(finder, "castMask", (LayerMask)Humanoid.WorldMask), "tryGenerateSamplePerUpdate", 0);
+            AIMonoShooter ai = Enemies.Shooter(Faction.Red, RelaxThenKill(), new AIAction[] { A<AIActionIdle>() },
+                new AISensor[] { A<AISensorEnemyManager>(), finder }, new AISystem[] { A<AISystemTargetSelector>() });
+            AgentHealth enemy = Player();
+            enemy.transform.position = new Vector3(0, 0, enemyZ);
+            if (wall)
+            {
+                var box = new GameObject("Wall", typeof(BoxCollider));
+                box.GetComponent<BoxCollider>().size = new Vector3(10, 2, 0.4f);
+                box.transform.position = new Vector3(0, 1, 5);
+            }
+            Sees(ai, enemy);
+            Engine.Seconds(2);
+            Assert.True(ai.Brain.WorldState.CompareKey(AIWorldKeys.haveTarget, true));
+            var covers = new[] { -2f, 0f, 2f }.Select(x => new AIMemInfoCoverPosition(new Vector3(x, 0, coverZ), -Vector3.forward, AimType.BLINDUP, true)).ToArray();
+            var besideEnemy = new AIMemInfoCoverPosition(new Vector3(1, 0, enemyZ), Vector3.right, AimType.BLINDUP, true);
+            foreach (var cover in covers.Append(besideEnemy))
+                ai.AIMemory.Add(cover);
+
+            Engine.Seconds(1);
+
+            Assert.All(covers, c => Assert.Equal(clearShot, c.IsValidPosToFireCurTarget));
+            Assert.False(besideEnemy.IsValidPosToFireCurTarget);
+            Assert.Empty(TestGame.Errors);
+        }
+
         [Fact]
         public void FriendsAreTheLivingAgentsOfTheSameFactionAndLaterOnesJoin()
         {

@@ -116,7 +116,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors {
                         float confidenceFromAgent = GetPreferredPosConfidence(agentPos, posInfo.Position, preferDistanceFromAgent, preferDistanceFromAgent.y);
                         float confidenceFromEnemy = GetPreferredPosConfidence(posInfo.Position, enemyPos, preferDistanceFromEnemys, preferDistanceFromEnemys.y);
 
-                        if(confidenceFromAgent < 0.1f || confidenceFromEnemy < 0.1f || Vector3.Distance(enemyPos, agentPos) < minDistFromEnemy) {
+                        if(confidenceFromAgent < 0.1f || confidenceFromEnemy < 0.1f || Vector3.Distance(enemyPos, posInfo.Position) < minDistFromEnemy) {
                             posInfo.IsValidPosToFireCurTarget = false;
                             continue;
                         }
@@ -166,7 +166,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors {
                 Vector3 outCoverPos = coverInfo.Position + Vector3.up * coverCheckProps.CharacterHeight;
                 Vector3 enemyMainColliderpos = enemyInfo.GetCoverMainColliderCheckPosition();
 
-                if(Physics.SphereCast(outCoverPos, sphereCastRadius, (-outCoverPos + enemyMainColliderpos).normalized, out RaycastHit hit, Vector3.Distance(agentTransform.position, enemyMainColliderpos), castMask)
+                if(Physics.SphereCast(outCoverPos, sphereCastRadius, (-outCoverPos + enemyMainColliderpos).normalized, out RaycastHit hit, Vector3.Distance(outCoverPos, enemyMainColliderpos), castMask)
                     && hit.collider != enemyInfo.MainCollider) {
                     coverInfo.IsValidPosToFireCurTarget = false;
                 } else {
