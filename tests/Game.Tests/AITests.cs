@@ -365,6 +365,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PredictPositionsAroundASuspicionHeldForHalfAMinuteStayWithinTheMaximumRadius()
+        {
+            TestGame.Fresh();
+            var dummy = new GameObject("PredictDummy").AddComponent<Assets.IntenseTPS.Scripts.AI.Other.PredictDummyMono>();
+            AIMonoShooter ai = Enemies.Shooter(Faction.Red, RelaxThenKill(), new AIAction[] { A<AIActionIdle>() },
+                null, new AISystem[] { Fields.Set(A<AISystemSuspicionPredict>(), "dummyPrefab", dummy) });
+            var suspicion = new AIMemInfoLostEnemySuspicion(null);
+            Engine.Seconds(30);
+
+            ai.AIMemory.Add(suspicion);
+            Engine.Seconds(8);
+
+            Assert.Equal(3, suspicion.PredictPositions.Count);
+            Assert.All(suspicion.PredictPositions, p => Assert.InRange(Vector3.Distance(p.Position, suspicion.Position), 0, 10.01f));
+            Assert.Empty(TestGame.Errors);
+        }
+
+        [Fact]
         public void FriendsAreTheLivingAgentsOfTheSameFactionAndLaterOnesJoin()
         {
             TestGame.Fresh();

@@ -88,7 +88,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISystems
         {
             if (_suspicion.PredictPositions.Count() < generatePredictPositionCount && dummyPrefab && Time.time - _suspicion.LastPosAddTime > waitToAddAnotherPosTime)
             {
-                float predictRadius = (Time.time - _suspicion.UpdateTime) / (predictRadiusPerSecond < 0 ? 0.01f : predictRadiusPerSecond) + predictRadiusMinMax.x;
+                float predictRadius = Mathf.Clamp((Time.time - _suspicion.UpdateTime) * predictRadiusPerSecond + predictRadiusMinMax.x, predictRadiusMinMax.x, predictRadiusMinMax.y);
                 for (int i = 0; i < tryGeneratePositionAroundCount; i++)
                 {
                     if (AISensorWanderPointGenerator.GenerateRandomNavmeshSamplePositionAround(
