@@ -125,7 +125,10 @@ namespace Assets.IntenseTPS.Scripts.AI
             if (!_goalSet || !_actionSet || !_systemSet || !_sensorSet || _startWorldState == null || aiDirectors == null || _memory == null || _brainProps == null || _transform == null || _aiMono == null)
             {
                 Debug.Log("AIBrain needed reference is null...");
-                _transform.gameObject.SetActive(false);
+                if (_transform)
+                    _transform.gameObject.SetActive(false);
+                else if (_aiMono)
+                    _aiMono.gameObject.SetActive(false);
                 return;
             }
 

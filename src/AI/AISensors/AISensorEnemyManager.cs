@@ -110,7 +110,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
             //Damage stimuli suspicion
             List<AIMemInfoDamageReceived> memDamageStimuli = ai.Memory.Items.OfType<AIMemInfoDamageReceived>().ToList();
             IEnumerable<AIMemInfoDamageSuspicion> memDamageSuspStimuli = memSuspStimuli.OfType<AIMemInfoDamageSuspicion>();
-            bool limitCheck = memDamageSuspStimuli.Count() < maxDamageSuspicionInfoOnMem;
+            int damageSuspCount = memDamageSuspStimuli.Count();
             foreach (var memDS in memDamageStimuli)
             {
                 AIMemInfoDamageSuspicion susp = memDamageSuspStimuli.FirstOrDefault(s => Vector3.Angle(s.DamageMatching.Direction, memDS.Direction) < mixBulletDamageWithSuspicionAtAngle);
@@ -119,8 +119,11 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
                 if (susp == null)
                 {
                     susp = new AIMemInfoDamageSuspicion(memDS);
-                    if (limitCheck)
+                    if (damageSuspCount < maxDamageSuspicionInfoOnMem)
+                    {
                         ai.Memory.Add(susp);
+                        damageSuspCount++;
+                    }
                     ai.Memory.Remove(memDS);
                 }
             }

@@ -58,6 +58,9 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
                             valid = false;
                             break;
                         }
+                    foreach (Vector3 newSeekPoint in newSeekPoints)
+                        if (Vector3.Distance(newSeekPoint, pos) < minDistanceBetweenPoints)
+                            valid = false;
 
                     if (valid)
                         newSeekPoints.Add(pos);

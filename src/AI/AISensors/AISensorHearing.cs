@@ -115,7 +115,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
                 return iLevel_a;
             }
 
-            hearingPercentage = Mathf.Lerp(iLevel_b, 0, Mathf.InverseLerp(0, maxHearingRadius - highIntensityRadius, dist)); // intensity lowering with distance.
+            hearingPercentage = Mathf.Lerp(iLevel_b, 0, Mathf.InverseLerp(highIntensityRadius, maxHearingRadius, dist)); // intensity lowering with distance.
 
             return Mathf.InverseLerp(inBetweenVolumeLevel.x, inBetweenVolumeLevel.y, source.volume) * hearingPercentage;
         }

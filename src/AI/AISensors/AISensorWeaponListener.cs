@@ -33,7 +33,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
 
             var enemyMems = ai.Memory.Items.OfType<AIMemInfoEnemy>();
 
-            foreach (var enemyInfo in enemyMems.Where(x => x.IsValid))
+            foreach (var enemyInfo in enemyMems.Where(x => x.Transform))
             {
                 var weaponMan = enemyInfo.Transform.GetComponent<WeaponManager>();
 

@@ -53,7 +53,7 @@ namespace Assets.IntenseTPS.Scripts.AI.ShooterAI
             blackboard = new AIBlackboard();
             AIMessageHandlerShooter handler = new AIMessageHandlerShooter();
 
-            memory.Init(handler, gameObject, health.faction);
+            memory.Init(handler, gameObject, health ? health.faction : Faction.Neutral);
             List<IAIDirector> directors = new List<IAIDirector>();
             AIDirectorLocomotion locomDirector = GetComponent<AIDirectorLocomotion>();
             AIDirectorShooterWeaponManager weaponDirector = GetComponent<AIDirectorShooterWeaponManager>();

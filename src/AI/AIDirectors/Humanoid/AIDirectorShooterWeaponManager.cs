@@ -201,8 +201,9 @@ namespace Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid
             // DorpItem of 0 never drops.
             if (UnityEngine.Random.Range(0f, 1f) < DorpRate && DorpItem != 0)
             {
-                var go = ItemPrefabDictionary.GetItemFromDictionary(DorpItem).gameObject;
-                if (!go) return;
+                var item = ItemPrefabDictionary.GetItemFromDictionary(DorpItem);
+                if (!item) return;
+                var go = item.gameObject;
                 var dc = go.GetComponent<DropContainer>();
                 // Items carrying a DropContainer drop their container prefab instead of the item
                 // itself.
