@@ -60,7 +60,7 @@ namespace Assets.IntenseTPS.Scripts.Common
             [Header("***Characters***")]
         public List<GameObject> characters;
         public List<Mission> missionsOfThisGame => campaign. missions;
-        private static Dictionary<int, LevelObject> levelObjDictionary = new Dictionary<int, LevelObject>();
+        private static Dictionary<int, LevelObject> levelObjDictionary => Inventory.ItemPrefabDictionary.levelObjDictionary;
 
         [HideInInspector]
         public  List<GameObject> redForce=new List<GameObject>();

@@ -288,8 +288,8 @@ namespace Assets.IntenseTPS.Scripts.Common
 			// Destroy Inventory
 			if(!playerTransform){return;}
 
-			// In a car playerTransform is the car, so the car is destroyed instead of the
-			// character.
+			// In a car playerTransform is the car, so the car and the character hidden in
+			// _tempPlayer are destroyed.
 			if(!inCar){DestroyPlayer();}else{
 
 			primaryWeaponSlot.Clear();
@@ -297,11 +297,14 @@ namespace Assets.IntenseTPS.Scripts.Common
 			itemTab._ItemMatrix.ClearInventory();		
 			 
 			Destroy(playerTransform.gameObject);
+			Destroy(_tempPlayer.gameObject);
+			_tempPlayer=null;
 			tipGenerator.ClearTips();
 			playerTransform=null;
 			primaryWeaponSlot._plm=null;
 			secondaryWeaponSlot._plm=null;
 			_wp=null;
+			_saveFileName="";
 			}
 			tipGenerator.ClearTips();
 			firstSetUp=true;

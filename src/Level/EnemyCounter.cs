@@ -77,7 +77,7 @@ namespace Assets.IntenseTPS.Scripts.Level
             
             
             }
-            else if(EnemyAmount != 0)
+            if(EnemyAmount != 0)
             {
                 foreach (GameObject o in Figures)
                 {

@@ -20,6 +20,7 @@ namespace Assets.IntenseTPS.Scripts.Level
         {
             MainUI.Instance.levelManager = this;
             Lm = MainUI.Instance.dialogueWindow;
+            StatusBar = MainUI.Instance.statusBar;
         }
         public override void StartLevel()
         {

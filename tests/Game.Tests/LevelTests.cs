@@ -30,6 +30,7 @@ namespace Game.Tests
             Assert.False(GameManager.mapLoading);
             Assert.NotNull(player);
             Assert.True(Vector3.Distance(level.mapEntrance[0].spawnPoint.position, player.position) < 0.1f, "player at " + player.position);
+            Assert.Equal(Levels.CarSpotID, GameManager.GetObjFromDictionary(Levels.CarSpotID)?.levelObjectId);
             TestGame.NoErrors();
         }
 
@@ -43,6 +44,38 @@ namespace Game.Tests
 
             Assert.Equal("Escaped", MainUI.Instance.summarWindow.ResultName.text);
             Assert.True(GameManager.mainMuen);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void AHuntLevelsEnderHidesTheStatusBarAndShowsTheSummary()
+        {
+            TestGame.Boot();
+            GameManager.english = true;
+            HuntLevelManager hunt = new GameObject("HuntLevel").AddComponent<HuntLevelManager>();
+            hunt.GameOver(MainUI.Instance.hunmanDown, true);
+            Engine.Seconds(3);
+
+            Assert.False(MainUI.Instance.statusBar.gameObject.activeSelf);
+            Assert.Equal("Down", MainUI.Instance.summarWindow.ResultName.text);
+            TestGame.NoErrors();
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheLastEnemyOfAWaveDownShowsTheClearUiAlsoWhenTheFirstDownIsTheVip(bool vip)
+        {
+            TestGame.Boot();
+            EnemyCounter counter = new GameObject("EnemyCounter").AddComponent<EnemyCounter>();
+            counter.screenSpaceCanvas = (RectTransform)new GameObject("Canvas", typeof(RectTransform)).transform;
+            counter.Figure = new GameObject("Figure", typeof(RectTransform), typeof(UnityEngine.UI.Image));
+            counter.ClearUi = new GameObject("Clear");
+            counter.AddEnemy(1);
+            counter.EnemyDown(vip);
+            Engine.Frame();
+
+            Assert.Equal(new[] { "Clear(Clone)" }, counter.screenSpaceCanvas.Cast<Transform>().Select(t => t.name));
             TestGame.NoErrors();
         }
 
@@ -135,6 +168,19 @@ namespace Game.Tests
             Engine.Seconds(3);
             LevelObject spot = UnityEngine.Object.FindObjectsOfType<LevelObject>().Single(o => o.levelObjectId == Levels.CarSpotID);
             Assert.True(Vector3.Distance(stopped, spot.transform.position) < 0.1f, "car spot at " + spot.transform.position + ", car stopped at " + stopped);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void GoingBackToTheMenuWhileDrivingLeavesNoCharacterBehind()
+        {
+            TestGame.StartLevel();
+            GetInCar();
+            GameManager.BackToMainMuen();
+            Engine.Seconds(3);
+
+            Assert.Empty(PlayerSlot.Instance.GetComponentsInChildren<CharacterManager>(true));
+            Assert.Equal("", PlayerSlot._saveFileName);
             TestGame.NoErrors();
         }
 
