@@ -227,13 +227,19 @@ namespace Assets.IntenseTPS.Scripts.Other
                     else
                     {
                         XmlSerializeDeserialize.AimPositionFixer aimPosFixer = rangedWeaponPositionData.GetAimPosFixer(_rWeapon.CurrentAimType);
-                        aimPosFixer = ((aimPosFixer == null) ? new XmlSerializeDeserialize.AimPositionFixer(_rWeapon.CurrentAimType) : aimPosFixer);
-                        aimPosFixer.CopyFrom(_rWeapon_Driver.RWeaponCharBones);
-                        foreach (XmlSerializeDeserialize.AimPositionFixer item in _rWeapon_Driver.UserWeaponPosData.AimPosFixers)
+                        if (aimPosFixer == null)
                         {
-                            if (rangedWeaponPositionData.AimPosFixers.FirstOrDefault((XmlSerializeDeserialize.AimPositionFixer x) => x.AimType == item.AimType) == null)
+                            rangedWeaponPositionData.AimPosFixers.Add(aimPosFixer = new XmlSerializeDeserialize.AimPositionFixer(_rWeapon.CurrentAimType));
+                        }
+                        aimPosFixer.CopyFrom(_rWeapon_Driver.RWeaponCharBones);
+                        if (_rWeapon_Driver.UserWeaponPosData != null)
+                        {
+                            foreach (XmlSerializeDeserialize.AimPositionFixer item in _rWeapon_Driver.UserWeaponPosData.AimPosFixers)
                             {
-                                rangedWeaponPositionData.AimPosFixers.Add(new XmlSerializeDeserialize.AimPositionFixer(item));
+                                if (rangedWeaponPositionData.AimPosFixers.FirstOrDefault((XmlSerializeDeserialize.AimPositionFixer x) => x.AimType == item.AimType) == null)
+                                {
+                                    rangedWeaponPositionData.AimPosFixers.Add(new XmlSerializeDeserialize.AimPositionFixer(item));
+                                }
                             }
                         }
                     }
@@ -1185,8 +1191,8 @@ namespace Assets.IntenseTPS.Scripts.Other
                 this.AimDownRightElbowHintPos = _rWeaponCharBones.RightElbowHintFixerDown.localPosition;
                 this.AimLeftRightElbowHintPos = _rWeaponCharBones.RightElbowHintFixerLeft.localPosition;
                 this.AimRightRightElbowHintPos = _rWeaponCharBones.RightElbowHintFixerRight.localPosition;
-                this.AimUpLeftElbowHintPos = _rWeaponCharBones.LeftElbowHintFixerDown.localPosition;
-                this.AimFwLeftElbowHintPos = _rWeaponCharBones.LeftElbowHintFixerDown.localPosition;
+                this.AimUpLeftElbowHintPos = _rWeaponCharBones.LeftElbowHintFixerUp.localPosition;
+                this.AimFwLeftElbowHintPos = _rWeaponCharBones.LeftElbowHintFixerFw.localPosition;
                 this.AimDownLeftElbowHintPos = _rWeaponCharBones.LeftElbowHintFixerDown.localPosition;
                 this.AimLeftLeftElbowHintPos = _rWeaponCharBones.LeftElbowHintFixerLeft.localPosition;
                 this.AimRightLeftElbowHintPos = _rWeaponCharBones.LeftElbowHintFixerRight.localPosition;

@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
 using Assets.IntenseTPS.Scripts.Level;
@@ -277,6 +278,40 @@ namespace Game.Tests
 
             Assert.Contains("notes", Assert.Single(TestGame.Errors));
             Assert.Contains(GameManager.Instance.mapsOfThisGame, m => m.mapName == "desert");
+        }
+
+        [Fact]
+        public void AnAimPoseSavedWhileAimingKeepsEachElbowHintAndAnAimTypeTheDataLackedAndSavesWithNoDataYet()
+        {
+            string file = Path.Combine(Application.streamingAssetsPath, "ranged_weapon_positions.xml"), shipped = File.ReadAllText(file);
+            try
+            {
+                var driver = TestGame.Player(true).GetComponentInChildren<RangedWeaponDriver>();
+                var gun = driver.GetComponent<RangedWeapon>();
+                TestGame.Tap(DefinedControls.Sight);
+                Engine.Seconds(1);
+                Assert.True(gun.IsAiming);
+                driver.RWeaponCharBones.LeftElbowHintFixerUp.localPosition = new Vector3(1, 0, 0);
+                driver.RWeaponCharBones.LeftElbowHintFixerFw.localPosition = new Vector3(2, 0, 0);
+                driver.RWeaponCharBones.LeftElbowHintFixerDown.localPosition = new Vector3(3, 0, 0);
+                driver.UserWeaponPosData.AimPosFixers.RemoveAll(f => f.AimType == gun.CurrentAimType);
+
+                Assert.True(XmlSerializeDeserialize.SavePositionedRangedWeaponData(driver, gun));
+                var fixer = XmlSerializeDeserialize.GetRangedWeaponPositionsForSingleCharacter(XmlSerializeDeserialize.RWeaponPosDb, gun.PosDataID,
+                    driver.AgentWeaponProps.AgentWeaponUserName).GetAimPosFixer(gun.CurrentAimType);
+                Assert.NotNull(fixer);
+                Assert.Equal(new Vector3(1, 0, 0), fixer.AimUpLeftElbowHintPos);
+                Assert.Equal(new Vector3(2, 0, 0), fixer.AimFwLeftElbowHintPos);
+                Assert.Equal(new Vector3(3, 0, 0), fixer.AimDownLeftElbowHintPos);
+
+                driver.UserWeaponPosData = null;
+                Assert.True(XmlSerializeDeserialize.SavePositionedRangedWeaponData(driver, gun));
+                TestGame.NoErrors();
+            }
+            finally
+            {
+                File.WriteAllText(file, shipped);
+            }
         }
 
         [Fact]
