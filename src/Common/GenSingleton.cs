@@ -59,6 +59,10 @@ public abstract class GenSingleton<T> : MonoBehaviour where T : MonoBehaviour
     protected virtual void OnDestroy()
     {
       
+    }
+
+    protected virtual void OnApplicationQuit()
+    {
         applicationIsQuitting = true;
         print("applicationIsQuitting");
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using Assets.IntenseTPS.Scripts.Audio;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controls;
 using Steamworks;
@@ -74,6 +75,16 @@ namespace Game.Tests
             dead.Heal(50, true);
             Assert.Equal(0, dead.SimpleDamage(10));
             Assert.Equal(0, dead.Health);
+            Assert.Empty(TestGame.Errors);
+        }
+
+        [Fact]
+        public void ASingletonDestroyedInPlayIsFoundAnewByItsInstance()
+        {
+            TestGame.Boot();
+            UnityEngine.Object.Destroy(AudioManager.Instance.gameObject);
+            Engine.Frame();
+            Assert.True(AudioManager.Instance != null);
             Assert.Empty(TestGame.Errors);
         }
 
