@@ -39,7 +39,7 @@ return;
 exploded=true;
 if (explosionFx)
 {
-Instantiate(explosionFx,transform.position,default(Quaternion));
+Instantiate(explosionFx,transform.position,Quaternion.identity);
 }
 
 if (explosionAudio)
@@ -66,14 +66,14 @@ if (explosionDamage > 0f)
                         else
                         {
                             // Falls off linearly from full at maxDamageDistance to zero at
-                            // explosionRadius. With 0.3 and 3, a distance of 1.65 gives 0.5, so 35
-                            // of 70 damage.
-                            explosionDamageShell = 1 - (explosionDis - maxDamageDistance) / (explosionRadius - maxDamageDistance);
+                            // explosionRadius, and stays zero past it. With 0.3 and 3, a distance
+                            // of 1.65 gives 0.5, so 35 of 70 damage.
+                            explosionDamageShell = Mathf.Max(0f, 1 - (explosionDis - maxDamageDistance) / (explosionRadius - maxDamageDistance));
                         }
                         float newExplosionDamage = this.explosionDamage * explosionDamageShell;
-                        // The force argument grows as distance shrinks: explosionForce 30 at 0.5 m
-                        // passes 60.
-                        componentInParent.DealDamage(direction,componentInParent.gameObject.transform,1, newExplosionDamage, Assets.IntenseTPS.Scripts.Common.DamageDealType.Explosion, transform.forward, transform.position, explosionForce/explosionDis);
+                        // The force argument grows as distance shrinks down to maxDamageDistance:
+                        // explosionForce 30 at 0.5 m passes 60.
+                        componentInParent.DealDamage(direction,componentInParent.gameObject.transform,1, newExplosionDamage, Assets.IntenseTPS.Scripts.Common.DamageDealType.Explosion, transform.forward, transform.position, explosionForce/Mathf.Max(explosionDis, maxDamageDistance));
                     }
                     Rigidbody componentInParent2 = collider.GetComponent<Rigidbody>();
                     if (componentInParent2)

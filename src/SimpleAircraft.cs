@@ -91,7 +91,7 @@ public class SimpleAircraft : MonoBehaviour
     {
     if (explosionFx)
     {
-    Instantiate(explosionFx,transform.position,default(Quaternion));
+    Instantiate(explosionFx,transform.position,Quaternion.identity);
     }
     if (explosionAudio)
     {

@@ -22,7 +22,7 @@ namespace Assets.IntenseTPS.Scripts.Common
 
         /// <summary>
         /// Registers with the level manager only if one exists at Start; ReCollect takes the object
-        /// out of the same list.
+        /// out of the same list, if there is one.
         /// </summary>
         private void Start()
         {
@@ -34,7 +34,11 @@ namespace Assets.IntenseTPS.Scripts.Common
         }
         public void ReCollect()
         {
-            GenSingleton<MainUI>.Instance.levelManager._levelObjects.Remove(this);
+            LevelManager levelManager = GenSingleton<MainUI>.Instance.levelManager;
+            if (levelManager)
+            {
+                levelManager._levelObjects.Remove(this);
+            }
         }
 
     }

@@ -111,6 +111,8 @@ public class MainUI : GenSingleton<MainUI>
     bool fTipNeedUpdate;
     bool HitRingUpdate;
     bool TipLineUpdate;
+    Coroutine tipLineReset;
+    Texture2D goTex;
     float lastkillreward = 0;
 
     Vector3 HitAngle;
@@ -269,7 +271,8 @@ public class MainUI : GenSingleton<MainUI>
         lineRenderer.enabled = true;
         TipLineUpdate = true;
         //new time
-        StartCoroutine(TipLineReset());
+        if (tipLineReset != null) StopCoroutine(tipLineReset);
+        tipLineReset = StartCoroutine(TipLineReset());
     }
 
     public void Ui(bool b)
@@ -624,14 +627,19 @@ public class MainUI : GenSingleton<MainUI>
     Texture2D RenderGoTex()
     {
         // Needs renderCamera.targetTexture to be set. The camera renders once, and the result is
-        // copied from the active render texture into a new Texture2D on each call.
+        // copied from the active render texture into a new Texture2D on each call, which
+        // replaces (and destroys) the previous call's one.
         RenderTexture activeRenderTexture = renderCamera.targetTexture;
+        RenderTexture previousActive = RenderTexture.active;
         renderCamera.Render();
         RenderTexture.active = activeRenderTexture;
 
         Texture2D Image = new Texture2D(activeRenderTexture.width, activeRenderTexture.height, TextureFormat.ARGB32, false);
         Image.ReadPixels(new Rect(0, 0, activeRenderTexture.width, activeRenderTexture.height), 0, 0);
         Image.Apply();
+        RenderTexture.active = previousActive;
+        if (goTex) Destroy(goTex);
+        goTex = Image;
 
         return Image;
     }
@@ -822,9 +830,9 @@ public class MainUI : GenSingleton<MainUI>
     #region time
     public void TimeEffect()
     {
-        // Only one slow-motion effect applies at a time. A scale below 0.4 set elsewhere is left
-        // alone.
-        if(Time.timeScale < 0.4f)
+        // Only one slow-motion effect applies at a time. A scale at or below 0.4, this effect's
+        // own or one set elsewhere, is left alone.
+        if(Time.timeScale <= 0.4f)
         {
             return;
         }

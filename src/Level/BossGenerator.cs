@@ -52,7 +52,7 @@ namespace Assets.IntenseTPS.Scripts.Level
                 }
                 index = Random.Range(0, enemys.Count);
 
-                _enemy = Instantiate(enemys[index], instPos, new Quaternion());
+                _enemy = Instantiate(enemys[index], instPos, Quaternion.identity);
 
 
 

@@ -144,6 +144,7 @@ namespace Assets.IntenseTPS.Scripts.Level
                     if (Input.GetKeyDown(item))
                     {
                         ReBindAKey(item);
+                        break;
                     }
                 }
             }
