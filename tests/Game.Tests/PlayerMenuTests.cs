@@ -57,7 +57,25 @@ namespace Game.Tests
             Assert.Equal(0f, MenuAlpha);
             Assert.False(Cursor.visible);
             Assert.Equal(fov, cam.fieldOfView, 1);
+
+            // a tab opened, closed with the menu and opened again is shown
+            ShownTab tab = Menu.gameObject.AddComponent<ShownTab>();
+            Menu.EnableTab(tab);
+            Engine.Seconds(1.2f);
+            Menu.EnableTab(tab);
+            Engine.Seconds(1.2f);
+            Assert.False(Menu.IsPlayerMenuActive);
+            Menu.EnableTab(tab);
+            Assert.True(Menu.IsPlayerMenuActive);
+            Assert.True(tab.shown);
             TestGame.NoErrors();
+        }
+
+        class ShownTab : TabPanelBase
+        {
+            public bool shown;
+            public override void EnableTab() => shown = true;
+            public override void DisableTab() => shown = false;
         }
 
         [Fact]

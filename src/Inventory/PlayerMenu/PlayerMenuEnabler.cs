@@ -169,7 +169,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu
             }
             lastTabEnableDisableTime = Time.time;
             tab.EnableTab();
-            if (ActiveTab)
+            if (ActiveTab && ActiveTab != tab)
             {
                 ActiveTab.DisableTab();
             }
