@@ -79,6 +79,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ItemsFillTheStackBesideTheirOwnAndADestroyedCountIsTakenAcrossStacks()
+        {
+            NewPlayer();
+            ItemMatrix matrix = Tab._ItemMatrix;
+            // a stack of 4 (of 5) beside a stack of 1
+            TestGame.Collect(Gear.MedkitID, 5);
+            TestGame.Collect(Gear.MedkitID, 1);
+            matrix.Destroy(new InVector2(0, 0), 1);
+            TestGame.Collect(Gear.MedkitID, 5);
+            Assert.Equal(5, matrix.Matrix[0][0].CurOverlapCount);
+            Assert.Equal(5, matrix.Matrix[0][1].CurOverlapCount);
+            Assert.True(matrix.Matrix[0][2].IsEmpty);
+
+            matrix.DestroyItem(Gear.MedkitID, 7);
+            Assert.Equal(3, Tab.GetItemCount(Gear.MedkitID));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
         public void GunsDraggedOntoTheirSlotsAreCarriedHolsteredIntoLevel2AndPulledOutThereAndADraggedItemTakesItsNewCell()
         {
             PlayerWeaponManager weapons = TestGame.StartLevel().GetComponent<PlayerWeaponManager>();

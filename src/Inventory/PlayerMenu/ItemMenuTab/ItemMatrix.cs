@@ -231,7 +231,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
                         {
                             return returnList;
                         }
-                        c += _item.ColumnCount;
+                        c += _item.ColumnCount - 1;
                     }
                     if (_checkCount <= 0)
                     {
@@ -433,7 +433,9 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
             }
             foreach (ItemMenuCell _cell in items.OrderBy(x => x.CurOverlapCount))
             {
-                Destroy(_cell.MatrixIndex, _destroyCount--);
+                int stackCount = _cell.CurOverlapCount;
+                Destroy(_cell.MatrixIndex, _destroyCount);
+                _destroyCount -= stackCount;
                 if (_destroyCount <= 0) { break; }
             }
         }
