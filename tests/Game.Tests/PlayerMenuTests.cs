@@ -98,6 +98,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AListenerTakenOffAllActionsLeavesTheOtherListenersOfItsItem()
+        {
+            GameObject player = NewPlayer();
+            int entered = 0;
+            Action<ItemOptionEventArgs> onEnter = _ => entered++;
+            Tab._ItemMatrix.AddItemOptionListener(Gear.MedkitID, OptionActionType.ONPOINTERENTEROPTION, onEnter);
+            Tab._ItemMatrix.RemoveItemOptionListener(Gear.MedkitID, OptionActionType.ALLACTIONS, onEnter);
+
+            player.GetComponent<AgentHealth>().health = 50;
+            TestGame.Collect(Gear.MedkitID, 2);
+            TestGame.Tap(DefinedControls.Inventory);
+            TestGame.ClickOption(Gear.MedkitID, GameManager.eatItemOptionName);
+            Assert.Equal(1, Tab.GetItemCount(Gear.MedkitID));
+            Assert.Equal(0, entered);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
         public void GunsDraggedOntoTheirSlotsAreCarriedHolsteredIntoLevel2AndPulledOutThereAndADraggedItemTakesItsNewCell()
         {
             PlayerWeaponManager weapons = TestGame.StartLevel().GetComponent<PlayerWeaponManager>();

@@ -992,9 +992,12 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
         {
             if (optionActionType == OptionActionType.ALLACTIONS)
             {
-                for (ushort i = 0; i < OptionActionType.actionTypeCount; i++)
+                for (ushort i = 0; i < OptionActionType.actionTypeCount && idActions.ContainsKey(itemID); i++)
                 {
-                    RemoveItemOptionListener(itemID, i, function);
+                    if (idActions[itemID].actions[i].GetInvocationList().Contains(function))
+                    {
+                        RemoveItemOptionListener(itemID, i, function);
+                    }
                 }
             }
             else
