@@ -13,7 +13,14 @@ namespace Assets.IntenseTPS.Scripts.Inventory
         void Start()
         {
             Generator = PlayerSlot.Instance.tipGenerator;
-            ShowUp();
+            if (Generator)
+            {
+                ShowUp();
+            }
+            else
+            {
+                StartCoroutine(WaitShow());
+            }
         }
 
         private System.Collections.IEnumerator WaitShow()

@@ -186,6 +186,8 @@ namespace Assets.IntenseTPS.Scripts.Inventory
 
         public void DestroyWithID(GameObject _go)
         {
+            if (tipTimers == null) { return; }
+
             var find = tipTimers.FirstOrDefault(x => x.ID == _go.GetInstanceID().ToString() && !x.IsDestroyed && x.GetType() == typeof(TipTimerIcon));
 
             if (find != null)

@@ -5,6 +5,7 @@ using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
 using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Inventory;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab.ItemOptions;
@@ -112,6 +113,25 @@ namespace Game.Tests
             TestGame.ClickOption(Gear.MedkitID, GameManager.eatItemOptionName);
             Assert.Equal(1, Tab.GetItemCount(Gear.MedkitID));
             Assert.Equal(0, entered);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void AMapIconStartedBeforeTheTipGeneratorIsSetShowsItsTipOnceItIs()
+        {
+            NewPlayer();
+            ScreenSpaceWorldTipGenerator tips = PlayerSlot.Instance.tipGenerator;
+            GameObject marker = new GameObject("Marker");
+            tips.DestroyWithID(marker); // before any tip: nothing to take off
+            int shown = tips.transform.childCount;
+
+            // the icon starts while the slot has no tip generator, which is set a moment later
+            PlayerSlot.Instance.tipGenerator = null;
+            marker.AddComponent<MapIcon>().Icon = Run.Boot.EmptySprite("Marker");
+            Engine.Frame();
+            PlayerSlot.Instance.tipGenerator = tips;
+            Engine.Seconds(0.6f);
+            Assert.Equal(shown + 1, tips.transform.childCount);
             TestGame.NoErrors();
         }
 
