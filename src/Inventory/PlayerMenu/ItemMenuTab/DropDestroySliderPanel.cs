@@ -56,9 +56,10 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
                 {
                     foreach (var item in parts)
                     {
-                        if(item != 0)
+                        var part = item != 0 ? ItemPrefabDictionary.GetItemFromDictionary(item) : null;
+                        if(part)
                         {
-                            itemValue += ItemPrefabDictionary.GetItemFromDictionary(item).RecoveryValue;
+                            itemValue += part.RecoveryValue;
                         }
                     }
                 }

@@ -87,7 +87,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
         [SerializeField] private float rotationSpeed = 10000.0f;
         private List<Sprite> PartIcons;
 
-        [HideInInspector] public int curParameter;
+        [HideInInspector] public int curParameter = -1;
         [HideInInspector] public int _cellid = -1;
 
         private Transform followSelectBar;
@@ -162,17 +162,17 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
 		public void InitEnable(GameObject _examineItemClone,string _gunid, int _iid, int _isWeaponSlot = 0)
         {
             closing = false;
+            if (!_examineItemClone || !userInput)
+            {
+                gameObject.SetActive(false);
+                return;
+            }
             PlayerSlot.Instance.tpsCamera.canRotate = false;                     //カメラ回転の阻止
             PlayerSlot.Instance.tipGenerator.gameObject.SetActive(false);
             PlayerSlot.Instance.hud.DisableHud();
             viweFadeFloat = 10;
             overallViwe.alpha = 1;
 
-            if (!_examineItemClone || !userInput)
-            {
-                gameObject.SetActive(false);
-                return;
-            }
             examineItemClone = _examineItemClone;
             Collider col = examineItemClone.GetComponent<Collider>();
             if (col)
