@@ -5,6 +5,7 @@ using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
 using Assets.IntenseTPS.Scripts.Controls;
+using Assets.IntenseTPS.Scripts.Inventory;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab.ItemOptions;
@@ -57,6 +58,80 @@ namespace Game.Tests
             Assert.Equal(0f, MenuAlpha);
             Assert.False(Cursor.visible);
             Assert.Equal(fov, cam.fieldOfView, 1);
+
+            // a tab opened, closed with the menu and opened again is shown
+            ShownTab tab = Menu.gameObject.AddComponent<ShownTab>();
+            Menu.EnableTab(tab);
+            Engine.Seconds(1.2f);
+            Menu.EnableTab(tab);
+            Engine.Seconds(1.2f);
+            Assert.False(Menu.IsPlayerMenuActive);
+            Menu.EnableTab(tab);
+            Assert.True(Menu.IsPlayerMenuActive);
+            Assert.True(tab.shown);
+            TestGame.NoErrors();
+        }
+
+        class ShownTab : TabPanelBase
+        {
+            public bool shown;
+            public override void EnableTab() => shown = true;
+            public override void DisableTab() => shown = false;
+        }
+
+        [Fact]
+        public void ItemsFillTheStackBesideTheirOwnAndADestroyedCountIsTakenAcrossStacks()
+        {
+            NewPlayer();
+            ItemMatrix matrix = Tab._ItemMatrix;
+            // a stack of 4 (of 5) beside a stack of 1
+            TestGame.Collect(Gear.MedkitID, 5);
+            TestGame.Collect(Gear.MedkitID, 1);
+            matrix.Destroy(new InVector2(0, 0), 1);
+            TestGame.Collect(Gear.MedkitID, 5);
+            Assert.Equal(5, matrix.Matrix[0][0].CurOverlapCount);
+            Assert.Equal(5, matrix.Matrix[0][1].CurOverlapCount);
+            Assert.True(matrix.Matrix[0][2].IsEmpty);
+
+            matrix.DestroyItem(Gear.MedkitID, 7);
+            Assert.Equal(3, Tab.GetItemCount(Gear.MedkitID));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void AListenerTakenOffAllActionsLeavesTheOtherListenersOfItsItem()
+        {
+            GameObject player = NewPlayer();
+            int entered = 0;
+            Action<ItemOptionEventArgs> onEnter = _ => entered++;
+            Tab._ItemMatrix.AddItemOptionListener(Gear.MedkitID, OptionActionType.ONPOINTERENTEROPTION, onEnter);
+            Tab._ItemMatrix.RemoveItemOptionListener(Gear.MedkitID, OptionActionType.ALLACTIONS, onEnter);
+
+            player.GetComponent<AgentHealth>().health = 50;
+            TestGame.Collect(Gear.MedkitID, 2);
+            TestGame.Tap(DefinedControls.Inventory);
+            TestGame.ClickOption(Gear.MedkitID, GameManager.eatItemOptionName);
+            Assert.Equal(1, Tab.GetItemCount(Gear.MedkitID));
+            Assert.Equal(0, entered);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void AMapIconStartedBeforeTheTipGeneratorIsSetShowsItsTipOnceItIs()
+        {
+            NewPlayer();
+            ScreenSpaceWorldTipGenerator tips = PlayerSlot.Instance.tipGenerator;
+            GameObject marker = new GameObject("Marker");
+            tips.DestroyWithID(marker); // before any tip: nothing to take off
+            int shown = tips.transform.childCount;
+
+            // the icon starts while the slot has no tip generator, which is set a moment later
+            PlayerSlot.Instance.tipGenerator = null;
+            marker.AddComponent<MapIcon>().Icon = Run.Boot.EmptySprite("Marker");
+            Engine.Frame();
+            PlayerSlot.Instance.tipGenerator = tips;
+            Engine.Seconds(0.6f);
+            Assert.Equal(shown + 1, tips.transform.childCount);
             TestGame.NoErrors();
         }
 
