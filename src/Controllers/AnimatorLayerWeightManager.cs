@@ -119,7 +119,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers
         return new AnimLayerController(new AnimLayerProps());
       }
 
-      return new AnimLayerController(PredefinedAnimLayerProps.FirstOrDefault(x => x.ID == _message));
+      return new AnimLayerController(PredefinedAnimLayerProps.FirstOrDefault(x => x.ID == _message) ?? new AnimLayerProps());
     }
   }
 

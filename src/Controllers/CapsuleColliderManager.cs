@@ -85,7 +85,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers
 
     public override CapsuleColliderController CreateController(string _message = null)
     {
-      return new CapsuleColliderController(DefController.SerializedProps);
+      return new CapsuleColliderController(DefController.SerializedProps.Clone());
     }
   }
 

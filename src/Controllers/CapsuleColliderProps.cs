@@ -62,6 +62,11 @@ namespace Assets.IntenseTPS.Scripts.Controllers
         return this.dampTime;
       }
     }
+
+    public CapsuleColliderProps Clone()
+    {
+      return (CapsuleColliderProps)this.MemberwiseClone();
+    }
   }
 
 }

@@ -5,6 +5,7 @@ using Assets.IntenseTPS.Scripts.Controllers.Humanoid;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LimbIK;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
 using Assets.IntenseTPS.Scripts.Controls;
 using Run;
@@ -180,6 +181,28 @@ namespace Game.Tests
             Engine.Seconds(1);
             Assert.Equal(1.8f, capsule.height, 2);
             Assert.False(manager.IsOverridenWithKey("weak"));
+
+            // a controller the manager makes starts from the default's targets without sharing them
+            CapsuleColliderController made = manager.CreateController();
+            made.HeightTarget = 1.2f;
+            manager.OverrideController("made", 1, made);
+            Engine.Seconds(1);
+            Assert.Equal(1.2f, capsule.height, 2);
+            manager.ReleaseController("made");
+            Engine.Seconds(1);
+            Assert.Equal(1.8f, capsule.height, 2);
+
+            // an ID that names no props gives the default props
+            var layers = player.GetComponent<AnimatorLayerWeightManager>();
+            layers.OverrideController("unknown", 1, layers.CreateController("NoSuchProps"));
+            LimbIKManager limb = player.GetComponent<LimbIKManager>();
+            LimbIKController ik = limb.CreateController("NoSuchProps");
+            ik.PosTargetWeight = 1;
+            limb.OverrideController("unknown", 1, ik);
+            Engine.Seconds(0.5f);
+            layers.ReleaseController("unknown");
+            limb.ReleaseController("unknown");
+            Engine.Seconds(0.5f);
             TestGame.NoErrors();
         }
 

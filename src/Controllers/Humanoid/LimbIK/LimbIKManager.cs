@@ -200,7 +200,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.LimbIK {
 
         public override LimbIKController CreateController(string _message = "") {
 
-            return new LimbIKController(PredefinedLimbIKProps?.FirstOrDefault(x => x.ID == _message));
+            return new LimbIKController(PredefinedLimbIKProps?.FirstOrDefault(x => x.ID == _message) ?? defProps);
         }
     }
 
