@@ -1,6 +1,7 @@
 using System.Linq;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers;
+using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear;
@@ -134,6 +135,19 @@ namespace Game.Tests
             Input.SetAxis(DefinedControls.MouseY, 100f);
             Engine.Seconds(1);
             Assert.Equal(-camera.GetVerticalLimitsMaxMin().x, camera.VerticalRotation, 3);
+
+            // a first-person camera, enabled, looks along its start rotations (yaw 120, pitch 10)
+            GameObject go = new GameObject("FirstPerson");
+            go.SetActive(false);
+            go.AddComponent<Camera>();
+            FirstPersonCamera fps = go.AddComponent<FirstPersonCamera>();
+            Fields.Set(fps, "defaultProps", ScriptableObject.CreateInstance<FirstPersonCamProps>());
+            go.SetActive(true);
+            fps.CamControllerLayers.LastValue.StartRotationsHV = new Vector2(120, 10);
+            fps.EnableCamera();
+            Engine.Frame();
+            Assert.Equal(120f, fps.transform.eulerAngles.y, 1);
+            Assert.Equal(10f, fps.transform.eulerAngles.x, 1);
         }
 
         [Fact]

@@ -33,7 +33,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras
         {
             base.EnableCamera(camDepth);
 
-            // The start rotations become the centre of the clamp in LateUpdate.
+            // The view starts at the start rotations, which become the centre of the clamp in LateUpdate.
             SetStartRotations(CamControllerLayers.LastValue.StartRotationsHV);
         }
 
@@ -95,8 +95,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras
 
         public void SetStartRotations(Vector2 _rots)
         {
-            fpsStartHorizontalRot = _rots.x;
-            fpsStartVerticalRot = _rots.y;
+            fpsStartHorizontalRot = fpsCurHorizontalRot = _rots.x;
+            fpsStartVerticalRot = fpsCurVerticalRot = _rots.y;
         }
     }
 }
