@@ -150,6 +150,24 @@ namespace Game.Tests
             Assert.Equal(10f, fps.transform.eulerAngles.x, 1);
         }
 
+        /// <summary>Turns the camera by the angle in a frame, waits half a second and tells, frame by frame for six
+        /// frames, whether the player turns along the cover (T) or not (f).</summary>
+        static string TurnCamera(CoverManager cover, float angle)
+        {
+            var camera = PlayerSlot.Instance.tpsCamera;
+            Input.SetAxis(DefinedControls.MouseX, angle / (camera.sensitivityMultiplier.x * GameManager.mouseSensitivity));
+            Engine.Frame();
+            Input.SetAxis(DefinedControls.MouseX, 0);
+            Engine.Seconds(0.5f);
+            string turns = "";
+            for (int i = 0; i < 6; i++)
+            {
+                Engine.Frame();
+                turns += cover.LocomController.OverrideTurnToDir ? "T" : "f";
+            }
+            return turns;
+        }
+
         [Fact]
         public void WalkingUpToAWallWithARifleOutTakesCoverAndWalkingAwayLeavesIt()
         {
@@ -162,6 +180,20 @@ namespace Game.Tests
             Assert.True(cover.IsCoverActive);
             Assert.Equal(1, player.GetComponent<Animator>().GetInteger("Cover"));
             Assert.Equal(1.2f, player.GetComponent<CapsuleCollider>().height, 2);
+
+            // with the camera on the right, the player turns along the wall while the camera looks within the right
+            // side's angles (-25..15 from the wall's normal, about -10 here), and not once it has turned past them
+            // (about 45), nor when it comes back to the left side's (about 19)
+            Input.SetAxis(DefinedControls.Vertical, 0);
+            Assert.Equal("TTTTTT", TurnCamera(cover, 0));
+            Assert.Equal("ffffff", TurnCamera(cover, 60));
+            Assert.Equal("ffffff", TurnCamera(cover, -28));
+            Assert.Equal("TTTTTT", TurnCamera(cover, -32));
+            // the turn holds inside the right side's angles when the left side's (mirrored) would have been left
+            InputCoverModderProps props = Fields.Get<InputCoverModderProps>(player.GetComponent<CoverManagerInputModder>(), "coverModderProps");
+            Fields.Set(props, "startOverriddenTurnAtAngle", new Vector2(-30, 0));
+            Fields.Set(props, "exitOverriddenTurnToTolerance", new Vector2(-5, 5));
+            Assert.Equal("TTTTTT", TurnCamera(cover, 0));
 
             Input.SetAxis(DefinedControls.Vertical, -1);
             Engine.Seconds(2.5f);

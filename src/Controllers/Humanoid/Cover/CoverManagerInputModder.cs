@@ -115,7 +115,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover
                     if (_inbounds == false
                         && ((CamSideLeft == false && coverCamAngle > coverModderProps.StartOverriddenTurnAtAngle.x && //RIGHT
                              coverCamAngle < coverModderProps.StartOverriddenTurnAtAngle.y)
-                            || (coverCamAngle > -coverModderProps.StartOverriddenTurnAtAngle.y && //LEFT
+                            || (CamSideLeft && coverCamAngle > -coverModderProps.StartOverriddenTurnAtAngle.y && //LEFT
                             coverCamAngle < -coverModderProps.StartOverriddenTurnAtAngle.x)))
                     {
                         _inbounds = true;
@@ -124,7 +124,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover
                             coverModderProps.ExitOverriddenTurnToTolerance.x || // FOR RIGHT cover
                             coverCamAngle > coverModderProps.StartOverriddenTurnAtAngle.y + // RIGHT
                             coverModderProps.ExitOverriddenTurnToTolerance.y) ||
-                        (coverCamAngle < -coverModderProps.StartOverriddenTurnAtAngle.y - //LEFT
+                        CamSideLeft && (coverCamAngle < -coverModderProps.StartOverriddenTurnAtAngle.y - //LEFT
                             coverModderProps.ExitOverriddenTurnToTolerance.y
                         || coverCamAngle > -coverModderProps.StartOverriddenTurnAtAngle.x - // F0R LEFT cover
                             coverModderProps.ExitOverriddenTurnToTolerance.x))
