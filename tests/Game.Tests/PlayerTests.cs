@@ -47,6 +47,16 @@ namespace Game.Tests
         public void HoldingVerticalMovesThePlayerForwardAtTheChosenPace(string control, float speed, int locomotionStyle)
         {
             Transform player = TestGame.Player();
+            // each pace's take-off and plant-turn curves give their own cycle offset: walk .1 and .15, run .2 and .25, sprint .3 and .35
+            LocomotionProps props = player.GetComponent<LocomotionManager>().controller.SerializedProps;
+            foreach (LocomotionControlProps height in new[] { props.StandProps, props.CrouchProps })
+                foreach (var (pace, offset) in new[] { (height.Walk, 0.1f), (height.Run, 0.2f), (height.Sprint, 0.3f) })
+                    if (pace != null)
+                    {
+                        Fields.Set(pace.Animations, "takeOffLocomOffset", AnimationCurve.Linear(0, offset, 1, offset));
+                        Fields.Set(pace.Animations, "plantTurnToLocomOffSet", AnimationCurve.Linear(0, offset + 0.05f, 1, offset + 0.05f));
+                    }
+            float paceOffset = control == "WalkRun" ? 0.2f : control == "Sprint" ? 0.3f : 0.1f;
             string key = control == "WalkRun" ? DefinedControls.WalkRun : control == "Sprint" ? DefinedControls.Sprint : control == "Crouch" ? DefinedControls.Crouch : null;
             if (key != null) Input.SetKey(key, true);
             Input.SetAxis(DefinedControls.Vertical, 1);
@@ -55,7 +65,14 @@ namespace Game.Tests
             TestGame.NoErrors();
             Assert.True(player.position.z > speed, "position " + player.position);
             Assert.InRange(Speed(player), speed * 0.85f, speed * 1.1f);
-            Assert.Equal(locomotionStyle, player.GetComponent<Animator>().GetInteger("LocomotionStyle"));
+            Animator animator = player.GetComponent<Animator>();
+            Assert.Equal(locomotionStyle, animator.GetInteger("LocomotionStyle"));
+            Assert.Equal(paceOffset, animator.GetFloat("LocomotionCycleOffset"), 3);
+
+            Input.SetAxis(DefinedControls.Vertical, -1);
+            Engine.Seconds(1.5f);
+            TestGame.NoErrors();
+            Assert.Equal(paceOffset + 0.05f, Mathf.Repeat(animator.GetFloat("LocomotionCycleOffset"), 0.5f), 3);
         }
 
         [Fact]

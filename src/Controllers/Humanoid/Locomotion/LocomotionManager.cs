@@ -719,10 +719,10 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion
 					curve = cLocomHeightProps.Walk.Animations.TakeOffLocomCycleOffset;
 					break;
 				case LocomSpeedType.Run:
-					curve = cLocomHeightProps.Walk.Animations.TakeOffLocomCycleOffset;
+					curve = cLocomHeightProps.Run.Animations.TakeOffLocomCycleOffset;
 					break;
 				case LocomSpeedType.Sprint:
-					curve = cLocomHeightProps.Walk.Animations.TakeOffLocomCycleOffset;
+					curve = cLocomHeightProps.Sprint.Animations.TakeOffLocomCycleOffset;
 					break;
 			}
 			if (curve != null)
@@ -742,10 +742,10 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion
 					curve = cLocomHeightProps.Walk.Animations.PlantTurnToLocomOffSet;
 					break;
 				case LocomSpeedType.Run:
-					curve = cLocomHeightProps.Walk.Animations.PlantTurnToLocomOffSet;
+					curve = cLocomHeightProps.Run.Animations.PlantTurnToLocomOffSet;
 					break;
 				case LocomSpeedType.Sprint:
-					curve = cLocomHeightProps.Walk.Animations.PlantTurnToLocomOffSet;
+					curve = cLocomHeightProps.Sprint.Animations.PlantTurnToLocomOffSet;
 					break;
 			}
 			if (curve != null)
