@@ -100,6 +100,12 @@ namespace Game.Tests
             TestGame.StartLevel();
             PlayerSlot.Instance.MovePlayer(new Vector3(3.6f, 0, 2.3f), Quaternion.identity);
             Engine.Seconds(0.5f);
+            // stepped away as Use is pressed: nothing is in reach any more, and nothing is picked up
+            PlayerSlot.Instance.MovePlayer(new Vector3(3.6f, 0, -0.5f), Quaternion.identity);
+            TestGame.Tap(DefinedControls.Use);
+            TestGame.NoErrors();
+            PlayerSlot.Instance.MovePlayer(new Vector3(3.6f, 0, 2.3f), Quaternion.identity);
+            Engine.Seconds(0.5f);
             for (int i = 0; i < 3; i++)
             {
                 TestGame.Tap(DefinedControls.Use);

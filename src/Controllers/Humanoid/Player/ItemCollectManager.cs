@@ -101,11 +101,11 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
 
         void CollectBestPickable()
         {
-            // Every condition reflects the last scan. invCanCollect is false when the target
+            // Every condition reflects a scan made now. invCanCollect is false when the target
             // cannot be collected.
+            UpdateCollectables();
             if (controller.CanCollectItems && bestPickableItem && itemMenuTab && invCanCollect && bestPickableItem.activeInHierarchy)
             {
-                UpdateCollectables();
                 Interconvertible imc = bestPickableItem.GetComponent<Interconvertible>();
                 if (imc)
                 {
