@@ -311,6 +311,7 @@ namespace Assets.IntenseTPS.Scripts.Controls
             {
                 AnyInput = true;
                 LastButtonInputTime = Time.time;
+                LastAnyInputTime = Time.time;
             }
 
             // mouse 시간도 이벤트 갱신

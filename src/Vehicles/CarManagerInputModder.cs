@@ -156,6 +156,10 @@ namespace Assets.IntenseTPS.Scripts.Vehicles
 				userInput.CancelListenButton (DefinedControls.Light, LightTrriger, ButtonListenType.Down);
 			}
 
+			if (PlayerSlot.Instance) {
+				PlayerSlot.Instance.playerMenuEnabler.OnPlayerMenuActivateAction -= OnPlayerMenuActivateAction;
+			}
+
 		}
 
 		public void ChangeSpeed(float _speed, float _maxsp) {
@@ -199,11 +203,13 @@ namespace Assets.IntenseTPS.Scripts.Vehicles
                 // default camera's settings.
                 curCamController = camMan.CreateController(CameraMode.THIRDPERSON, Defcam);
                 if (curCamController != null && curCamController.ThirdPersonController != null)
+                {
                     idleCamP = curCamController.ThirdPersonController.Cam_Props;
-            }
-            camMan.OverrideController(_overrideID, GameManager.carOverridePriority, curCamController);
+                    camMan.OverrideController(_overrideID, GameManager.carOverridePriority, curCamController);
 
-            curCamController.ThirdPersonController.Cam_Props = idleCamP;
+                    curCamController.ThirdPersonController.Cam_Props = idleCamP;
+                }
+            }
         }
 
         protected virtual void OnHealthChanged(float health, float maxHealth)

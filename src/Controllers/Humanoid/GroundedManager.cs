@@ -349,7 +349,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
             }
             if (hitFx)
             {
-                Instantiate(hitFx, kickCheckPiont.position, default(Quaternion));
+                Instantiate(hitFx, kickCheckPiont.position, Quaternion.identity);
             }
             m_footStep.KickCamShaker();
         }

@@ -134,13 +134,13 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover
 
         public bool EnterCover(bool coverSideIsLeft, Vector3 _coverPos, Vector3 _coverNormal)
         {
-            CCoverPos = _coverPos;
-            CCoverNormal = _coverNormal;
-
-            if (controller.CanCover == false || IsCoverActive || CCoverNormal == Vector3.zero)
+            if (controller.CanCover == false || IsCoverActive || _coverNormal == Vector3.zero)
             {
                 return false;
             }
+
+            CCoverPos = _coverPos;
+            CCoverNormal = _coverNormal;
 
             if (CoverEvents.OnCoverEnter != null)
             {

@@ -159,7 +159,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion
 				enabled = false;
 				return;
 			}
-			defLocomotionIndex = defLocomotionIndex > predefinedProps.Count ? (ushort)0 : defLocomotionIndex;
+			defLocomotionIndex = defLocomotionIndex >= predefinedProps.Count ? (ushort)0 : defLocomotionIndex;
 			rb = GetComponent<Rigidbody>();
 			transform = GetComponent<Transform>();
 			StartUp(new LocomotionController(predefinedProps[defLocomotionIndex]), GetComponent<Animator>());
@@ -539,7 +539,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion
 			else if (_shouldMove && WorldMoveDir.magnitude < c_inputTakeMinOff)
 			{
 				_shouldMove = false;
-				currentLerpTime = Mathf.Lerp(0, stopDampTime, GetRbMagnInverseLerp01(currentLerpTime, fullSpeed, ApproximateRbMagnitude));
+				currentLerpTime = Mathf.Lerp(0, stopDampTime, GetRbMagnInverseLerp01(0, fullSpeed, ApproximateRbMagnitude));
 			}
 			animator.SetBool("ShouldMove", _shouldMove);
 			#endregion
