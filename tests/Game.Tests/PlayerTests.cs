@@ -1,10 +1,12 @@
 using System.Linq;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers;
+using Assets.IntenseTPS.Scripts.Controllers.GameCameras.Cameras;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LimbIK;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
 using Assets.IntenseTPS.Scripts.Controls;
 using Run;
@@ -45,6 +47,16 @@ namespace Game.Tests
         public void HoldingVerticalMovesThePlayerForwardAtTheChosenPace(string control, float speed, int locomotionStyle)
         {
             Transform player = TestGame.Player();
+            // each pace's take-off and plant-turn curves give their own cycle offset: walk .1 and .15, run .2 and .25, sprint .3 and .35
+            LocomotionProps props = player.GetComponent<LocomotionManager>().controller.SerializedProps;
+            foreach (LocomotionControlProps height in new[] { props.StandProps, props.CrouchProps })
+                foreach (var (pace, offset) in new[] { (height.Walk, 0.1f), (height.Run, 0.2f), (height.Sprint, 0.3f) })
+                    if (pace != null)
+                    {
+                        Fields.Set(pace.Animations, "takeOffLocomOffset", AnimationCurve.Linear(0, offset, 1, offset));
+                        Fields.Set(pace.Animations, "plantTurnToLocomOffSet", AnimationCurve.Linear(0, offset + 0.05f, 1, offset + 0.05f));
+                    }
+            float paceOffset = control == "WalkRun" ? 0.2f : control == "Sprint" ? 0.3f : 0.1f;
             string key = control == "WalkRun" ? DefinedControls.WalkRun : control == "Sprint" ? DefinedControls.Sprint : control == "Crouch" ? DefinedControls.Crouch : null;
             if (key != null) Input.SetKey(key, true);
             Input.SetAxis(DefinedControls.Vertical, 1);
@@ -53,7 +65,14 @@ namespace Game.Tests
             TestGame.NoErrors();
             Assert.True(player.position.z > speed, "position " + player.position);
             Assert.InRange(Speed(player), speed * 0.85f, speed * 1.1f);
-            Assert.Equal(locomotionStyle, player.GetComponent<Animator>().GetInteger("LocomotionStyle"));
+            Animator animator = player.GetComponent<Animator>();
+            Assert.Equal(locomotionStyle, animator.GetInteger("LocomotionStyle"));
+            Assert.Equal(paceOffset, animator.GetFloat("LocomotionCycleOffset"), 3);
+
+            Input.SetAxis(DefinedControls.Vertical, -1);
+            Engine.Seconds(1.5f);
+            TestGame.NoErrors();
+            Assert.Equal(paceOffset + 0.05f, Mathf.Repeat(animator.GetFloat("LocomotionCycleOffset"), 0.5f), 3);
         }
 
         [Fact]
@@ -133,6 +152,37 @@ namespace Game.Tests
             Input.SetAxis(DefinedControls.MouseY, 100f);
             Engine.Seconds(1);
             Assert.Equal(-camera.GetVerticalLimitsMaxMin().x, camera.VerticalRotation, 3);
+
+            // a first-person camera, enabled, looks along its start rotations (yaw 120, pitch 10)
+            GameObject go = new GameObject("FirstPerson");
+            go.SetActive(false);
+            go.AddComponent<Camera>();
+            FirstPersonCamera fps = go.AddComponent<FirstPersonCamera>();
+            Fields.Set(fps, "defaultProps", ScriptableObject.CreateInstance<FirstPersonCamProps>());
+            go.SetActive(true);
+            fps.CamControllerLayers.LastValue.StartRotationsHV = new Vector2(120, 10);
+            fps.EnableCamera();
+            Engine.Frame();
+            Assert.Equal(120f, fps.transform.eulerAngles.y, 1);
+            Assert.Equal(10f, fps.transform.eulerAngles.x, 1);
+        }
+
+        /// <summary>Turns the camera by the angle in a frame, waits half a second and tells, frame by frame for six
+        /// frames, whether the player turns along the cover (T) or not (f).</summary>
+        static string TurnCamera(CoverManager cover, float angle)
+        {
+            var camera = PlayerSlot.Instance.tpsCamera;
+            Input.SetAxis(DefinedControls.MouseX, angle / (camera.sensitivityMultiplier.x * GameManager.mouseSensitivity));
+            Engine.Frame();
+            Input.SetAxis(DefinedControls.MouseX, 0);
+            Engine.Seconds(0.5f);
+            string turns = "";
+            for (int i = 0; i < 6; i++)
+            {
+                Engine.Frame();
+                turns += cover.LocomController.OverrideTurnToDir ? "T" : "f";
+            }
+            return turns;
         }
 
         [Fact]
@@ -147,6 +197,20 @@ namespace Game.Tests
             Assert.True(cover.IsCoverActive);
             Assert.Equal(1, player.GetComponent<Animator>().GetInteger("Cover"));
             Assert.Equal(1.2f, player.GetComponent<CapsuleCollider>().height, 2);
+
+            // with the camera on the right, the player turns along the wall while the camera looks within the right
+            // side's angles (-25..15 from the wall's normal, about -10 here), and not once it has turned past them
+            // (about 45), nor when it comes back to the left side's (about 19)
+            Input.SetAxis(DefinedControls.Vertical, 0);
+            Assert.Equal("TTTTTT", TurnCamera(cover, 0));
+            Assert.Equal("ffffff", TurnCamera(cover, 60));
+            Assert.Equal("ffffff", TurnCamera(cover, -28));
+            Assert.Equal("TTTTTT", TurnCamera(cover, -32));
+            // the turn holds inside the right side's angles when the left side's (mirrored) would have been left
+            InputCoverModderProps props = Fields.Get<InputCoverModderProps>(player.GetComponent<CoverManagerInputModder>(), "coverModderProps");
+            Fields.Set(props, "startOverriddenTurnAtAngle", new Vector2(-30, 0));
+            Fields.Set(props, "exitOverriddenTurnToTolerance", new Vector2(-5, 5));
+            Assert.Equal("TTTTTT", TurnCamera(cover, 0));
 
             Input.SetAxis(DefinedControls.Vertical, -1);
             Engine.Seconds(2.5f);
@@ -180,6 +244,28 @@ namespace Game.Tests
             Engine.Seconds(1);
             Assert.Equal(1.8f, capsule.height, 2);
             Assert.False(manager.IsOverridenWithKey("weak"));
+
+            // a controller the manager makes starts from the default's targets without sharing them
+            CapsuleColliderController made = manager.CreateController();
+            made.HeightTarget = 1.2f;
+            manager.OverrideController("made", 1, made);
+            Engine.Seconds(1);
+            Assert.Equal(1.2f, capsule.height, 2);
+            manager.ReleaseController("made");
+            Engine.Seconds(1);
+            Assert.Equal(1.8f, capsule.height, 2);
+
+            // an ID that names no props gives the default props
+            var layers = player.GetComponent<AnimatorLayerWeightManager>();
+            layers.OverrideController("unknown", 1, layers.CreateController("NoSuchProps"));
+            LimbIKManager limb = player.GetComponent<LimbIKManager>();
+            LimbIKController ik = limb.CreateController("NoSuchProps");
+            ik.PosTargetWeight = 1;
+            limb.OverrideController("unknown", 1, ik);
+            Engine.Seconds(0.5f);
+            layers.ReleaseController("unknown");
+            limb.ReleaseController("unknown");
+            Engine.Seconds(0.5f);
             TestGame.NoErrors();
         }
 
