@@ -1,8 +1,10 @@
 using System.Linq;
 using Assets.IntenseTPS.Scripts.Common;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThrowables;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
 using Run;
@@ -193,6 +195,63 @@ namespace Game.Tests
             Assert.Equal(1, Tab.GetItemCount(Gear.GrenadeID));
             Assert.Equal(1, throwables.gearCounts[Gear.GrenadeID + "-1"]);
             TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void UsingAThrowableWithoutThePullWaitTakesItAndPullsItOnce()
+        {
+            var throwables = NewPlayer().GetComponent<PlayerThrowableManager>();
+            throwables.UseGear(Gear.PokeBallID, false);
+            Engine.Seconds(1);
+            Assert.Equal(Gear.PokeBallID, throwables.CurrentActiveGear.GearID);
+            Assert.True(throwables.throwableDriver._SlingThrowable.IsReadyToThrow);
+
+            // with a grenade in hand, the grenade is not pulled: the ball that takes its place is
+            GameObject player = NewPlayer();
+            throwables = player.GetComponent<PlayerThrowableManager>();
+            TestGame.Collect(Gear.GrenadeID, 1);
+            Engine.Frames(2);
+            var grenade = throwables.throwableDriver._SlingThrowable;
+            throwables.UseGear(Gear.PokeBallID, false);
+            Engine.Seconds(1);
+            Assert.False(grenade.IsPulling || grenade.Pulled);
+            Assert.True(throwables.throwableDriver._SlingThrowable.IsReadyToThrow);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void AGrenadeIsPulledAndThrownByAPlayerWithoutLookIKOrWeaponManager()
+        {
+            GameObject player = NewPlayer();
+            Engine.Seconds(1.1f); // the night vision goggles take the weapon manager a second after the spawn
+            Object.Destroy(player.GetComponent<LookIKManager>());
+            Object.Destroy(player.GetComponent<PlayerWeaponManager>());
+            Engine.Frame();
+            var throwables = player.GetComponent<PlayerThrowableManager>();
+            TestGame.Collect(Gear.GrenadeID, 1);
+            Engine.Frames(2);
+
+            TestGame.Tap(DefinedControls.Throw);
+            Engine.Seconds(1);
+            Assert.True(throwables.throwableDriver._SlingThrowable.IsReadyToThrow);
+            TestGame.Tap(DefinedControls.Fire1);
+            Engine.Seconds(1);
+            Assert.Equal(0, Tab.GetItemCount(Gear.GrenadeID));
+            Assert.Contains(Object.FindObjectsOfType<FragGrenade>(), g => g.IsThrownClone && g.player);
+            TestGame.NoErrors();
+        }
+
+        /// <summary>The wall stands between the start and the path's first step.</summary>
+        [Fact]
+        public void TheThrowPathEndsBeforeAWallBetweenTwoOfItsPoints()
+        {
+            TestGame.Fresh();
+            var wall = new GameObject("Wall");
+            wall.transform.position = new Vector3(0, 0, 0.2f);
+            wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.05f);
+            var thrower = new GameObject("Thrower").transform;
+            var path = SlingThrowableDriver.GetThrowPath(thrower, Vector3.zero, new Vector3(0, 0, 10), 9.81f, 45, 0.05f, ~0);
+            Assert.Equal(new[] { Vector3.zero }, path);
         }
 
         [Fact]

@@ -207,9 +207,9 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 		/// </summary>
 		public void UseGear(int id,bool _pull = true)
 		{
-      throwableDriver.PlayerPullThrowable();
 			if(_pull)
 			{
+				throwableDriver.PlayerPullThrowable();
 				StartCoroutine(TryPull(id));
 			}
 			else

@@ -46,13 +46,13 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
                         camMan.ThirdPersonCam.transform) as GameObject).transform;
                     locomController.TurnToTransform = turnedLocomotionTurnTo;
                 }
+                // The throw path aims at this transform too, so it is made with or without look IK.
+                lookIKLookAtTransform = (Instantiate(turnedTptransform,
+                    camMan.ThirdPersonCam.transform.TransformPoint(Vector3.forward * 5000f),
+                    camMan.ThirdPersonCam.transform.rotation,
+                    camMan.ThirdPersonCam.transform) as GameObject).transform;
                 if (lookIKController != null)
                 {
-                    lookIKLookAtTransform = (Instantiate(turnedTptransform,
-                        camMan.ThirdPersonCam.transform.TransformPoint(Vector3.forward * 5000f),
-                        camMan.ThirdPersonCam.transform.rotation,
-                        camMan.ThirdPersonCam.transform) as GameObject).transform;
-
                     lookIKController.lookAtTransform = lookIKLookAtTransform;
                 }
                 Destroy(turnedTptransform);

@@ -325,9 +325,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
             SlingThrowable throwable_sling = sp.GetComponent<SlingThrowable>();
             if (!throwable_sling) { return null; }
             throwable_sling.IsThrownClone = true;
-            // The clone takes the owner's faction and player from the AgentHealth on the weapon
-            // manager's object.
-            AgentHealth throwableAgentHealth = weaponMan.GetComponent<AgentHealth>();
+            // The clone takes the owner's faction and player from the owner's AgentHealth.
+            AgentHealth throwableAgentHealth = CurrentGearOwner.GetComponent<AgentHealth>();
             if (throwableAgentHealth)
             { throwable_sling.self = throwableAgentHealth.faction; throwable_sling.player = throwableAgentHealth.Player; }
 
@@ -384,7 +383,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
                 // takes about 29 steps.
                 transform.Translate(0, (Vz - (throwSpeed * elapseTime)) * resolution, Vy * resolution);
 
-                Vector3 calcVec = (-cPos + transform.position).normalized;
+                Vector3 calcVec = (cPos - transform.position).normalized;
 
                 Ray raysight = new Ray(transform.position, calcVec);
                 // The step is cast back toward the previous point. If anything on mask lies
