@@ -1,9 +1,11 @@
 using System.Linq;
 using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThrowables;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
@@ -81,6 +83,94 @@ namespace Game.Tests
             TestGame.Tap(DefinedControls.Reload);
             Engine.Seconds(2.5f);
             Assert.Equal(30, Gun(weapons).CurClipProjectileCount);
+
+            TestGame.Collect(Gear.ApBulletID, 30);
+            Assert.True(Gun(weapons).GetComponent<PlayerRangedWeaponDriver>().Reload(Gear.ApBulletID));
+            Engine.Seconds(2.5f);
+            Assert.Equal("5.56 AP", Gun(weapons).ProjectileName);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void APlayerWithoutLocomotionCoverOrLookIKManagersAimsAndFiresTheRifle()
+        {
+            GameObject player = NewPlayer();
+            Engine.Seconds(1.1f); // the night vision goggles take the weapon manager a second after the spawn
+            Object.Destroy(player.GetComponent<LocomotionManager>());
+            Object.Destroy(player.GetComponent<CoverManager>());
+            Object.Destroy(player.GetComponent<LookIKManager>());
+            Engine.Frame();
+            PlayerWeaponManager weapons = player.GetComponent<PlayerWeaponManager>();
+            TestGame.Collect(Gear.BulletID, 60);
+            weapons.LoadGuns(Gear.FullID(Gear.RifleID), "", 0, 0, 0, 0);
+            Engine.Frames(2);
+            AgentHealth target = Target(new Vector3(0, 1.5f, 10), new Vector3(6, 6, 1));
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+
+            Hold(DefinedControls.Fire1, 0.3f);
+            Assert.InRange(Gun(weapons).CurClipProjectileCount, 1, 29);
+            Assert.True(target.health < 100, "target health " + target.health);
+            Hold(DefinedControls.Fire2, 0.5f);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void DyingWhileReloadingWithTheAPRoundsLeavesTheClipWithItsRounds()
+        {
+            PlayerWeaponManager weapons = ArmedPlayer();
+            TestGame.Collect(Gear.ApBulletID, 30);
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            Hold(DefinedControls.Fire1, 0.3f);
+            Engine.Seconds(2);
+            RangedWeapon rifle = Gun(weapons);
+            int clip = rifle.CurClipProjectileCount;
+            Assert.True(rifle.GetComponent<PlayerRangedWeaponDriver>().Reload(Gear.ApBulletID));
+            Engine.Frames(3);
+            Assert.True(rifle.IsReloadingWeapon);
+
+            weapons.GetComponent<AgentHealth>().SimpleDamage(1000);
+            Assert.Equal(clip, rifle.CurClipProjectileCount);
+            Assert.Equal("5.56", rifle.ProjectileName);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void DyingWhileAimingLeavesNoListenerOfTheGunOnTheInput()
+        {
+            PlayerWeaponManager weapons = ArmedPlayer();
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            Input.SetKey(DefinedControls.Fire1, true);
+            Engine.Seconds(0.2f);
+            weapons.GetComponent<AgentHealth>().SimpleDamage(1000);
+            Engine.Frames(2);
+            Input.SetKey(DefinedControls.Fire1, false);
+            Assert.True(weapons.CurrentActiveGear == null);
+
+            // the buttons' listeners: none is left on the destroyed gun's driver
+
+            var holders = (System.Collections.IEnumerable)Fields.Get(weapons.GetComponent<UserInput>(), "buttonInputs");
+            var listeners = holders.Cast<object>().Select(h => (System.Delegate)Fields.Get(h, "_buttonEventFire2")).Where(d => d != null).SelectMany(d => d.GetInvocationList());
+            Assert.DoesNotContain(listeners, l => l.Target is PlayerRangedWeaponDriver);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void ARifleCloneWithoutOwnerAndTheBonesOfAnAnimatorWithoutHandsAreSetUp()
+        {
+            TestGame.Boot();
+            var rifle = Gear.WorldItem(Gear.RifleID, Vector3.zero).GetComponent<RangedWeapon>();
+            rifle.OnAfterCloneGearOwnerSet();
+            Assert.Equal(AimType.NOT_AIMING, rifle.CurrentAimType);
+
+            var animator = new GameObject("Agent").AddComponent<Animator>();
+            animator.MapBone(HumanBodyBones.Head, "Head");
+            var bones = new RangedWeaponCharacterBones(animator, rifle, null);
+            Assert.NotNull(bones.AimFixers);
+            Assert.Null(bones.RightHandFixer);
+            Assert.Null(bones.LeftHandFixer);
             TestGame.NoErrors();
         }
 

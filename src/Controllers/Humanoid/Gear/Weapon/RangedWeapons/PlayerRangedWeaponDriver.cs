@@ -518,6 +518,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 userInput.CancelListenButton(DefinedControls.Fire1, Fire1Aim, ButtonListenType.Down);
                 userInput.CancelListenButton(DefinedControls.Fire1, Fire1Aim, ButtonListenType.Press);
                 userInput.CancelListenButton(DefinedControls.Fire1, Fire1UnAim, ButtonListenType.Unpress);
+                userInput.CancelListenButton(DefinedControls.Fire1, Fire, ButtonListenType.Down, 0);
+                userInput.CancelListenButton(DefinedControls.Fire1, Fire, ButtonListenType.Press, 0);
                 userInput.CancelListenButton(DefinedControls.Selector, FireMode, ButtonListenType.Down, 0);
                 userInput.CancelListenButton(DefinedControls.Fire2, Fire2Aim, ButtonListenType.Down);
                 userInput.CancelListenButton(DefinedControls.Fire2, Fire2Aim, ButtonListenType.Press);
@@ -656,7 +658,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             }
             else if (command.AimType == AimType.SIGHT)
             {
-                coverController.CanCover = true;
+                if (coverController != null) coverController.CanCover = true;
                 ssScope.EnableSight(_RWeaponPropholder, sight);
                 camProp = sightCamP;
             }
@@ -740,7 +742,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                         tryFireToPosition = camMan.ThirdPersonRealCamTransform.position + (_camForwardDir * noHitZ);
                     }
 
-                    _lookIKLookAtTransform.position = tryFireToPosition;
+                    if (_lookIKLookAtTransform != null)
+                        _lookIKLookAtTransform.position = tryFireToPosition;
 
                     //Для лазера
                     if (laserOn)
@@ -800,7 +803,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                         tryFireToPosition = _RWeaponPropholder.projectileSpawnPoint.position + (_sp * noHitZ);
                     }
 
-                    _lookIKLookAtTransform.position = camMan.ThirdPersonRealCamTransform.position + (_camForwardDir * noHitZ);
+                    if (_lookIKLookAtTransform != null)
+                        _lookIKLookAtTransform.position = camMan.ThirdPersonRealCamTransform.position + (_camForwardDir * noHitZ);
 
                     //Для лазера
                     if (laserOn)

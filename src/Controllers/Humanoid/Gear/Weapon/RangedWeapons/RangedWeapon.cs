@@ -960,10 +960,11 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 			base.OnAfterCloneGearOwnerSet();
 			this._RWeaponDriver = GetComponent<RangedWeaponDriver>();
 			this.CurrentAimType = AimType.NOT_AIMING;
-			this.locomMan = this.GearOwner.GetComponent<Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion.LocomotionManager>();
 
 			if ( !this.GearOwner ) //ve used in inventorygear to get current weapon clone
 				return;
+
+			this.locomMan = this.GearOwner.GetComponent<Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion.LocomotionManager>();
 
 			this.weaponMan.WeaponEvents.PullingOutHandOnWeapon01 += this.CurrentUserPullingOutHandOnWeapon01;
 			this.weaponMan.WeaponEvents.HolsteringHandOffWeapon01 += this.CurrentUserHolsteringHandOffWeapon01;
@@ -1143,7 +1144,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             {
                 spreadMultiplier += new Vector3(this.blindAimAddSpreadMultiplier, this.blindAimAddSpreadMultiplier, 0f);
             }
-            else if (this.locomMan.IsCrouching)
+            else if (this.locomMan && this.locomMan.IsCrouching)
             {
                 spreadMultiplier *= 0.5f;
             }

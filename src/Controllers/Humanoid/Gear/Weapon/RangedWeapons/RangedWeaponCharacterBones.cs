@@ -157,16 +157,14 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 if (RightHand)
                 {
                     RightHandFixer = new GameObject().transform;
+                    RightHandFixer.SetParent(RightHand);
                 }
-
-                RightHandFixer.SetParent(RightHand);
 
                 if (LeftHand)
                 {
                     LeftHandFixer = new GameObject().transform;
+                    LeftHandFixer.SetParent(LeftHand);
                 }
-
-                LeftHandFixer.SetParent(LeftHand);
 
 
                 AimFixers.ResetTransformLocal();

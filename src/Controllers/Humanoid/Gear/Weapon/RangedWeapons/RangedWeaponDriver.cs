@@ -362,12 +362,12 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
 
 
-            coverController.CanCover = true;
+            if (coverController != null) coverController.CanCover = true;
             LookIKProps p = lookIKPropsAimHipFireSight;
             if (command.AimType == AimType.HIPFIRE) p = lookIKPropsAimHipFireSight;
             else if (command.AimType == AimType.SIGHT)
             {
-                coverController.CanCover = true;
+                if (coverController != null) coverController.CanCover = true;
                 p = lookIKPropsAimHipFireSight;
             }
             else if (command.AimType == AimType.BLINDUP)
@@ -375,7 +375,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 p = lookIKPropsBlindAimUp;
             }
 
-            lookIKController.SerializedProps = p;
+            if (lookIKController != null) lookIKController.SerializedProps = p;
 
             if (rightHandIKController != null)
                 rightHandIKController.HintTargetPosTransform = RWeaponCharBones.WeaponIKRightElbowFixerTemp_NotToTouch;

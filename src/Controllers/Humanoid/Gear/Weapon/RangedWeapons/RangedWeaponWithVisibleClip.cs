@@ -108,7 +108,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
                 reloadEnterCurClipCount = currentClip.CurrentCount;
 
-                reloadEnterCurClipProjectile = command.Projectile;
+                reloadEnterCurClipProjectile = currentClip.Projectile ? currentClip.Projectile.gameObject : command.Projectile;
             }
         }
 
@@ -137,7 +137,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                             currentClip.CurrentCount = currentClip.MaxCount;
                         }
                     }
-                    currentClip.SetProjectile(reloadEnterCurClipProjectile.GetComponent<T_Projectile>());
+                    currentClip.SetProjectile(reloadEnterRCProjectilePrefab.GetComponent<T_Projectile>());
 
                     //localPos
                     currentClip.transform.localPosition = Vector3.zero;
