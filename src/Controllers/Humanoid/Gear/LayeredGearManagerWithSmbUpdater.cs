@@ -169,6 +169,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear {
                         if (!val) {
 
                             Debug.Log("Unsafe remove! As the gear is being used and can't be stopped being used quickly...");
+                            gearCounts.Remove(_gearID);
                             return;
                         }
                     }
@@ -198,6 +199,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear {
                     PendingGearID = _gearId;
                     HasPendingGear = true;
                     if (_autoSetPendingAfterStoppingIfCantQuickStopCurrent) {
+                        driver.OnStoppedUsingOnCannotStopQuick -= OnStoppedUsingOnCannotStopQuickSetPending;
                         driver.OnStoppedUsingOnCannotStopQuick += OnStoppedUsingOnCannotStopQuickSetPending;
                     }
 

@@ -79,6 +79,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 					ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Throwable, OptionActionType.ONCLICKOPTION, OnItemOptionClick);
 				}
 			}
+			if (userInput)
+				userInput.CancelListenButton(DefinedControls.Throw, PullThrowable, ButtonListenType.Down);
 		}
 
 		private void OnItemOptionClick(ItemOptionEventArgs args)

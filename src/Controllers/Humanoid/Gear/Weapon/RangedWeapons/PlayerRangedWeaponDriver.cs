@@ -834,7 +834,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             if (!health) {
                 health = PlWeaponMan.GetComponent<AgentHealth>();
             }
-            var _hits = Physics.RaycastAll(_RWeaponPropholder.projectileSpawnPoint.position,(tryFireToPosition - _RWeaponPropholder.projectileSpawnPoint.position).normalized, 100f, AgentWeaponProps.RWeaponProps.RayCBulletMask);
+            var _hits = Physics.RaycastAll(_RWeaponPropholder.projectileSpawnPoint.position,(tryFireToPosition - _RWeaponPropholder.projectileSpawnPoint.position).normalized, 100f, AgentWeaponProps.RWeaponProps.RayCBulletMask).OrderBy(h => h.distance).ToArray();
             if (_hits.Length>0)
             {
                 for (int i = 0; i < _hits.Length; i++)

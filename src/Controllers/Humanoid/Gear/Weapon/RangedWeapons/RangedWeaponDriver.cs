@@ -52,6 +52,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
 
 		private XmlSerializeDeserialize.AimPositionFixer currentAimFixer = null;
+		private Coroutine smoothSetAimPos;
 
 		protected abstract UnityEngine.Vector2 TargetAnglesVH { get; }
 		public Vector3 tryFireToPosition { get; protected set; }
@@ -389,7 +390,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 rightHandIKDisabled = false;
             }
             else aimPosLerper = 0;
-            StartCoroutine(SmoothSetAimPos());
+            if (smoothSetAimPos != null) StopCoroutine(smoothSetAimPos);
+            smoothSetAimPos = StartCoroutine(SmoothSetAimPos());
             SetAimPosRot();
 
 

@@ -50,7 +50,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             if (isFire)
             {
                 ShellOut(0.5f);
-                Animator.SetTrigger(weaponAnimParam_Fire);
+                if (Animator)
+                    Animator.SetTrigger(weaponAnimParam_Fire);
             }
             return isFire;
         }

@@ -66,7 +66,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             if (isFire)
             {
                 ShellOut(0.2f);
-                Animator.SetTrigger(weaponAnimParam_Fire);
+                if (Animator)
+                    Animator.SetTrigger(weaponAnimParam_Fire);
             }
             return isFire;
         }

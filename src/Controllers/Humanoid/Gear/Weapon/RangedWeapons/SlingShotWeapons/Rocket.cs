@@ -134,6 +134,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                             factor = 1 - ((distance-maxDamageDistance) / (explosionRadius - maxDamageDistance));
                         }
                         float damage = explosionDamage * factor;
+                        if (damage < 0)
+                            damage = 0;
                         int hit = agent.DealDamage(backdir,
                             agent.gameObject.transform, 1f, damage, DamageDealType.Explosion, transform.forward,
                             transform.position,explosionForce/distance);
