@@ -1,8 +1,12 @@
 using System.Linq;
 using Assets.IntenseTPS.Scripts.Common;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThrowables;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon;
 using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapons;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion;
+using Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK;
 using Assets.IntenseTPS.Scripts.Controls;
 using Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab;
 using Run;
@@ -79,6 +83,94 @@ namespace Game.Tests
             TestGame.Tap(DefinedControls.Reload);
             Engine.Seconds(2.5f);
             Assert.Equal(30, Gun(weapons).CurClipProjectileCount);
+
+            TestGame.Collect(Gear.ApBulletID, 30);
+            Assert.True(Gun(weapons).GetComponent<PlayerRangedWeaponDriver>().Reload(Gear.ApBulletID));
+            Engine.Seconds(2.5f);
+            Assert.Equal("5.56 AP", Gun(weapons).ProjectileName);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void APlayerWithoutLocomotionCoverOrLookIKManagersAimsAndFiresTheRifle()
+        {
+            GameObject player = NewPlayer();
+            Engine.Seconds(1.1f); // the night vision goggles take the weapon manager a second after the spawn
+            Object.Destroy(player.GetComponent<LocomotionManager>());
+            Object.Destroy(player.GetComponent<CoverManager>());
+            Object.Destroy(player.GetComponent<LookIKManager>());
+            Engine.Frame();
+            PlayerWeaponManager weapons = player.GetComponent<PlayerWeaponManager>();
+            TestGame.Collect(Gear.BulletID, 60);
+            weapons.LoadGuns(Gear.FullID(Gear.RifleID), "", 0, 0, 0, 0);
+            Engine.Frames(2);
+            AgentHealth target = Target(new Vector3(0, 1.5f, 10), new Vector3(6, 6, 1));
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+
+            Hold(DefinedControls.Fire1, 0.3f);
+            Assert.InRange(Gun(weapons).CurClipProjectileCount, 1, 29);
+            Assert.True(target.health < 100, "target health " + target.health);
+            Hold(DefinedControls.Fire2, 0.5f);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void DyingWhileReloadingWithTheAPRoundsLeavesTheClipWithItsRounds()
+        {
+            PlayerWeaponManager weapons = ArmedPlayer();
+            TestGame.Collect(Gear.ApBulletID, 30);
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            Hold(DefinedControls.Fire1, 0.3f);
+            Engine.Seconds(2);
+            RangedWeapon rifle = Gun(weapons);
+            int clip = rifle.CurClipProjectileCount;
+            Assert.True(rifle.GetComponent<PlayerRangedWeaponDriver>().Reload(Gear.ApBulletID));
+            Engine.Frames(3);
+            Assert.True(rifle.IsReloadingWeapon);
+
+            weapons.GetComponent<AgentHealth>().SimpleDamage(1000);
+            Assert.Equal(clip, rifle.CurClipProjectileCount);
+            Assert.Equal("5.56", rifle.ProjectileName);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void DyingWhileAimingLeavesNoListenerOfTheGunOnTheInput()
+        {
+            PlayerWeaponManager weapons = ArmedPlayer();
+            TestGame.Tap(DefinedControls.SwitchGun);
+            Engine.Seconds(1);
+            Input.SetKey(DefinedControls.Fire1, true);
+            Engine.Seconds(0.2f);
+            weapons.GetComponent<AgentHealth>().SimpleDamage(1000);
+            Engine.Frames(2);
+            Input.SetKey(DefinedControls.Fire1, false);
+            Assert.True(weapons.CurrentActiveGear == null);
+
+            // the buttons' listeners: none is left on the destroyed gun's driver
+
+            var holders = (System.Collections.IEnumerable)Fields.Get(weapons.GetComponent<UserInput>(), "buttonInputs");
+            var listeners = holders.Cast<object>().Select(h => (System.Delegate)Fields.Get(h, "_buttonEventFire2")).Where(d => d != null).SelectMany(d => d.GetInvocationList());
+            Assert.DoesNotContain(listeners, l => l.Target is PlayerRangedWeaponDriver);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void ARifleCloneWithoutOwnerAndTheBonesOfAnAnimatorWithoutHandsAreSetUp()
+        {
+            TestGame.Boot();
+            var rifle = Gear.WorldItem(Gear.RifleID, Vector3.zero).GetComponent<RangedWeapon>();
+            rifle.OnAfterCloneGearOwnerSet();
+            Assert.Equal(AimType.NOT_AIMING, rifle.CurrentAimType);
+
+            var animator = new GameObject("Agent").AddComponent<Animator>();
+            animator.MapBone(HumanBodyBones.Head, "Head");
+            var bones = new RangedWeaponCharacterBones(animator, rifle, null);
+            Assert.NotNull(bones.AimFixers);
+            Assert.Null(bones.RightHandFixer);
+            Assert.Null(bones.LeftHandFixer);
             TestGame.NoErrors();
         }
 
@@ -193,6 +285,63 @@ namespace Game.Tests
             Assert.Equal(1, Tab.GetItemCount(Gear.GrenadeID));
             Assert.Equal(1, throwables.gearCounts[Gear.GrenadeID + "-1"]);
             TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void UsingAThrowableWithoutThePullWaitTakesItAndPullsItOnce()
+        {
+            var throwables = NewPlayer().GetComponent<PlayerThrowableManager>();
+            throwables.UseGear(Gear.PokeBallID, false);
+            Engine.Seconds(1);
+            Assert.Equal(Gear.PokeBallID, throwables.CurrentActiveGear.GearID);
+            Assert.True(throwables.throwableDriver._SlingThrowable.IsReadyToThrow);
+
+            // with a grenade in hand, the grenade is not pulled: the ball that takes its place is
+            GameObject player = NewPlayer();
+            throwables = player.GetComponent<PlayerThrowableManager>();
+            TestGame.Collect(Gear.GrenadeID, 1);
+            Engine.Frames(2);
+            var grenade = throwables.throwableDriver._SlingThrowable;
+            throwables.UseGear(Gear.PokeBallID, false);
+            Engine.Seconds(1);
+            Assert.False(grenade.IsPulling || grenade.Pulled);
+            Assert.True(throwables.throwableDriver._SlingThrowable.IsReadyToThrow);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void AGrenadeIsPulledAndThrownByAPlayerWithoutLookIKOrWeaponManager()
+        {
+            GameObject player = NewPlayer();
+            Engine.Seconds(1.1f); // the night vision goggles take the weapon manager a second after the spawn
+            Object.Destroy(player.GetComponent<LookIKManager>());
+            Object.Destroy(player.GetComponent<PlayerWeaponManager>());
+            Engine.Frame();
+            var throwables = player.GetComponent<PlayerThrowableManager>();
+            TestGame.Collect(Gear.GrenadeID, 1);
+            Engine.Frames(2);
+
+            TestGame.Tap(DefinedControls.Throw);
+            Engine.Seconds(1);
+            Assert.True(throwables.throwableDriver._SlingThrowable.IsReadyToThrow);
+            TestGame.Tap(DefinedControls.Fire1);
+            Engine.Seconds(1);
+            Assert.Equal(0, Tab.GetItemCount(Gear.GrenadeID));
+            Assert.Contains(Object.FindObjectsOfType<FragGrenade>(), g => g.IsThrownClone && g.player);
+            TestGame.NoErrors();
+        }
+
+        /// <summary>The wall stands between the start and the path's first step.</summary>
+        [Fact]
+        public void TheThrowPathEndsBeforeAWallBetweenTwoOfItsPoints()
+        {
+            TestGame.Fresh();
+            var wall = new GameObject("Wall");
+            wall.transform.position = new Vector3(0, 0, 0.2f);
+            wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.05f);
+            var thrower = new GameObject("Thrower").transform;
+            var path = SlingThrowableDriver.GetThrowPath(thrower, Vector3.zero, new Vector3(0, 0, 10), 9.81f, 45, 0.05f, ~0);
+            Assert.Equal(new[] { Vector3.zero }, path);
         }
 
         [Fact]

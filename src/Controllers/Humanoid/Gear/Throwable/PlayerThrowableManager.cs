@@ -79,6 +79,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 					ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Throwable, OptionActionType.ONCLICKOPTION, OnItemOptionClick);
 				}
 			}
+			if (userInput)
+				userInput.CancelListenButton(DefinedControls.Throw, PullThrowable, ButtonListenType.Down);
 		}
 
 		private void OnItemOptionClick(ItemOptionEventArgs args)
@@ -207,9 +209,9 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 		/// </summary>
 		public void UseGear(int id,bool _pull = true)
 		{
-      throwableDriver.PlayerPullThrowable();
 			if(_pull)
 			{
+				throwableDriver.PlayerPullThrowable();
 				StartCoroutine(TryPull(id));
 			}
 			else

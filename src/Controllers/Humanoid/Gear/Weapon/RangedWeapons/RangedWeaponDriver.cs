@@ -52,6 +52,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
 
 		private XmlSerializeDeserialize.AimPositionFixer currentAimFixer = null;
+		private Coroutine smoothSetAimPos;
 
 		protected abstract UnityEngine.Vector2 TargetAnglesVH { get; }
 		public Vector3 tryFireToPosition { get; protected set; }
@@ -362,12 +363,12 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
 
 
-            coverController.CanCover = true;
+            if (coverController != null) coverController.CanCover = true;
             LookIKProps p = lookIKPropsAimHipFireSight;
             if (command.AimType == AimType.HIPFIRE) p = lookIKPropsAimHipFireSight;
             else if (command.AimType == AimType.SIGHT)
             {
-                coverController.CanCover = true;
+                if (coverController != null) coverController.CanCover = true;
                 p = lookIKPropsAimHipFireSight;
             }
             else if (command.AimType == AimType.BLINDUP)
@@ -375,7 +376,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 p = lookIKPropsBlindAimUp;
             }
 
-            lookIKController.SerializedProps = p;
+            if (lookIKController != null) lookIKController.SerializedProps = p;
 
             if (rightHandIKController != null)
                 rightHandIKController.HintTargetPosTransform = RWeaponCharBones.WeaponIKRightElbowFixerTemp_NotToTouch;
@@ -389,7 +390,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 rightHandIKDisabled = false;
             }
             else aimPosLerper = 0;
-            StartCoroutine(SmoothSetAimPos());
+            if (smoothSetAimPos != null) StopCoroutine(smoothSetAimPos);
+            smoothSetAimPos = StartCoroutine(SmoothSetAimPos());
             SetAimPosRot();
 
 
