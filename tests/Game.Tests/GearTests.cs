@@ -27,6 +27,18 @@ namespace Game.Tests
             return player;
         }
 
+        /// <summary>A new player whose given managers are taken off once the night vision goggles have taken the
+        /// weapon manager, a second after the spawn.</summary>
+        static GameObject NewPlayerWithout(params System.Type[] managers)
+        {
+            GameObject player = NewPlayer();
+            Engine.Seconds(1.1f);
+            foreach (System.Type manager in managers)
+                Object.Destroy(player.GetComponent(manager));
+            Engine.Frame();
+            return player;
+        }
+
         static ItemMenuTab Tab => PlayerSlot.Instance.itemTab;
 
 
@@ -94,12 +106,7 @@ namespace Game.Tests
         [Fact]
         public void APlayerWithoutLocomotionCoverOrLookIKManagersAimsAndFiresTheRifle()
         {
-            GameObject player = NewPlayer();
-            Engine.Seconds(1.1f); // the night vision goggles take the weapon manager a second after the spawn
-            Object.Destroy(player.GetComponent<LocomotionManager>());
-            Object.Destroy(player.GetComponent<CoverManager>());
-            Object.Destroy(player.GetComponent<LookIKManager>());
-            Engine.Frame();
+            GameObject player = NewPlayerWithout(typeof(LocomotionManager), typeof(CoverManager), typeof(LookIKManager));
             PlayerWeaponManager weapons = player.GetComponent<PlayerWeaponManager>();
             TestGame.Collect(Gear.BulletID, 60);
             weapons.LoadGuns(Gear.FullID(Gear.RifleID), "", 0, 0, 0, 0);
@@ -312,11 +319,7 @@ namespace Game.Tests
         [Fact]
         public void AGrenadeIsPulledAndThrownByAPlayerWithoutLookIKOrWeaponManager()
         {
-            GameObject player = NewPlayer();
-            Engine.Seconds(1.1f); // the night vision goggles take the weapon manager a second after the spawn
-            Object.Destroy(player.GetComponent<LookIKManager>());
-            Object.Destroy(player.GetComponent<PlayerWeaponManager>());
-            Engine.Frame();
+            GameObject player = NewPlayerWithout(typeof(LookIKManager), typeof(PlayerWeaponManager));
             var throwables = player.GetComponent<PlayerThrowableManager>();
             TestGame.Collect(Gear.GrenadeID, 1);
             Engine.Frames(2);
