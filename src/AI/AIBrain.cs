@@ -385,9 +385,9 @@ namespace Assets.IntenseTPS.Scripts.AI
                 // attempt, finish or abort.
                 if (!onPlanInterrupedCalled && !onDirectorUpdateCalled)
                 {
-                    foreach (var directors in directors)
+                    foreach (var director in directors)
                     {
-                        directors.OnUpdate();
+                        director.OnUpdate();
                     }
                 }
                 #endregion Directors
@@ -401,9 +401,9 @@ namespace Assets.IntenseTPS.Scripts.AI
                 // With planning stopped, sensing, systems and goal ranking still run and directors
                 // update every frame. No plan is made or advanced, and the replan flag is ignored.
                 UpdateSensorsSystemsNGoalPriorities();
-                foreach (var directors in directors)
+                foreach (var director in directors)
                 {
-                    directors.OnUpdate();
+                    director.OnUpdate();
                 }
             }
         }
@@ -413,9 +413,9 @@ namespace Assets.IntenseTPS.Scripts.AI
         /// </summary>
         public void OnAgentDie()
         {
-            foreach (var directors in directors)
+            foreach (var director in directors)
             {
-                directors.OnAgentDead();
+                director.OnAgentDead();
             }
 
             foreach (var sensor in sensors)
@@ -459,9 +459,9 @@ namespace Assets.IntenseTPS.Scripts.AI
                     return action.HasFinished();
 
                 case AIActionFinishType.StateOnly:
-                    foreach (var directors in directors)
+                    foreach (var director in directors)
                     {
-                        if (!directors.HasStateFinished())
+                        if (!director.HasStateFinished())
                         {
                             return false;
                         }
@@ -471,9 +471,9 @@ namespace Assets.IntenseTPS.Scripts.AI
                 case AIActionFinishType.Both:
                     if (action.HasFinished())
                     {
-                        foreach (var directors in directors)
+                        foreach (var director in directors)
                         {
-                            if (!directors.HasStateFinished())
+                            if (!director.HasStateFinished())
                             {
                                 return false;
                             }
@@ -537,14 +537,14 @@ namespace Assets.IntenseTPS.Scripts.AI
                     if (deltaTime > systems[i].UpdateInterval)
                     {
                         systems[i].DeltaTime = deltaTime;
-                        bool tempForeReply = false;
+                        bool tempForceReplan = false;
                         bool tempSystemsNeedsToReCalculate = false;
-                        systems[i].OnUpdate(out tempForeReply, out tempSystemsNeedsToReCalculate);
+                        systems[i].OnUpdate(out tempForceReplan, out tempSystemsNeedsToReCalculate);
                         systems[i].LastUpdateTime = Time.time;
 
                         // Flags from all due systems are ORed, so one system is enough to force a
                         // replan or a goal recheck.
-                        forceReplan |= tempForeReply;
+                        forceReplan |= tempForceReplan;
                         systemsNeedsToReCalculate |= tempSystemsNeedsToReCalculate;
                     }
                 }
