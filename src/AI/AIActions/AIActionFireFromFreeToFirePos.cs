@@ -34,14 +34,14 @@ namespace Assets.IntenseTPS.Scripts.AI.AIActions
         {
             base.ReCalculatePreConditionsCostCanBeAddedToPlan();
 
-            var temp = ai.Memory.Items.OfType<AIMemInfoFreeToFirePosition>()
+            var bestFreePos = ai.Memory.Items.OfType<AIMemInfoFreeToFirePosition>()
                 .Where(x => x.IsValid)
                 .OrderByDescending(x => x.Confidence)
                 .FirstOrDefault();
 
-            if(temp != null)
+            if(bestFreePos != null)
             {
-                potentialSelectedPos = temp;
+                potentialSelectedPos = bestFreePos;
                 preConditions.SetKey(AIWorldKeys.AtPos, potentialSelectedPos);
 
                 return true;

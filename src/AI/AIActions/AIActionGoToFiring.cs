@@ -47,9 +47,9 @@ namespace Assets.IntenseTPS.Scripts.AI.AIActions
             if (!base.TryActivate(cache))
                 return false;
 
-            var s = ai.Blackboard.GetBBData<AIBbDataSelectedMemInfo<AIMemInfoEnemy>>();
+            var data = ai.Blackboard.GetBBData<AIBbDataSelectedMemInfo<AIMemInfoEnemy>>();
 
-            _info = (s != null) ? s.SelectedMemInfo : null;
+            _info = (data != null) ? data.SelectedMemInfo : null;
 
             if (_info == null || !_info.IsValid)
                 return false;

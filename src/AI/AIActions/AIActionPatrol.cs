@@ -43,21 +43,21 @@ namespace Assets.IntenseTPS.Scripts.AI.AIActions
             if (patrolRouteInfo == null || patrolRouteInfo.PatrolPositions.Count() <= 1)
                 return false;
 
-            var temp = patrolRouteInfo.PatrolPositions.Where(x => x.IsValid);
+            var candidates = patrolRouteInfo.PatrolPositions.Where(x => x.IsValid);
 
             if (patrolRouteInfo.PatrolType == Other.PatrolType.Random)
-                temp = temp.Where(x => x != lastPos);
+                candidates = candidates.Where(x => x != lastPos);
 
-            var tempCache = temp.Count();
-            if (tempCache > 0)
+            var candidateCount = candidates.Count();
+            if (candidateCount > 0)
             {
                 cIndexL = cIndex;
-                cIndexL = (cIndexL >= tempCache) ? 0 : cIndexL;
+                cIndexL = (cIndexL >= candidateCount) ? 0 : cIndexL;
 
                 preConditions.SetKey(AIWorldKeys.AtPos,
                     lastPos =
-                    temp.ElementAt((patrolRouteInfo.PatrolType == Other.PatrolType.Sequenced) ?
-                        cIndexL++ : Random.Range(0, tempCache)));
+                    candidates.ElementAt((patrolRouteInfo.PatrolType == Other.PatrolType.Sequenced) ?
+                        cIndexL++ : Random.Range(0, candidateCount)));
 
                 _randomCost = Random.Range(randomCostInBetween.x, randomCostInBetween.y);
                 return true;

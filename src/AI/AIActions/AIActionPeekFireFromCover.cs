@@ -44,8 +44,8 @@ namespace Assets.IntenseTPS.Scripts.AI.AIActions
 
         public override bool TryActivate(object cache)
         {
-            var s = ai.Blackboard.GetBBData<AIBbDataCurrentActionCover>();
-            currentCoverInfo = (s != null && s.CoverInfo != null) ? s.CoverInfo : null;
+            var data = ai.Blackboard.GetBBData<AIBbDataCurrentActionCover>();
+            currentCoverInfo = (data != null && data.CoverInfo != null) ? data.CoverInfo : null;
 
             if (base.TryActivate(cache) && currentCoverInfo != null && currentCoverInfo.IsValid)
                 return true;

@@ -62,10 +62,10 @@ namespace Assets.IntenseTPS.Scripts.AI.AIActions
             // Prefers the newest valid throw position at activation time.
             var filtered = ai.Memory.Items.OfType<AIMemInfoSlingThrowableThrowPosition>().OrderByDescending(x=>x.UpdateTime);
 
-            var t = filtered.Where(x => x.IsValid).FirstOrDefault();
+            var validPos = filtered.Where(x => x.IsValid).FirstOrDefault();
 
             // If none is valid now, falls back to the position picked while planning.
-            _info = t != null ? t : _infoPotential;
+            _info = validPos != null ? validPos : _infoPotential;
             
             ai.Blackboard.Add(new AIBbDataThrowableCommand(new GearCommandAIPullOutAndThrowSlingThrowable(_info)),
                 BlackboardDataSurviveTime.Quick);
@@ -88,19 +88,19 @@ namespace Assets.IntenseTPS.Scripts.AI.AIActions
 
             var filtered = ai.Memory.Items.OfType<AIMemInfoSlingThrowableThrowPosition>().Where(x=>x.IsValid);
             
-            var t = filtered.FirstOrDefault();
+            var validPos = filtered.FirstOrDefault();
 
-            if (aiBbDataSelectedMemInfo == null || aiBbDataSelectedMemInfo.SelectedMemInfo == null || t==null)
+            if (aiBbDataSelectedMemInfo == null || aiBbDataSelectedMemInfo.SelectedMemInfo == null || validPos==null)
             {
                 return false;
             }
        
 
             // Kept as the fallback for TryActivate.
-            _infoPotential = t;
+            _infoPotential = validPos;
 
             // The planner must reach this position before throwing.
-            preConditions.SetKey(AIWorldKeys.AtPos,t);
+            preConditions.SetKey(AIWorldKeys.AtPos,validPos);
 
             // Random cost between randCost.x and randCost.y varies which plan wins.
             cost = UnityEngine.Random.Range(randCost.x, randCost.y);
