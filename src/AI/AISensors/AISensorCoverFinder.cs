@@ -150,9 +150,9 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors {
                 return false;
 
             Vector3 fromCoverDirectionToEnemy = (coverInfo.Position - new Vector3(enemyInfo.LastSensedPosition.x, coverInfo.Position.y, enemyInfo.LastSensedPosition.z)).normalized;
-            float dot = Vector3.Cross(coverInfo.Normal, fromCoverDirectionToEnemy).y >= 0f ? 1 : -1;
+            float sign = Vector3.Cross(coverInfo.Normal, fromCoverDirectionToEnemy).y >= 0f ? 1 : -1;
 
-            float angle = Vector3.Angle(coverInfo.Normal, fromCoverDirectionToEnemy) * dot;
+            float angle = Vector3.Angle(coverInfo.Normal, fromCoverDirectionToEnemy) * sign;
 
             if(angle > -crouchCoverValidHAngleGap && angle < crouchCoverValidHAngleGap) {
                 coverInfo.IsValidAngleForCurTarget = true;

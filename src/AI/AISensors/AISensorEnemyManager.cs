@@ -190,7 +190,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
             {
                 AIMemInfoVisualStimuliAlive visualAlive = memVisualStimuli.FirstOrDefault(x => x.AgentHealth && x.AgentHealth.Equals(enemyInfo.AgentHealth));
 
-                float seenHumanDistance = 0;
+                float hearingConfidence = 0;
                 if (visualAlive != null)
                 {
                     float vConfidence = visualAlive.Confidence;
@@ -199,17 +199,17 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
                     foreach (var aInfo in aStimuli) // Seek audio infos if they close to each other
                     {
                         if (Vector3.Distance(aInfo.Position, visualAlive.Position) < mixVisionWithHearingAtDistance)
-                            if (aInfo.Confidence > seenHumanDistance)
+                            if (aInfo.Confidence > hearingConfidence)
                             {
                                 ai.Memory.Remove(aInfo); // Remove info after using it
-                                seenHumanDistance = aInfo.Confidence;
+                                hearingConfidence = aInfo.Confidence;
                             }
                     }
                 }
 
                 bool wasPtarget = enemyInfo.IsPossibleTarget;
 
-                enemyInfo.UpdateSenseLevel(this, visualAlive, seenHumanDistance);
+                enemyInfo.UpdateSenseLevel(this, visualAlive, hearingConfidence);
 
                 if (enemyInfo.IsPossibleTarget)
                 {

@@ -52,8 +52,8 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
                 if (AISensorWanderPointGenerator.GenerateRandomNavmeshSamplePositionAround(Quaternion.Euler(0, Random.Range(0, 360), 0) * (SelectedBBEnemyMemInfo.SelectedMemInfo.Transform.forward * Random.Range(randomDistanceInBetween.x, randomDistanceInBetween.y)) + SelectedBBEnemyMemInfo.SelectedMemInfo.Transform.position, maxDistanceNavMeshCheck, out pos))
                 {
                     bool valid = true;
-                    foreach (AIMemInfoFreeToFirePosition memInmemInfoFreeToFirePos in _infosAvailableOnMemory)
-                        if (Vector3.Distance(memInmemInfoFreeToFirePos.Position, pos) < minDistanceBetweenPoints)
+                    foreach (AIMemInfoFreeToFirePosition memInfoFreeToFirePos in _infosAvailableOnMemory)
+                        if (Vector3.Distance(memInfoFreeToFirePos.Position, pos) < minDistanceBetweenPoints)
                         {
                             valid = false;
                             break;

@@ -51,9 +51,9 @@ namespace Assets.IntenseTPS.Scripts.AI.AIDirectors.Humanoid
             {
                 SetGoToPositionToCurBbData(false);
 
-                bool val = PathValid();
-                ai.WorldState.SetKey(AIWorldKeys.isPathValid, val);
-                _cGoToData.GoToPosInfo.IsReachableValid = val;
+                bool isPathValid = PathValid();
+                ai.WorldState.SetKey(AIWorldKeys.isPathValid, isPathValid);
+                _cGoToData.GoToPosInfo.IsReachableValid = isPathValid;
             }
         }
 
