@@ -30,7 +30,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AIMemInfos
 
         public override string ToString()
         {
-            return string.Format("Audio Suspicion / Type:{0}", (PlayingAudioType)(MatchingAudioInfo != null ? MatchingAudioInfo.AudioType : 0));
+            return string.Format("Audio Suspicion / Type:{0}", MatchingAudioInfo != null ? MatchingAudioInfo.AudioType : 0);
         }
 
         public override bool MatchingWithEnemy(AIMemInfoEnemy _enemyInfo, AISensorEnemyManager _manager)

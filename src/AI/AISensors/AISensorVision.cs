@@ -106,7 +106,7 @@ namespace Assets.IntenseTPS.Scripts.AI.AISensors
 
         public override bool OnUpdate()
         {
-            Collider[] colliders = Physics.OverlapSphere(eye.position, farViewDistance, (int)detectablesMainMask);
+            Collider[] colliders = Physics.OverlapSphere(eye.position, farViewDistance, detectablesMainMask);
 
             //firstly handle memory nodes
             foreach (AIMemInfoVisualStimuli item in
