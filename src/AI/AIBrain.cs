@@ -452,8 +452,7 @@ namespace Assets.IntenseTPS.Scripts.AI
         /// </summary>
         private bool HasFinished(AIAction action)
         {
-            AIActionFinishType finishType = action.FinishType;
-            switch (finishType)
+            switch (action.FinishType)
             {
                 case AIActionFinishType.ActionOnly:
                     return action.HasFinished();
