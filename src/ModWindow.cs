@@ -187,7 +187,7 @@ public class ModWindow : WindowBase {
 
         if(genObject)
         {
-            GameObject obj = Instantiate(genObject, swapTip.transform.position + new Vector3(0, 0.5f, 0), swapTip.transform.rotation) as GameObject;
+            GameObject obj = Instantiate(genObject, swapTip.transform.position + new Vector3(0, 0.5f, 0), swapTip.transform.rotation);
             MainUI.Instance.DefaultSound(1);
 
             // Spawned items get their collider and a non-kinematic rigidbody so physics acts on

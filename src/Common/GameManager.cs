@@ -204,7 +204,7 @@ namespace Assets.IntenseTPS.Scripts.Common
                 {
                     nowProcess++;
                 }
-                GenSingleton<MainUI>.Instance.loadSlider.value = (float)nowProcess / (float)100;
+                GenSingleton<MainUI>.Instance.loadSlider.value = nowProcess / 100f;
 
                 if (nowProcess == 100)
                 {

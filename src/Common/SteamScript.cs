@@ -153,8 +153,7 @@ namespace Assets.IntenseTPS.Scripts.Common
                     uint punTimeStamp;
                     uint cchFolderSize = 300;
 
-                    bool flag = SteamUGC.GetItemInstallInfo(item, out punSizeOnDisk, out pchFolderPath, cchFolderSize, out punTimeStamp);
-                    if (flag)
+                    if (SteamUGC.GetItemInstallInfo(item, out punSizeOnDisk, out pchFolderPath, cchFolderSize, out punTimeStamp))
                     {
                         item_paths.Add(pchFolderPath);
                     }

@@ -91,7 +91,7 @@ namespace Assets.IntenseTPS.Scripts.Level
         /// </summary>
         public void ShowDetailPlane(bool show)
         {
-            var go = Instantiate(detaiPerfab, charactersDetailLsit);
+            Instantiate(detaiPerfab, charactersDetailLsit);
         }
 
         /// <summary>

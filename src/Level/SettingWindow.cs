@@ -138,8 +138,7 @@ namespace Assets.IntenseTPS.Scripts.Level
             base.Update();
             if (_tempKey != null && Input.anyKeyDown)
             {
-                string[] c = DefinedControls.allKey;
-                foreach (var item in c)
+                foreach (var item in DefinedControls.allKey)
                 {
                     if (Input.GetKeyDown(item))
                     {
