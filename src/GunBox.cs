@@ -181,11 +181,11 @@ void RadomGun(List<string> _objects,Vector3 _pt,DialogueSequence _line)
         MainUI.Instance.dialogueWindow.ShowLine(_line);
     }
     
-    string invItem = _objects[UnityEngine.Random.Range(0, _objects.Count)];
+    string fullId = _objects[UnityEngine.Random.Range(0, _objects.Count)];
     // Entries "" and "0" spawn nothing, though the dialogue line above still shows.
-    if (invItem != "" && invItem != "0")
+    if (fullId != "" && fullId != "0")
     {
-        InstantiateGun(invItem,_pt);
+        InstantiateGun(fullId,_pt);
     }
     } 
 

@@ -53,8 +53,8 @@ if (explosionDamage > 0f)
                 {
                     // Only an AgentHealth on the collider's own object is found, not one on a
                     // parent.
-                    Assets.IntenseTPS.Scripts.Common.AgentHealth componentInParent = collider.GetComponent<Assets.IntenseTPS.Scripts.Common.AgentHealth>();
-                    if (componentInParent)
+                    Assets.IntenseTPS.Scripts.Common.AgentHealth agentHealth = collider.GetComponent<Assets.IntenseTPS.Scripts.Common.AgentHealth>();
+                    if (agentHealth)
                     {
                         Vector3 direction = (-transform.position + collider.transform.position).normalized;
                         float explosionDis = Vector3.Magnitude(transform.position - collider.transform.position);
@@ -73,14 +73,14 @@ if (explosionDamage > 0f)
                         float newExplosionDamage = this.explosionDamage * explosionDamageShell;
                         // The force argument grows as distance shrinks down to maxDamageDistance:
                         // explosionForce 30 at 0.5 m passes 60.
-                        componentInParent.DealDamage(direction,componentInParent.gameObject.transform,1, newExplosionDamage, Assets.IntenseTPS.Scripts.Common.DamageDealType.Explosion, transform.forward, transform.position, explosionForce/Mathf.Max(explosionDis, maxDamageDistance));
+                        agentHealth.DealDamage(direction,agentHealth.gameObject.transform,1, newExplosionDamage, Assets.IntenseTPS.Scripts.Common.DamageDealType.Explosion, transform.forward, transform.position, explosionForce/Mathf.Max(explosionDis, maxDamageDistance));
                     }
-                    Rigidbody componentInParent2 = collider.GetComponent<Rigidbody>();
-                    if (componentInParent2)
+                    Rigidbody body = collider.GetComponent<Rigidbody>();
+                    if (body)
                     {
                         // explosionMultiplier scales force, radius (10) and upward lift (1)
                         // together.
-                        componentInParent2.AddExplosionForce(explosionForce * explosionMultiplier, transform.position, 10f * explosionMultiplier, 1f * explosionMultiplier, ForceMode.Impulse);
+                        body.AddExplosionForce(explosionForce * explosionMultiplier, transform.position, 10f * explosionMultiplier, 1f * explosionMultiplier, ForceMode.Impulse);
                     }
                 }
             }

@@ -187,18 +187,18 @@ public class ModWindow : WindowBase {
 
         if(genObject)
         {
-            GameObject obj = Instantiate(genObject, swapTip.transform.position + new Vector3(0, 0.5f, 0), swapTip.transform.rotation);
+            GameObject spawned = Instantiate(genObject, swapTip.transform.position + new Vector3(0, 0.5f, 0), swapTip.transform.rotation);
             MainUI.Instance.DefaultSound(1);
 
             // Spawned items get their collider and a non-kinematic rigidbody so physics acts on
             // them.
             if(_type == 0)
             {
-                Collider col = obj.GetComponent<Collider>();
+                Collider col = spawned.GetComponent<Collider>();
                 if (col)
                     col.enabled = true;
 
-                Rigidbody rig = obj.GetComponent<Rigidbody>();
+                Rigidbody rig = spawned.GetComponent<Rigidbody>();
                 if (rig)
                     rig.isKinematic = false;
             }
@@ -270,22 +270,22 @@ public class ModWindow : WindowBase {
             return;
         }
 
-        bool sp;
+        bool deleted;
         if (_obj.GetComponent<Rigidbody>() && _obj.GetComponent<Collider>())
         {
             // Objects with a CharacterManager are never deleted; the reject sound plays.
             if (_obj.GetComponent<CharacterManager>())
-                sp = false;
+                deleted = false;
             else
             {
                 Destroy(_obj);
-                sp = true;
+                deleted = true;
             }
         }
         else
-            sp=false;
+            deleted=false;
 
-        if(sp)
+        if(deleted)
             MainUI.Instance.DefaultSound(1);
         else
             MainUI.Instance.DefaultSound(2);
