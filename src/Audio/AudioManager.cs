@@ -21,7 +21,7 @@ namespace Assets.IntenseTPS.Scripts.Audio
         /// <summary>
         /// Throws for an owner with no active audio, since empty owners are removed.
         /// </summary>
-        public ReadOnlyCollection<AudioInfo> this[GameObject _u] { get { return activeAudios[_u].AsReadOnly(); } }
+        public ReadOnlyCollection<AudioInfo> this[GameObject _owner] { get { return activeAudios[_owner].AsReadOnly(); } }
 
         protected override void Awake()
         {

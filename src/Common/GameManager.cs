@@ -292,8 +292,8 @@ namespace Assets.IntenseTPS.Scripts.Common
                 //检测资源文件是否存在
                 if (System.IO.Directory.Exists(_path))
                 {
-                    DirectoryInfo direction = new DirectoryInfo(_path);
-                    FileInfo[] files = direction.GetFiles("*", SearchOption.AllDirectories);
+                    DirectoryInfo directory = new DirectoryInfo(_path);
+                    FileInfo[] files = directory.GetFiles("*", SearchOption.AllDirectories);
 
                     for (int j = 0; j<files.Length; j++)
                     {
@@ -322,12 +322,12 @@ namespace Assets.IntenseTPS.Scripts.Common
 
                             if (pngs.Count != 0)
                             {
-                                foreach (var VARIABLE in pngs)
+                                foreach (var png in pngs)
                                 {
-                                    if (VARIABLE.Name.Split('.')[0] == tempNames[0])
+                                    if (png.Name.Split('.')[0] == tempNames[0])
                                     {
-                                        _icon = GetImageFormFile(VARIABLE.FullName);
-                                        print(VARIABLE.Name);
+                                        _icon = GetImageFormFile(png.FullName);
+                                        print(png.Name);
                                         break;
                                     }
                                 }
@@ -341,11 +341,11 @@ namespace Assets.IntenseTPS.Scripts.Common
                             if (_cam)
                             {
                                 Campaign[] _campaigns = _cam.LoadAllAssets<Campaign>();
-                                foreach (var VARIABLE in _campaigns)
+                                foreach (var modCampaign in _campaigns)
                                 {
-                                    campaigns.Add(VARIABLE);
+                                    campaigns.Add(modCampaign);
                                     MainUI.AddModNum(true);
-                                    print("mod campaigns add,named:"+ VARIABLE.CampaignName);
+                                    print("mod campaigns add,named:"+ modCampaign.CampaignName);
                                 }
                                 
                             }
@@ -591,14 +591,14 @@ public static byte[] ReadPNG(string path)
          
             finishCallBack?.Invoke(request.assetBundle);
         }
-        private void OnUpdate(float obj)
+        private void OnUpdate(float progress)
         {
-            GenSingleton<MainUI>.Instance.loadSlider.value = obj;
+            GenSingleton<MainUI>.Instance.loadSlider.value = progress;
         }
 
-        private void OnFinish(AssetBundle obj)
+        private void OnFinish(AssetBundle bundle)
         {
-            mapbundle = obj;
+            mapbundle = bundle;
             GenSingleton<GameManager>.Instance.StartCoroutine(GenSingleton<GameManager>.Instance.LoadScene(tempModMap));
         }
         

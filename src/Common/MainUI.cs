@@ -200,8 +200,8 @@ public class MainUI : GenSingleton<MainUI>
     }
     public void AddASaveTag(Campaign _ca,string _pos,string _date)
     {
-        SaveTag g = Instantiate<SaveTag>(tagPrefab, tagPlane);
-        g.SetSaveTag(_ca.campaignImage, _ca.CampaignName, _ca.CampaignDescribe, _pos, _ca.newGameEnrtanCode, _date);
+        SaveTag saveTag = Instantiate<SaveTag>(tagPrefab, tagPlane);
+        saveTag.SetSaveTag(_ca.campaignImage, _ca.CampaignName, _ca.CampaignDescribe, _pos, _ca.newGameEnrtanCode, _date);
     }
 
     /// <summary>
@@ -275,9 +275,9 @@ public class MainUI : GenSingleton<MainUI>
         tipLineReset = StartCoroutine(TipLineReset());
     }
 
-    public void Ui(bool b)
+    public void Ui(bool _show)
     {
-        if (b)
+        if (_show)
         {
             canvasGroup.alpha = 1.0f;
         }
@@ -285,8 +285,8 @@ public class MainUI : GenSingleton<MainUI>
         {
             canvasGroup.alpha = 0;
         }
-        canvasGroup.blocksRaycasts = b;
-        canvasGroup.interactable = b;
+        canvasGroup.blocksRaycasts = _show;
+        canvasGroup.interactable = _show;
 
     }
 
@@ -368,38 +368,38 @@ public class MainUI : GenSingleton<MainUI>
     public void DefaultSound(int _type)
     {
         if (!AudioSource) return;
-        AudioClip k = click1;
+        AudioClip clip = click1;
         // Codes 0–1 are clicks, 2, 5 and 6 are warnings, 3–4 are collect sounds, and 7 is heal.
         // Any other code plays click1.
         switch (_type)
         {
             case 0:
-                k = click1;
+                clip = click1;
                 break;
             case 1:
-                k = click2;
+                clip = click2;
                 break;
             case 2:
-                k = waring1;
+                clip = waring1;
                 break;
             case 5:
-                k = waring2;
+                clip = waring2;
                 break;
             case 6:
-                k = waring3;
+                clip = waring3;
                 break;
             case 3:
-                k = collcet1;
+                clip = collcet1;
                 break;
             case 4:
-                k = collcet2;
+                clip = collcet2;
                 break;
             case 7:
-                k = heal;
+                clip = heal;
                 break;
         }
 
-        AudioSource.PlayOneShot(k);
+        AudioSource.PlayOneShot(clip);
     }
 
     void Update()
@@ -602,8 +602,8 @@ public class MainUI : GenSingleton<MainUI>
         else if (itemViewerID!="")
         {
             int id;
-            string _s;
-            GetItemIDFormGunID(itemViewerID, out id,out _s);
+            string _rawGunId;
+            GetItemIDFormGunID(itemViewerID, out id,out _rawGunId);
             InventoryItem inventoryItem = ItemPrefabDictionary.GetItemFromDictionary(id);
             if (!inventoryItem) return;
             itemInDisplay= Instantiate(inventoryItem.gameObject, itemPt);
@@ -614,11 +614,11 @@ public class MainUI : GenSingleton<MainUI>
             if (rb) rb.isKinematic = true;
 
             //gun set
-            RangedWeapon set = itemInDisplay.GetComponent<RangedWeapon>();
-            if (set)
+            RangedWeapon weapon = itemInDisplay.GetComponent<RangedWeapon>();
+            if (weapon)
             {
-                set.GunID = _s;
-                set.SetInt(false);
+                weapon.GunID = _rawGunId;
+                weapon.SetInt(false);
             }
         }
     }
@@ -634,14 +634,14 @@ public class MainUI : GenSingleton<MainUI>
         renderCamera.Render();
         RenderTexture.active = activeRenderTexture;
 
-        Texture2D Image = new Texture2D(activeRenderTexture.width, activeRenderTexture.height, TextureFormat.ARGB32, false);
-        Image.ReadPixels(new Rect(0, 0, activeRenderTexture.width, activeRenderTexture.height), 0, 0);
-        Image.Apply();
+        Texture2D texture = new Texture2D(activeRenderTexture.width, activeRenderTexture.height, TextureFormat.ARGB32, false);
+        texture.ReadPixels(new Rect(0, 0, activeRenderTexture.width, activeRenderTexture.height), 0, 0);
+        texture.Apply();
         RenderTexture.active = previousActive;
         if (goTex) Destroy(goTex);
-        goTex = Image;
+        goTex = texture;
 
-        return Image;
+        return texture;
     }
 
     public void Hit(Vector3 _hitFrom = new Vector3(), bool ishurt=true)

@@ -168,10 +168,10 @@ namespace Assets.IntenseTPS.Scripts.Common
 			 
 			tpsCamera.FreeLook(false);
 
-			CarManagerInputModder temp=car.GetComponent<CarManagerInputModder>();
+			CarManagerInputModder carInput=car.GetComponent<CarManagerInputModder>();
 			// _wp still belongs to the hidden on-foot character; _faction comes from the last
 			// LoadFileForPlayer.
-			if(temp){temp.Ints(_faction,_wp.downEnding);}
+			if(carInput){carInput.Ints(_faction,_wp.downEnding);}
 			inCar=true;
 			// From here playerTransform is the car; the character waits in _tempPlayer.
 			playerTransform=car.transform;
@@ -198,7 +198,7 @@ namespace Assets.IntenseTPS.Scripts.Common
 		{
 			if(!playerTransform){return;}
 			AgentHealth _ah=playerTransform.GetComponent<AgentHealth>();
-			Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.PlayerThrowableManager _torn=playerTransform.GetComponent<Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.PlayerThrowableManager>();
+			Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.PlayerThrowableManager _throwableManager=playerTransform.GetComponent<Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.PlayerThrowableManager>();
 			string _fileName=playerTransform.GetComponent<CharacterManager>().saveFileName;
 
 			// Stored statically so later car spawns get the same faction.
@@ -222,7 +222,7 @@ namespace Assets.IntenseTPS.Scripts.Common
 			hud.DisableThrowablePanel();
 			if(itemTab.GetThrowableIDOfMatrix().Count!=0){
 				foreach(string _s in itemTab.GetThrowableIDOfMatrix()){	
-					_torn.AddGear(_s);
+					_throwableManager.AddGear(_s);
 				}
 			}
 			 
@@ -345,7 +345,7 @@ namespace Assets.IntenseTPS.Scripts.Common
 			_tempPlayer=null;
 		}
 
-		public IEnumerator WaitInCar(Transform _tag,GameObject _C)
+		public IEnumerator WaitInCar(Transform _tag,GameObject _car)
 		{	yield return new WaitForSecondsRealtime(1);
 			// The character is disabled, not destroyed, so OffCar can restore it.
 			_tempPlayer=playerTransform;
@@ -364,7 +364,7 @@ namespace Assets.IntenseTPS.Scripts.Common
 			Quaternion _r=_tag.rotation;
 
 			Destroy( _tag.parent.gameObject);
-			StartCoroutine(DelayIns(_C,_position,_r));
+			StartCoroutine(DelayIns(_car,_position,_r));
 		 
 		}
 

@@ -68,10 +68,10 @@ namespace Assets.IntenseTPS.Scripts.Common
             _ColorGrading.saturation.value = _value;
         }
 
-        public void Depth(bool _a)
+        public void Depth(bool _on)
         {
             if (!_Depth) return;
-            _Depth.enabled.value = _a;
+            _Depth.enabled.value = _on;
         }
         public void FirstSave()
         {
@@ -90,17 +90,17 @@ namespace Assets.IntenseTPS.Scripts.Common
         }
         public void SetFormSave()
         {
-            float a = PlayerPrefs.GetFloat("Contrast");
-            ContrastChange(a);
-            if (ContrastSlider) ContrastSlider.value = a;
+            float contrast = PlayerPrefs.GetFloat("Contrast");
+            ContrastChange(contrast);
+            if (ContrastSlider) ContrastSlider.value = contrast;
 
-            float b = PlayerPrefs.GetFloat("Temperature");
-            TemperatureChange(b);
-            if (TemperatureSlider) TemperatureSlider.value = b;
+            float temperature = PlayerPrefs.GetFloat("Temperature");
+            TemperatureChange(temperature);
+            if (TemperatureSlider) TemperatureSlider.value = temperature;
 
-            float c = PlayerPrefs.GetFloat("Saturation");
-            SaturationChange(c);
-            if (SaturationSlider) SaturationSlider.value = c;
+            float saturation = PlayerPrefs.GetFloat("Saturation");
+            SaturationChange(saturation);
+            if (SaturationSlider) SaturationSlider.value = saturation;
 
         }
         public void SaveValues()

@@ -117,16 +117,16 @@ namespace Assets.IntenseTPS.Scripts.Common
         private void UpdateWorkshop(string upid)
         {
             string up_path;
-            ulong b;
+            ulong publishedId;
             if (GetUnloadFilePath() is string s)
             {
                 up_path = s;
-                b = ulong.Parse(upid);
-                print(b);
+                publishedId = ulong.Parse(upid);
+                print(publishedId);
             }
             else return;
 
-            PublishedFileId_t fileid = (PublishedFileId_t)b;
+            PublishedFileId_t fileid = (PublishedFileId_t)publishedId;
             UGCUpdateHandle_t updatehandle = SteamUGC.StartItemUpdate((AppId_t)WorkshopAppId, fileid);
             SteamUGC.SetItemContent(updatehandle, up_path);
 
