@@ -80,11 +80,11 @@ namespace Assets.IntenseTPS.Scripts.Other
         }
         public void LoadAddedWeaponPosDB(List<string> _steamPath)
         {
-            foreach (string text in _steamPath)
+            foreach (string folder in _steamPath)
             {
-                if (Directory.Exists(text))
+                if (Directory.Exists(folder))
                 {
-                    FileInfo[] files = new DirectoryInfo(text).GetFiles("*", SearchOption.AllDirectories);
+                    FileInfo[] files = new DirectoryInfo(folder).GetFiles("*", SearchOption.AllDirectories);
                     for (int i = 0; i < files.Length; i++)
                     {
                         if (files[i].Name.EndsWith(".xml"))
@@ -774,9 +774,9 @@ namespace Assets.IntenseTPS.Scripts.Other
                 this.ClipLeftHandPos = d.ClipLeftHandPos;
                 this.ClipLeftHandRot = d.ClipLeftHandRot;
                 this.aimPosFixers = new List<XmlSerializeDeserialize.AimPositionFixer>();
-                foreach (XmlSerializeDeserialize.AimPositionFixer d2 in d.aimPosFixers)
+                foreach (XmlSerializeDeserialize.AimPositionFixer fixer in d.aimPosFixers)
                 {
-                    this.aimPosFixers.Add(new XmlSerializeDeserialize.AimPositionFixer(d2));
+                    this.aimPosFixers.Add(new XmlSerializeDeserialize.AimPositionFixer(fixer));
                 }
             }
         }
