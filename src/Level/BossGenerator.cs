@@ -62,13 +62,13 @@ namespace Assets.IntenseTPS.Scripts.Level
                 }
 
 
-                AgentHealth _counter = _enemy.GetComponent<AgentHealth>();
-                if (_counter)
+                AgentHealth _health = _enemy.GetComponent<AgentHealth>();
+                if (_health)
                 {
-                    _counter.enemyCounter = this;
+                    _health.enemyCounter = this;
                     if (endDialogue)
                     {
-                        _counter.deadDialogue = endDialogue;
+                        _health.deadDialogue = endDialogue;
                     }
                 }
 

@@ -159,11 +159,11 @@ namespace Assets.IntenseTPS.Scripts.Level
 		}
 
 
-		IEnumerator NextLine(float delay, DialogueLine _nextid)
+		IEnumerator NextLine(float delay, DialogueLine _nextLine)
 		{
 			yield return new WaitForSecondsRealtime(delay);
 			
-			ShowDialogue(_nextid);
+			ShowDialogue(_nextLine);
 		}
         public void ForceToPit1(bool _pit1 = true)
         {

@@ -26,7 +26,7 @@ namespace Assets.IntenseTPS.Scripts.Level
 
         private List<GameObject> Figures = new List<GameObject>();
         private bool Clear = false;
-        private float a;
+        private float roll;
         private int Timer;
         private bool isFirst = true;
 
@@ -134,8 +134,8 @@ namespace Assets.IntenseTPS.Scripts.Level
 
             if (Timer == 1)
             {
-                a = Random.Range(0f, 1f);
-                if (a < Randomize)
+                roll = Random.Range(0f, 1f);
+                if (roll < Randomize)
                 {
                     AddRelief();
                 }

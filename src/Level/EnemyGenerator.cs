@@ -158,10 +158,10 @@ namespace Assets.IntenseTPS.Scripts.Level
                 }
 
 
-                AgentHealth _counter = _enemy.GetComponent<AgentHealth>();
-                if (_counter)
+                AgentHealth _health = _enemy.GetComponent<AgentHealth>();
+                if (_health)
                 {
-                    _counter.enemyCounter = this;
+                    _health.enemyCounter = this;
                 }
 
                 Enemy();

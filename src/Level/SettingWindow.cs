@@ -114,10 +114,10 @@ namespace Assets.IntenseTPS.Scripts.Level
         /// <summary>
         /// 设置按键
         /// </summary>
-        /// <param name="_b"></param>
-        public void KeySetStart(KeyBindButton _b)
+        /// <param name="_button"></param>
+        public void KeySetStart(KeyBindButton _button)
         {
-            _tempKey = _b;
+            _tempKey = _button;
             _tempKey.uiChang(KeyBindColor, "请按键/press key");
             canvasGroup.blocksRaycasts = false;
         }
@@ -138,11 +138,11 @@ namespace Assets.IntenseTPS.Scripts.Level
             base.Update();
             if (_tempKey != null && Input.anyKeyDown)
             {
-                foreach (var item in DefinedControls.allKey)
+                foreach (var key in DefinedControls.allKey)
                 {
-                    if (Input.GetKeyDown(item))
+                    if (Input.GetKeyDown(key))
                     {
-                        ReBindAKey(item);
+                        ReBindAKey(key);
                         break;
                     }
                 }
