@@ -63,13 +63,13 @@ namespace Assets.IntenseTPS.Scripts.Vehicles
             ending = _ending;
 
 			// The Use listener is removed again on exit or death, so GetOffCar cannot fire twice.
-			if ((bool) userInput ) {
+			if (userInput ) {
 				userInput.ListenButton (DefinedControls.Pause, OpenClosePauseMenu, ButtonListenType.Down);
 				userInput.ListenButton (DefinedControls.Use, GetOffCar, ButtonListenType.Down);
 				userInput.ListenButton (DefinedControls.Light, LightTrriger, ButtonListenType.Down);
 			}
 
-			if ((bool)health ) {
+			if (health ) {
 				
 				health.Player = true;
 
@@ -151,7 +151,7 @@ namespace Assets.IntenseTPS.Scripts.Vehicles
 
 		private void OnDestroy() {
 
-			if ((bool) userInput ) {
+			if (userInput ) {
 				userInput.CancelListenButton (DefinedControls.Pause, OpenClosePauseMenu, ButtonListenType.Down);
 				userInput.CancelListenButton (DefinedControls.Light, LightTrriger, ButtonListenType.Down);
 			}
@@ -237,7 +237,7 @@ namespace Assets.IntenseTPS.Scripts.Vehicles
 
             health.onHealthChanged -= OnHealthChanged;
 
-            if ((bool)userInput)
+            if (userInput)
             {
                 userInput.CancelListenButton(DefinedControls.Use, GetOffCar, ButtonListenType.Down);
                 userInput.CancelListenButton(DefinedControls.Pause, OpenClosePauseMenu, ButtonListenType.Down);

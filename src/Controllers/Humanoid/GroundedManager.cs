@@ -125,14 +125,14 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
 				if (energyRuning && !infiniteEnergy)
 				{
 					curEnergy -= Time.deltaTime * runEnergyPerSec;
-					playerHud.inGameHud.SetEnergy(Mathf.RoundToInt((float)curEnergy), Mathf.RoundToInt((float)maxEnergy));
+					playerHud.inGameHud.SetEnergy(Mathf.RoundToInt(curEnergy), Mathf.RoundToInt(maxEnergy));
 				}
 				else if (curEnergy <= maxEnergy)
 				{
 					// Recovery continues while curEnergy <= maxEnergy, so the last step can end
 					// slightly above the cap, e.g. 99.99 + 0.02 = 100.01.
 					curEnergy += Time.deltaTime * energyRecoverPerSec;
-					playerHud.inGameHud.SetEnergy(Mathf.RoundToInt((float)curEnergy), Mathf.RoundToInt((float)maxEnergy));
+					playerHud.inGameHud.SetEnergy(Mathf.RoundToInt(curEnergy), Mathf.RoundToInt(maxEnergy));
 				}
 			}
 
@@ -182,7 +182,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
                 if (!infiniteEnergy)
                 {
                     curEnergy -= jumpEnergy;
-                    playerHud.inGameHud.SetEnergy(Mathf.RoundToInt((float)curEnergy), Mathf.RoundToInt((float)maxEnergy));
+                    playerHud.inGameHud.SetEnergy(Mathf.RoundToInt(curEnergy), Mathf.RoundToInt(maxEnergy));
                 }
                 return true;
             }
@@ -207,7 +207,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
                 if (!infiniteEnergy)
                 {
                     curEnergy -= kickEnergy;
-                    playerHud.inGameHud.SetEnergy(Mathf.RoundToInt((float)curEnergy), Mathf.RoundToInt((float)maxEnergy));
+                    playerHud.inGameHud.SetEnergy(Mathf.RoundToInt(curEnergy), Mathf.RoundToInt(maxEnergy));
                 }
                 // After kickColdTime this re-enables kicking and, if KickProcess was never called,
                 // ends the kick so _isKicking cannot stay true.

@@ -62,7 +62,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK
 			headTransform = animator.GetBoneTransform(HumanBodyBones.Head);
 			
 			//if it is not human or there is no head, disable instance
-			if (!animator.isHuman || !(bool)headTransform)
+			if (!animator.isHuman || !headTransform)
 			{
 				gameObject.SetActive(false);
 			}

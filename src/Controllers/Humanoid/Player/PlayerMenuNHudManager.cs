@@ -297,7 +297,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
 						plDisabler.OverrideDisableManagers(DMgrs.WeaponMan | DMgrs.CoverMan | DMgrs.ThrowMan, _overrideID, GameManager.playerMenuNHudManagerOnMenuActivatePriority);
                     }
 
-					if (lookIKController != null && (bool)lookIKMan)
+					if (lookIKController != null && lookIKMan)
 					{
 						lookIKMan.OverrideController(_overrideID, GameManager.playerMenuNHudManagerOnMenuActivatePriority, lookIKController);
 						lookIKController.lookAtTransform = menuRect;
