@@ -41,12 +41,9 @@ namespace Assets.IntenseTPS.Scripts.Controllers
     {
       if (_defaultController != null)
       {
-        T_Ctrl currentController;
-        T_Ctrl defController;
-
-        DefController = defController = _defaultController;
-        controller = currentController = defController;
-        LayersController = new Common.LayersWithDefValue<T_Ctrl>(currentController);
+        DefController = _defaultController;
+        controller = _defaultController;
+        LayersController = new Common.LayersWithDefValue<T_Ctrl>(_defaultController);
       }
       else
       {

@@ -204,9 +204,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.GameCameras
                 return;
             }
 
-            var controller_ = _controller;
-            LayersController.Override(_id, _priority, controller_);
-            OverrideOrReleaseMatchingCam(_id, _priority, controller_, true);
+            LayersController.Override(_id, _priority, _controller);
+            OverrideOrReleaseMatchingCam(_id, _priority, _controller, true);
             controller = LayersController.LastValue;
 
             SwitchToCamera();

@@ -67,8 +67,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
         {
             if (GetComponent<UserInput>())
             {
-                UserInput _userInput = GetComponent<UserInput>();
-                _userInput.CancelListenButton(DefinedControls.Use, CollectBestPickable, ButtonListenType.Down, 100);
+                GetComponent<UserInput>().CancelListenButton(DefinedControls.Use, CollectBestPickable, ButtonListenType.Down, 100);
             }
 
         }
