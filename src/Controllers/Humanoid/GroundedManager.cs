@@ -256,15 +256,15 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
 
         public void CheckGrounded()
         {
-            Vector3 rightFootPosition = m_Animator.GetIKPosition(AvatarIKGoal.LeftFoot);
-            Vector3 leftFootPosition = m_Animator.GetIKPosition(AvatarIKGoal.RightFoot);
+            Vector3 leftFootPosition = m_Animator.GetIKPosition(AvatarIKGoal.LeftFoot);
+            Vector3 rightFootPosition = m_Animator.GetIKPosition(AvatarIKGoal.RightFoot);
             // The ray starts k_RayError above the capsule bottom, so with k_RayLength 0.5 it
             // reaches 0.38 below the bottom.
             Vector3 capsuleBottom = m_Transform.position + (m_CapCollider.center.y - m_CapCollider.height * 0.5f + k_RayError) * Vector3.up;
 
             // The character is grounded if any of the three downward rays hits.
-            IsGrounded = GroundedRaycast(rightFootPosition, -Vector3.up, k_RayLength);
-            IsGrounded |= GroundedRaycast(leftFootPosition, -Vector3.up, k_RayLength);
+            IsGrounded = GroundedRaycast(leftFootPosition, -Vector3.up, k_RayLength);
+            IsGrounded |= GroundedRaycast(rightFootPosition, -Vector3.up, k_RayLength);
             IsGrounded |= GroundedRaycast(capsuleBottom, -Vector3.up, k_RayLength);
             firstCheckDone = true;
             m_footStep.onGroud = IsGrounded;

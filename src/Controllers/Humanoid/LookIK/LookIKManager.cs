@@ -92,10 +92,10 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK
 				var animHeadPos = animator.GetBoneTransform(HumanBodyBones.Head).position;
 				var headPos = new Vector3(transform.position.x, animHeadPos.y, transform.position.z);
 				Debug.DrawRay(headPos, lookPos-headPos, Color.blue);
-				var angles_HV = GetTargetAnglesVH(lookPos, headPos, transform);
+				var angles_VH = GetTargetAnglesVH(lookPos, headPos, transform);
 
 				//add serialized additional angle
-				angles_HV += controller.additionalVHAngles;
+				angles_VH += controller.additionalVHAngles;
 
 				//target angles to look at
 				if(controller.targetWeight < _ikEps)
@@ -105,7 +105,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK
 				}
 				else
 				{
-					cAngles_H_V = Vector2.SmoothDamp(cAngles_H_V, new Vector2(angles_HV.y, angles_HV.x), ref cAnglesVel,
+					cAngles_H_V = Vector2.SmoothDamp(cAngles_H_V, new Vector2(angles_VH.y, angles_VH.x), ref cAnglesVel,
 						controller.SerializedProps.AngleRotateDampTime, float.MaxValue,Time.deltaTime);
 				}
 
@@ -158,11 +158,11 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.LookIK
             var toGoV = (-headPos + lookPos).normalized;
             var transformForward = rootTransform.forward;
 
-			var angleH = Mathf.Sign(Vector3.Dot(-toGoV, -Vector3.up)) * Vector3.Angle(toGoV, toGoH);
+			var angleV = Mathf.Sign(Vector3.Dot(-toGoV, -Vector3.up)) * Vector3.Angle(toGoV, toGoH);
 
-			var angleV = ((Vector3.Cross(toGoH, transformForward).y > 0) ? -1 : 1) * Vector3.Angle(toGoH, transformForward);
+			var angleH = ((Vector3.Cross(toGoH, transformForward).y > 0) ? -1 : 1) * Vector3.Angle(toGoH, transformForward);
 
-			return new Vector2(angleH, angleV);
+			return new Vector2(angleV, angleH);
 		}
 
         public void OnAnimatorIK(int layerIndex)

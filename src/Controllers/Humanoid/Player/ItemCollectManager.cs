@@ -159,10 +159,10 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
             // giving end points 1.175 above and below it with the defaults.
             Vector3 capsuleCenter = transform.TransformPoint(checkCapsuleCenter);
             float offset = checkCapsuleHeight / 2;
-            Vector3 upperBound = capsuleCenter + Vector3.down * offset;
-            Vector3 lowerBound = capsuleCenter + Vector3.up * offset;
+            Vector3 lowerBound = capsuleCenter + Vector3.down * offset;
+            Vector3 upperBound = capsuleCenter + Vector3.up * offset;
             Collider[] detectedColliders =
-                Physics.OverlapCapsule(upperBound, lowerBound, checkCapsuleRadius, collectableItemLayers, alsoCheckTriggers ? QueryTriggerInteraction.Collide : QueryTriggerInteraction.Ignore);
+                Physics.OverlapCapsule(lowerBound, upperBound, checkCapsuleRadius, collectableItemLayers, alsoCheckTriggers ? QueryTriggerInteraction.Collide : QueryTriggerInteraction.Ignore);
 
             // The target is cleared on every scan, so a stale target never survives.
             bestPickableItem = null;
