@@ -7,7 +7,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers
   {
 		[SerializeField] private CapsuleColliderProps defProps;
     CapsuleCollider capCollider;
-    bool enabled;
+    bool blending;
     float _switch01, _switchVel;
     static float epsilon = 0.0001f;
 
@@ -33,13 +33,13 @@ namespace Assets.IntenseTPS.Scripts.Controllers
     // Update is called once per frame
     public void Update()
     {
-      if (enabled)
+      if (blending)
       {
         _switch01 = Mathf.SmoothDamp(_switch01, 1f, ref _switchVel, controller.SerializedProps.DampTime);
 
         if (_switch01 > 1f - epsilon)
         {
-          enabled = false;
+          blending = false;
           _switch01 = 1f;
 				}
 
@@ -64,7 +64,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers
     void OnValueSet()
     {
       _switch01 = 0f;
-      enabled = true;
+      blending = true;
     }
 
 
