@@ -241,12 +241,12 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover
                     Vector3 normalXAxisRotated = Quaternion.AngleAxis(transform_static.eulerAngles.x * -1, transform_static.TransformDirection(Vector3.right)) * hit.normal;
 
                     if (Physics.Raycast(new Ray(hit.point + normalXAxisRotated * CoverCheckProps.AfterHitBackDist, Vector3.down),
-                        out RaycastHit hit2, 1.8f, CoverCheckProps.RayMask))
+                        out RaycastHit groundHit, 1.8f, CoverCheckProps.RayMask))
                     {
-                        if (Vector3.Angle(Vector3.up, hit2.normal) < CoverCheckProps.MaxAllowedGroundNormalAngle)
+                        if (Vector3.Angle(Vector3.up, groundHit.normal) < CoverCheckProps.MaxAllowedGroundNormalAngle)
                         {
                             SphereTester tester = new SphereTester();
-                            tester.groundHit = hit2;
+                            tester.groundHit = groundHit;
                             tester.normalXDirection = normalXAxisRotated;
 
                             foreach (SphereOverlap item in CoverCheckProps.OverlapSpheres)

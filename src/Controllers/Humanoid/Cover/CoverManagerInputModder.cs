@@ -54,10 +54,10 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Cover
             {
                 if (moveReference)
                 {
-                    Vector3 normalWith0Y = new Vector3(moveReference.position.x, Manager.CCoverPos.y, moveReference.position.z);
-                    Vector3 pos = (normalWith0Y - Manager.CCoverPos).normalized;
-                    float sign = Vector3.Cross(Manager.CCoverNormal, pos).y >= 0 ? 1 : -1;
-                    float angle = Vector3.Angle(Manager.CCoverNormal, pos) * sign;
+                    Vector3 camPosAtCoverY = new Vector3(moveReference.position.x, Manager.CCoverPos.y, moveReference.position.z);
+                    Vector3 coverToCam = (camPosAtCoverY - Manager.CCoverPos).normalized;
+                    float sign = Vector3.Cross(Manager.CCoverNormal, coverToCam).y >= 0 ? 1 : -1;
+                    float angle = Vector3.Angle(Manager.CCoverNormal, coverToCam) * sign;
 
                     return angle;
                 }

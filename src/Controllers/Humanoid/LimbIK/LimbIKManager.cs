@@ -127,30 +127,30 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.LimbIK {
                 CWeightHintPosTarget = CurController.HintTargetWeight;
             }
 
-            float dampTime1 = _switchDisableDampTime;
-            float dampTime2 = _switchDisableDampTime;
-            float dampTime3 = _switchDisableDampTime;
+            float posDampTime = _switchDisableDampTime;
+            float rotDampTime = _switchDisableDampTime;
+            float hintDampTime = _switchDisableDampTime;
 
             if (!switchDisabling) {
 
-                dampTime1 = CWeightPos < CWeightPosTarget ?
+                posDampTime = CWeightPos < CWeightPosTarget ?
                 CurController.SerializedProps.PosEnableDampTime : CurController.SerializedProps.PosDisableDampTime;
-                dampTime2 = CWeightRot < CWeightRotTarget ?
+                rotDampTime = CWeightRot < CWeightRotTarget ?
                 CurController.SerializedProps.RotEnableDampTime : CurController.SerializedProps.RotDisableDampTime;
-                dampTime3 = CWeightHintPos < CWeightHintPosTarget ?
+                hintDampTime = CWeightHintPos < CWeightHintPosTarget ?
                 CurController.SerializedProps.HintEnableDampTime : CurController.SerializedProps.HintDisableDampTime;
             }
 
             CWeightPos = Mathf.SmoothDamp
-                (CWeightPos, CWeightPosTarget, ref _cWeightPosVel, dampTime1);
+                (CWeightPos, CWeightPosTarget, ref _cWeightPosVel, posDampTime);
             CWeightPos = Mathf.Clamp01(CWeightPos);
 
             CWeightRot = Mathf.SmoothDamp
-                (CWeightRot, CWeightRotTarget, ref _cWeightRotVel, dampTime2);
+                (CWeightRot, CWeightRotTarget, ref _cWeightRotVel, rotDampTime);
             CWeightRot = Mathf.Clamp01(CWeightRot);
 
             CWeightHintPos = Mathf.SmoothDamp(
-                CWeightHintPos, CWeightHintPosTarget, ref _cWeightHintPosVel, dampTime3);
+                CWeightHintPos, CWeightHintPosTarget, ref _cWeightHintPosVel, hintDampTime);
             CWeightHintPos = Mathf.Clamp01(CWeightHintPos);
 
             CurController.GetTargetPosRot(out cTargPos, out cTargRot, out cTargHintPos);

@@ -340,11 +340,11 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Locomotion
 			}
 			else if (controller.TurnedMovement)
 			{
-				Vector3 t =  controller.TurnToTransform?
+				Vector3 turnToPos =  controller.TurnToTransform?
 					controller.TurnToTransform.position :
 					controller.TurnToPosition;
 				currentTurnToDir = Quaternion.Euler(0, controller.AdditionalTurnAngle, 0) *
-					(new Vector3(t.x, transform.position.y, t.z) - transform.position);
+					(new Vector3(turnToPos.x, transform.position.y, turnToPos.z) - transform.position);
 			}
 			else
 			{
