@@ -168,7 +168,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
             bestPickableItem = null;
             int tipID = 0;
 
-            float minSqrDistance = Mathf.Infinity;
+            float minDistanceToCenter = Mathf.Infinity;
             foreach (Collider detectedCollider in detectedColliders)
             {
                 GameObject detectedGmObject = detectedCollider.gameObject;
@@ -197,18 +197,18 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
                                 // Because the direction has unit length, this is the item's
                                 // distance from the camera's forward line. The item closest to
                                 // where the camera points wins, not the nearest one.
-                                float sqrDistanceToCenter = Vector3.Cross(ray.direction, tForm.position - ray.origin).magnitude;
+                                float distanceToCenter = Vector3.Cross(ray.direction, tForm.position - ray.origin).magnitude;
 
                                 Vector3 _origin = transform.position + Vector3.up * canCollectRayStartHeight;
                                 // The item must also be within canCollectAtDistance of the
                                 // character, and a ray from chest height toward it must hit
                                 // something on the mask.
-                                if (sqrDistanceToCenter < minSqrDistance && Vector3.Distance(transform.position, tForm.position) < canCollectAtDistance)
+                                if (distanceToCenter < minDistanceToCenter && Vector3.Distance(transform.position, tForm.position) < canCollectAtDistance)
                                 {
                                     if (Physics.Raycast(_origin, (-_origin + viewPoint).normalized, canCollectRaySize, collectablesNearRayMask, alsoCheckTriggers ? QueryTriggerInteraction.Collide : QueryTriggerInteraction.Ignore))
                                     {
                                         bestPickableItem = detectedGmObject;
-                                        minSqrDistance = sqrDistanceToCenter;
+                                        minDistanceToCenter = distanceToCenter;
                                         tipID = invItemID;
                                     }
                                 }
