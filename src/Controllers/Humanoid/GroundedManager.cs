@@ -125,14 +125,14 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
 				if (energyRuning && !infiniteEnergy)
 				{
 					curEnergy -= Time.deltaTime * runEnergyPerSec;
-					playerHud.inGameHud.SetEnergy(Mathf.RoundToInt((float)curEnergy), Mathf.RoundToInt((float)maxEnergy));
+					playerHud.inGameHud.SetEnergy(Mathf.RoundToInt(curEnergy), Mathf.RoundToInt(maxEnergy));
 				}
 				else if (curEnergy <= maxEnergy)
 				{
 					// Recovery continues while curEnergy <= maxEnergy, so the last step can end
 					// slightly above the cap, e.g. 99.99 + 0.02 = 100.01.
 					curEnergy += Time.deltaTime * energyRecoverPerSec;
-					playerHud.inGameHud.SetEnergy(Mathf.RoundToInt((float)curEnergy), Mathf.RoundToInt((float)maxEnergy));
+					playerHud.inGameHud.SetEnergy(Mathf.RoundToInt(curEnergy), Mathf.RoundToInt(maxEnergy));
 				}
 			}
 
@@ -182,7 +182,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
                 if (!infiniteEnergy)
                 {
                     curEnergy -= jumpEnergy;
-                    playerHud.inGameHud.SetEnergy(Mathf.RoundToInt((float)curEnergy), Mathf.RoundToInt((float)maxEnergy));
+                    playerHud.inGameHud.SetEnergy(Mathf.RoundToInt(curEnergy), Mathf.RoundToInt(maxEnergy));
                 }
                 return true;
             }
@@ -207,7 +207,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
                 if (!infiniteEnergy)
                 {
                     curEnergy -= kickEnergy;
-                    playerHud.inGameHud.SetEnergy(Mathf.RoundToInt((float)curEnergy), Mathf.RoundToInt((float)maxEnergy));
+                    playerHud.inGameHud.SetEnergy(Mathf.RoundToInt(curEnergy), Mathf.RoundToInt(maxEnergy));
                 }
                 // After kickColdTime this re-enables kicking and, if KickProcess was never called,
                 // ends the kick so _isKicking cannot stay true.
@@ -256,15 +256,15 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid
 
         public void CheckGrounded()
         {
-            Vector3 rightFootPosition = m_Animator.GetIKPosition(AvatarIKGoal.LeftFoot);
-            Vector3 leftFootPosition = m_Animator.GetIKPosition(AvatarIKGoal.RightFoot);
+            Vector3 leftFootPosition = m_Animator.GetIKPosition(AvatarIKGoal.LeftFoot);
+            Vector3 rightFootPosition = m_Animator.GetIKPosition(AvatarIKGoal.RightFoot);
             // The ray starts k_RayError above the capsule bottom, so with k_RayLength 0.5 it
             // reaches 0.38 below the bottom.
             Vector3 capsuleBottom = m_Transform.position + (m_CapCollider.center.y - m_CapCollider.height * 0.5f + k_RayError) * Vector3.up;
 
             // The character is grounded if any of the three downward rays hits.
-            IsGrounded = GroundedRaycast(rightFootPosition, -Vector3.up, k_RayLength);
-            IsGrounded |= GroundedRaycast(leftFootPosition, -Vector3.up, k_RayLength);
+            IsGrounded = GroundedRaycast(leftFootPosition, -Vector3.up, k_RayLength);
+            IsGrounded |= GroundedRaycast(rightFootPosition, -Vector3.up, k_RayLength);
             IsGrounded |= GroundedRaycast(capsuleBottom, -Vector3.up, k_RayLength);
             firstCheckDone = true;
             m_footStep.onGroud = IsGrounded;

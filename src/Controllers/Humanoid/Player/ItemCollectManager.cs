@@ -67,8 +67,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
         {
             if (GetComponent<UserInput>())
             {
-                UserInput _userInput = GetComponent<UserInput>();
-                _userInput.CancelListenButton(DefinedControls.Use, CollectBestPickable, ButtonListenType.Down, 100);
+                GetComponent<UserInput>().CancelListenButton(DefinedControls.Use, CollectBestPickable, ButtonListenType.Down, 100);
             }
 
         }
@@ -160,16 +159,16 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
             // giving end points 1.175 above and below it with the defaults.
             Vector3 capsuleCenter = transform.TransformPoint(checkCapsuleCenter);
             float offset = checkCapsuleHeight / 2;
-            Vector3 upperBound = capsuleCenter + Vector3.down * offset;
-            Vector3 lowerBound = capsuleCenter + Vector3.up * offset;
+            Vector3 lowerBound = capsuleCenter + Vector3.down * offset;
+            Vector3 upperBound = capsuleCenter + Vector3.up * offset;
             Collider[] detectedColliders =
-                Physics.OverlapCapsule(upperBound, lowerBound, checkCapsuleRadius, collectableItemLayers, alsoCheckTriggers ? QueryTriggerInteraction.Collide : QueryTriggerInteraction.Ignore);
+                Physics.OverlapCapsule(lowerBound, upperBound, checkCapsuleRadius, collectableItemLayers, alsoCheckTriggers ? QueryTriggerInteraction.Collide : QueryTriggerInteraction.Ignore);
 
             // The target is cleared on every scan, so a stale target never survives.
             bestPickableItem = null;
             int tipID = 0;
 
-            float minSqrDistance = Mathf.Infinity;
+            float minDistanceToCenter = Mathf.Infinity;
             foreach (Collider detectedCollider in detectedColliders)
             {
                 GameObject detectedGmObject = detectedCollider.gameObject;
@@ -198,18 +197,18 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Player
                                 // Because the direction has unit length, this is the item's
                                 // distance from the camera's forward line. The item closest to
                                 // where the camera points wins, not the nearest one.
-                                float sqrDistanceToCenter = Vector3.Cross(ray.direction, tForm.position - ray.origin).magnitude;
+                                float distanceToCenter = Vector3.Cross(ray.direction, tForm.position - ray.origin).magnitude;
 
                                 Vector3 _origin = transform.position + Vector3.up * canCollectRayStartHeight;
                                 // The item must also be within canCollectAtDistance of the
                                 // character, and a ray from chest height toward it must hit
                                 // something on the mask.
-                                if (sqrDistanceToCenter < minSqrDistance && Vector3.Distance(transform.position, tForm.position) < canCollectAtDistance)
+                                if (distanceToCenter < minDistanceToCenter && Vector3.Distance(transform.position, tForm.position) < canCollectAtDistance)
                                 {
                                     if (Physics.Raycast(_origin, (-_origin + viewPoint).normalized, canCollectRaySize, collectablesNearRayMask, alsoCheckTriggers ? QueryTriggerInteraction.Collide : QueryTriggerInteraction.Ignore))
                                     {
                                         bestPickableItem = detectedGmObject;
-                                        minSqrDistance = sqrDistanceToCenter;
+                                        minDistanceToCenter = distanceToCenter;
                                         tipID = invItemID;
                                     }
                                 }
