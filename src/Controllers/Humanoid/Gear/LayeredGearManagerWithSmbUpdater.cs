@@ -154,7 +154,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear {
                         CurrentActiveGear.OnBeforeCloneGearOwnerDelete();
                         CurrentActiveGearsDriver.StopQuickOrStartStoppingUsing();
                         //store this value before OnRemoveLastActiveGear, as the gear can change there.
-                        bool val = CurrentActiveGearsDriver.CanStopUsingQuickForAnotherGearToKickIn();
+                        bool canStopQuick = CurrentActiveGearsDriver.CanStopUsingQuickForAnotherGearToKickIn();
 
                         OnRemoveLastActiveGear(CurrentActiveGear);
 
@@ -166,7 +166,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear {
 
                         _curActiveGearClass = null;//no more gear as the user now has none of this particular gear.
 
-                        if (!val) {
+                        if (!canStopQuick) {
 
                             Debug.Log("Unsafe remove! As the gear is being used and can't be stopped being used quickly...");
                             gearCounts.Remove(_gearID);

@@ -117,8 +117,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 			int itemID;
 			InventoryItem panelItem;
       GameObject spawnedGameObject;
-      string gearVariantTransformName;
-      MainUI.GetItemIDFormGunID(_gearID, out itemID,out gearVariantTransformName);
+      string rawGunID;
+      MainUI.GetItemIDFormGunID(_gearID, out itemID,out rawGunID);
 			panelItem = ItemPrefabDictionary.GetItemFromDictionary(itemID);
 			// An item missing from the prefab dictionary leaves both outputs null.
 			if (!panelItem) return;
@@ -141,8 +141,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 		{
 			int itemID;
 			InventoryItem panelItem;
-      string gearVariantTransformName;
-      MainUI.GetItemIDFormGunID(_fullid, out itemID,out gearVariantTransformName);
+      string rawGunID;
+      MainUI.GetItemIDFormGunID(_fullid, out itemID,out rawGunID);
 			// An item ID of 0 is ignored.
 			if (itemID == 0) return;
 			panelItem = ItemPrefabDictionary.GetItemFromDictionary(itemID);
@@ -168,8 +168,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 		private void OnItemDropOrDestroy(string fullID, int _count)
 		{
 			int itemID;
-      string gearVariantTransformName;
-      MainUI.GetItemIDFormGunID(fullID, out itemID,out gearVariantTransformName);
+      string rawGunID;
+      MainUI.GetItemIDFormGunID(fullID, out itemID,out rawGunID);
 			if (itemID == 0) return;
 			InventoryItem panelItem = ItemPrefabDictionary.GetItemFromDictionary(itemID);
 			if (panelItem.ItemType == ItemType.Throwable)
@@ -227,8 +227,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 		/// </summary>
 		private IEnumerator TryPull(int id)
 		{
-			GearCommandPullOutThrowable comp = new GearCommandPullOutThrowable();
-			if (!CanGearNDriverProcessCommand(comp))
+			GearCommandPullOutThrowable pullOutCommand = new GearCommandPullOutThrowable();
+			if (!CanGearNDriverProcessCommand(pullOutCommand))
 			{
 				yield return null;
 				StartCoroutine(TryPull(id));

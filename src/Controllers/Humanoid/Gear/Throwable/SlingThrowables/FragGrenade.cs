@@ -93,13 +93,13 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
                 if (explosionDamage > 0)
                 {
                     Collider[] targetsAround = Physics.OverlapSphere(ttransform.position, explosionRadius);
-                    foreach (Collider obj in targetsAround)
+                    foreach (Collider target in targetsAround)
                     {
-                        AgentHealth health = obj.GetComponent<AgentHealth>();
+                        AgentHealth health = target.GetComponent<AgentHealth>();
                         if (health && GameManager.Iff(self, health.faction))
                         {
-                            Vector3 direction = (-ttransform.position + obj.transform.position).normalized;
-                            float dist = Vector3.Magnitude(ttransform.position - obj.transform.position);
+                            Vector3 direction = (-ttransform.position + target.transform.position).normalized;
+                            float dist = Vector3.Magnitude(ttransform.position - target.transform.position);
 
                             float distFactor;
                             if (dist < maxDamageDistance)
@@ -120,19 +120,19 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
                             }
                         }
 
-                        Rigidbody exb = obj.GetComponent<Rigidbody>();
+                        Rigidbody exb = target.GetComponent<Rigidbody>();
                         if (exb)
                         {
                             exb.AddExplosionForce(explosionForce * explosionMultiplier, ttransform.position, 10f * explosionMultiplier, 1f * explosionMultiplier, ForceMode.Impulse);
                         }
 
-                        FragGrenade frag = obj.GetComponent<FragGrenade>();
+                        FragGrenade frag = target.GetComponent<FragGrenade>();
                         if (frag && !frag.timerAlreadySet && canExplodeOtherBombs && frag.canExplodeByOtherBombs)
                         {
                             if (!frag.exploded)
                             {
-                                float randTime = otherFragMinExplodeTime + (otherFragMaxExplodeTime - otherFragMinExplodeTime) * Vector3.Distance(ttransform.position, obj.transform.position) / explosionRadius;
-                                frag._tempTimer = randTime < frag._tempTimer ? randTime : frag._tempTimer;
+                                float chainExplodeTime = otherFragMinExplodeTime + (otherFragMaxExplodeTime - otherFragMinExplodeTime) * Vector3.Distance(ttransform.position, target.transform.position) / explosionRadius;
+                                frag._tempTimer = chainExplodeTime < frag._tempTimer ? chainExplodeTime : frag._tempTimer;
                             }
                         }
                     }

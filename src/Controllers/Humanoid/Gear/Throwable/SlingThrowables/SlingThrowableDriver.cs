@@ -110,12 +110,12 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
                 lookIKController.targetWeight = _SlingThrowable.LookIKWeight;
             }
 
-            foreach (LimbIKManager i in CurrentGearOwner.GetComponents<LimbIKManager>())
+            foreach (LimbIKManager limbIKMan in CurrentGearOwner.GetComponents<LimbIKManager>())
             {
-                if (i._LimbBodyBone == LimbIKManager.LimbBodyBone.RightHand)
-                { rightHandIKMan = i; }
-                else if (i._LimbBodyBone == LimbIKManager.LimbBodyBone.LeftHand)
-                { leftHandIKMan = i; }
+                if (limbIKMan._LimbBodyBone == LimbIKManager.LimbBodyBone.RightHand)
+                { rightHandIKMan = limbIKMan; }
+                else if (limbIKMan._LimbBodyBone == LimbIKManager.LimbBodyBone.LeftHand)
+                { leftHandIKMan = limbIKMan; }
             }
 
             if (!rightHandIKMan) { }
@@ -316,13 +316,13 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
             InventoryItem originalItemPrefab = ItemPrefabDictionary.GetItemFromDictionary(_SlingThrowable.GearID);
             if (!originalItemPrefab)
             { return null; }
-            Component sp = Instantiate(originalItemPrefab, transform.position, transform.rotation);
-            Destroy(sp.GetComponent<InventoryItemID>());
+            Component clone = Instantiate(originalItemPrefab, transform.position, transform.rotation);
+            Destroy(clone.GetComponent<InventoryItemID>());
             // Gear components stay off on the clone. MoveProjectileAtPath turns them back on when
             // the flight ends.
-            MonoBasedInventoryGear.SetGearComponents(sp.transform, false);
+            MonoBasedInventoryGear.SetGearComponents(clone.transform, false);
             gameObject.SetActive(true);
-            SlingThrowable throwable_sling = sp.GetComponent<SlingThrowable>();
+            SlingThrowable throwable_sling = clone.GetComponent<SlingThrowable>();
             if (!throwable_sling) { return null; }
             throwable_sling.IsThrownClone = true;
             // The clone takes the owner's faction and player from the owner's AgentHealth.
