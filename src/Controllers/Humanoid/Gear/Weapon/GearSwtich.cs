@@ -197,8 +197,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon
                 if (throwableManager.CurrentActiveGear && g.Key == throwableManager.CurrentActiveGear.GearID + "-1")
                     continue;
                 int ID;
-                string name;
-                MainUI.GetItemIDFormGunID(g.Key, out ID, out name);
+                string rawGunID;
+                MainUI.GetItemIDFormGunID(g.Key, out ID, out rawGunID);
                 ammos.Add(ID);
             }
         }
@@ -227,17 +227,17 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon
             time = 0;
 
 
-            InventoryItem temp = ItemPrefabDictionary.GetItemFromDictionary(ammos[order]);
+            InventoryItem item = ItemPrefabDictionary.GetItemFromDictionary(ammos[order]);
             if (isforAmmo)
             {
-                Projectile temp2 = temp.GetComponent<Projectile>();
-                inGameHud.TempProjectile(temp2.ProjectileName, temp2.HudSprite);
+                Projectile projectile = item.GetComponent<Projectile>();
+                inGameHud.TempProjectile(projectile.ProjectileName, projectile.HudSprite);
                 redyID = ammos[order];
             }
             else
             {
-                ThrowableBase temp2 = temp.GetComponent<ThrowableBase>();
-                inGameHud.TempThrowable(temp2.ThrowableNameHud, temp2.HudSprite);
+                ThrowableBase throwable = item.GetComponent<ThrowableBase>();
+                inGameHud.TempThrowable(throwable.ThrowableNameHud, throwable.HudSprite);
                 redyID = ammos[order];
             }
 
@@ -284,7 +284,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon
             }
         }
 
-        public void Active(bool a)
+        public void Active(bool forAmmo)
         {
             ClearHud();
             if (!enabled)
@@ -292,7 +292,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon
                 enabled = true;
                 input.ListenButton(DefinedControls.Reload, Reload, ButtonListenType.Down);
             }
-            isforAmmo=a;       
+            isforAmmo=forAmmo;       
         }
 
         void OnDestroy()

@@ -145,9 +145,9 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             }
             else
             {
-                var temp = ItemPrefabDictionary.GetItemFromDictionary(_RWeaponPropholder.FirableProjectileTypes[0]);
-                _ammo = temp.gameObject;
-                 _AIBrain.Memory.Add(new AIMemInfoCurrentRangedWeaponProjectile(temp.gameObject));
+                var projectileItem = ItemPrefabDictionary.GetItemFromDictionary(_RWeaponPropholder.FirableProjectileTypes[0]);
+                _ammo = projectileItem.gameObject;
+                 _AIBrain.Memory.Add(new AIMemInfoCurrentRangedWeaponProjectile(projectileItem.gameObject));
             }
         }
 

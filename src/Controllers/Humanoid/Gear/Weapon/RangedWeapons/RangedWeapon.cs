@@ -347,8 +347,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 		{
 			if ( first && MainRailP )
 			{
-				MainRailP.SetRail( MainRailID, out Sight _curSight, out var weight, out var isPart );
-				if ( isPart == 0 )
+				MainRailP.SetRail( MainRailID, out Sight _curSight, out var weight, out var railPartID );
+				if ( railPartID == 0 )
 				{
 					InstanMainRail( MainRailID, false );
 				}
@@ -1112,10 +1112,10 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             var fireDirection = (-this.ProjectileSpawnPoint + tryFireToPosition).normalized;
             var position = tryFireToPosition + fireDirection * RangedWeaponDriver.noHitZ;
             var spreadOffset = new Vector3(this.weaponSpread.x + this.cImmuted.x, -this.weaponSpread.y + this.cImmuted.y, 0f);
-            var matrix4x = Matrix4x4.TRS(position, Quaternion.identity, Vector3.one);
-            var start = matrix4x.MultiplyPoint3x4(spreadOffset);
-            var normalized2 = (-this.ProjectileSpawnPoint + start).normalized;
-            return Quaternion.FromToRotation(fireDirection, normalized2);
+            var targetMatrix = Matrix4x4.TRS(position, Quaternion.identity, Vector3.one);
+            var spreadPosition = targetMatrix.MultiplyPoint3x4(spreadOffset);
+            var spreadDirection = (-this.ProjectileSpawnPoint + spreadPosition).normalized;
+            return Quaternion.FromToRotation(fireDirection, spreadDirection);
         }
 
         public void ApplySpread(Vector3 _spreadAmount)
@@ -1283,22 +1283,22 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 			if (this.AgentWeaponProps == null)
                 return;
 
-            var vector = this.ImmutedSpread;
+            var currentImmutedSpread = this.ImmutedSpread;
 
             if (this.locomMan && this.locomMan.ApproximateRbMagnitude > 0.05f)
             {
                 switch (this.locomMan.CurrentSpeedType)
                 {
                     case LocomSpeedType.Walk:
-                        vector += GameManager.walkAddISpread;
+                        currentImmutedSpread += GameManager.walkAddISpread;
                         break;
 
                     case LocomSpeedType.Run:
-                        vector += GameManager.runAddISpread;
+                        currentImmutedSpread += GameManager.runAddISpread;
                         break;
 
 					case LocomSpeedType.Sprint:
-						vector += GameManager.runAddISpread;
+						currentImmutedSpread += GameManager.runAddISpread;
 						break;
 				}
             }
@@ -1306,23 +1306,23 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             switch (this.CurrentAimType)
             {
                 case AimType.NOT_AIMING:
-                    vector += GameManager.hipAddISpread;
+                    currentImmutedSpread += GameManager.hipAddISpread;
                     break;
 
                 case AimType.BLINDUP:
-                    vector += GameManager.blindAddISpread;
+                    currentImmutedSpread += GameManager.blindAddISpread;
                     break;
             }
 
             if (Mathf.Abs(this.immutedTargetX - this.cImmuted.x) < eps)
             {
-                this.immutedTargetX = (immutedSignX ? -1 : 1) * Random.Range(0f, this.AgentWeaponProps.RWeaponProps.ImmutedWeaponSpreadAgentMultiplier.x * vector.x);
+                this.immutedTargetX = (immutedSignX ? -1 : 1) * Random.Range(0f, this.AgentWeaponProps.RWeaponProps.ImmutedWeaponSpreadAgentMultiplier.x * currentImmutedSpread.x);
                 this.immutedSignX = !this.immutedSignX;
             }
 
             if (Mathf.Abs(this.immutedTargetY - this.cImmuted.y) < eps)
             {
-                this.immutedTargetY = (this.immutedSignY ? -1 : 1) * Random.Range(0f, this.AgentWeaponProps.RWeaponProps.ImmutedWeaponSpreadAgentMultiplier.y * vector.y);
+                this.immutedTargetY = (this.immutedSignY ? -1 : 1) * Random.Range(0f, this.AgentWeaponProps.RWeaponProps.ImmutedWeaponSpreadAgentMultiplier.y * currentImmutedSpread.y);
                 this.immutedSignY = !this.immutedSignY;
             }
 
@@ -1382,10 +1382,10 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
         public override void OnUserAgentDead()
         {
-            var componentInChildren = base.GetComponent<PlayerRangedWeaponDriver>();
-            if (componentInChildren)
+            var playerDriver = base.GetComponent<PlayerRangedWeaponDriver>();
+            if (playerDriver)
             {
-                componentInChildren.OnDead();
+                playerDriver.OnDead();
             }
 
             base.OnUserAgentDead();

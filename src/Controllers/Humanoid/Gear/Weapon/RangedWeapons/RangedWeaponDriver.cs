@@ -364,19 +364,19 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
 
             if (coverController != null) coverController.CanCover = true;
-            LookIKProps p = lookIKPropsAimHipFireSight;
-            if (command.AimType == AimType.HIPFIRE) p = lookIKPropsAimHipFireSight;
+            LookIKProps aimLookIKProps = lookIKPropsAimHipFireSight;
+            if (command.AimType == AimType.HIPFIRE) aimLookIKProps = lookIKPropsAimHipFireSight;
             else if (command.AimType == AimType.SIGHT)
             {
                 if (coverController != null) coverController.CanCover = true;
-                p = lookIKPropsAimHipFireSight;
+                aimLookIKProps = lookIKPropsAimHipFireSight;
             }
             else if (command.AimType == AimType.BLINDUP)
             {
-                p = lookIKPropsBlindAimUp;
+                aimLookIKProps = lookIKPropsBlindAimUp;
             }
 
-            if (lookIKController != null) lookIKController.SerializedProps = p;
+            if (lookIKController != null) lookIKController.SerializedProps = aimLookIKProps;
 
             if (rightHandIKController != null)
                 rightHandIKController.HintTargetPosTransform = RWeaponCharBones.WeaponIKRightElbowFixerTemp_NotToTouch;
@@ -609,7 +609,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 _curAimAngle = Vector2.SmoothDamp(_curAimAngle, targetAnglesVH, ref curAimAngleVel,
                                                     aimAngleDampTime, float.PositiveInfinity, Time.deltaTime);
                 Vector3 pos, elP, erP;
-                Vector3 horizontalAimFixerFw,
+                Vector3 verticalAimFixerFw,
                         horizontalXAimFixerFw,
                         verticalElbowLFixerFw,
                         verticalElbowRFixerFw,
@@ -625,7 +625,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
                 if (_curAimAngle.x < 0)
                 {
-                    horizontalAimFixerFw = RWeaponCharBones.AimFixerDown.localPosition;
+                    verticalAimFixerFw = RWeaponCharBones.AimFixerDown.localPosition;
                     hAF = RWeaponCharBones.AimFixerDown.localRotation;
                     verticalElbowLFixerFw = RWeaponCharBones.LeftElbowHintFixerDown.localPosition;
                     verticalElbowRFixerFw = RWeaponCharBones.RightElbowHintFixerDown.localPosition;
@@ -633,7 +633,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 }
                 else
                 {
-                    horizontalAimFixerFw = RWeaponCharBones.AimFixerUp.localPosition;
+                    verticalAimFixerFw = RWeaponCharBones.AimFixerUp.localPosition;
                     hAF = RWeaponCharBones.AimFixerUp.localRotation;
                     verticalElbowLFixerFw = RWeaponCharBones.LeftElbowHintFixerUp.localPosition;
                     verticalElbowRFixerFw = RWeaponCharBones.RightElbowHintFixerUp.localPosition;
@@ -643,7 +643,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
 
 
-                pos = Vector3.Lerp(RWeaponCharBones.AimFixerFw.localPosition, horizontalAimFixerFw, v);
+                pos = Vector3.Lerp(RWeaponCharBones.AimFixerFw.localPosition, verticalAimFixerFw, v);
                 aR = Quaternion.Lerp(RWeaponCharBones.AimFixerFw.localRotation, hAF, v);
                 elP = Vector3.Lerp(RWeaponCharBones.LeftElbowHintFixerFw.localPosition, verticalElbowLFixerFw, v);
                 erP = Vector3.Lerp(RWeaponCharBones.RightElbowHintFixerFw.localPosition, verticalElbowRFixerFw, v);

@@ -91,10 +91,10 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             if (currentClip)
             {
                 //transform
-                var transform1 = currentClip.transform;
-                _clipLocalPos = transform1.localPosition;
-                _clipLocalScale = transform1.localScale;
-                _clipLocalRot = transform1.localRotation;
+                var clipTransform = currentClip.transform;
+                _clipLocalPos = clipTransform.localPosition;
+                _clipLocalScale = clipTransform.localScale;
+                _clipLocalRot = clipTransform.localRotation;
 
                 reloadEnterRCProjectilePrefab = command.Projectile;
 

@@ -166,11 +166,11 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             Vector3 dropvec = new Vector3(UnityEngine.Random.Range(EmptyShellMinForce.x,EmptyShellMaxForce.x),
                 UnityEngine.Random.Range(EmptyShellMinForce.y,EmptyShellMaxForce.y),
                 UnityEngine.Random.Range(EmptyShellMinForce.z,EmptyShellMaxForce.z));
-            GameObject gun = Instantiate(_nextProjectile.EmptyShellPrefab, EmptyShellPoint.position, EmptyShellPoint.rotation,TemporaryObjects._Transform); 
-            gun.GetComponent<Rigidbody>().AddForce(EmptyShellPoint.rotation*dropvec, ForceMode.Impulse);
+            GameObject shell = Instantiate(_nextProjectile.EmptyShellPrefab, EmptyShellPoint.position, EmptyShellPoint.rotation,TemporaryObjects._Transform); 
+            shell.GetComponent<Rigidbody>().AddForce(EmptyShellPoint.rotation*dropvec, ForceMode.Impulse);
             if (_nextProjectile.ShellHitSound && UnityEngine.Random.Range(0,1f) < _sound)
             {
-                StartCoroutine(ShellSound(gun.transform, _nextProjectile.ShellHitSound));
+                StartCoroutine(ShellSound(shell.transform, _nextProjectile.ShellHitSound));
             }
         }
         public IEnumerator ShellSound(Transform _shell, GameObject _shellHitSound)
