@@ -40,17 +40,17 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
                 {
                     locomController.CanCrouch = false;
 
-                    turnedLocomotionTurnTo = (Instantiate(turnedTptransform,
+                    turnedLocomotionTurnTo = Instantiate(turnedTptransform,
                         camMan.ThirdPersonCam.transform.TransformPoint(Vector3.forward * 5000f),
                         camMan.ThirdPersonCam.transform.rotation,
-                        camMan.ThirdPersonCam.transform) as GameObject).transform;
+                        camMan.ThirdPersonCam.transform).transform;
                     locomController.TurnToTransform = turnedLocomotionTurnTo;
                 }
                 // The throw path aims at this transform too, so it is made with or without look IK.
-                lookIKLookAtTransform = (Instantiate(turnedTptransform,
+                lookIKLookAtTransform = Instantiate(turnedTptransform,
                     camMan.ThirdPersonCam.transform.TransformPoint(Vector3.forward * 5000f),
                     camMan.ThirdPersonCam.transform.rotation,
-                    camMan.ThirdPersonCam.transform) as GameObject).transform;
+                    camMan.ThirdPersonCam.transform).transform;
                 if (lookIKController != null)
                 {
                     lookIKController.lookAtTransform = lookIKLookAtTransform;

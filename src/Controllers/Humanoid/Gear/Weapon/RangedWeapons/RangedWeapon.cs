@@ -1165,7 +1165,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 				!this.IsHolsteringWeapon &&
 				!this.IsPullingOutWeapon &&
 				!this.IsReloadingWeapon &&
-				!this.AgentAnimator.IsInTransition( (int)RangedWeaponDriver.upperBodyLayerIndex ) &&
+				!this.AgentAnimator.IsInTransition( RangedWeaponDriver.upperBodyLayerIndex ) &&
 				command.Projectile.GetComponent<Projectile>() != null;
         }
 

@@ -239,7 +239,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
         public virtual void OnStateUpdateCurrentUser(AnimatorStateInfo stateInfo)
         {
             if (stateInfo.shortNameHash == state_IdleWithWeapon &&
-                !AgentAnimator.IsInTransition((int)upperBodyLayerIndex))
+                !AgentAnimator.IsInTransition(upperBodyLayerIndex))
             {
                 if (IsAiming) SetLayerNIKWeightsToAim();
                 else SetLayerNIKWeightsToIdle();

@@ -104,7 +104,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 if (CurrentClip.CurrentCount > 0)
                 {
                     var instantiatedProjectile =
-                        (RaycastProjectile) Instantiate(CurrentClip.Projectile, ProjectileSpawnPoint, Quaternion.identity,
+                        Instantiate(CurrentClip.Projectile, ProjectileSpawnPoint, Quaternion.identity,
                             TemporaryObjects._Transform);
                     _nextProjectile = instantiatedProjectile;
                      

@@ -25,7 +25,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 if (CurrentClip.CurrentCount > 0)
                 {
                     
-                    var instantiatedProj = (RigidbodyProjectile)Instantiate(CurrentClip.Projectile, ProjectileSpawnPoint, Quaternion.identity, null);
+                    var instantiatedProj = Instantiate(CurrentClip.Projectile, ProjectileSpawnPoint, Quaternion.identity, null);
                     Vector3 dir = GetDirectionSpread() * (_RWeaponDriver.tryFireToPosition -ProjectileSpawnPoint).normalized;
                     if (_RWeaponDriver && _RWeaponDriver._WeaponMan && _RWeaponDriver._WeaponMan.WeaponEvents.OnFire != null)
                     {
