@@ -115,8 +115,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable.SlingThr
                             int hitId = health.DealDamage(direction, health.gameObject.transform, 1, damage, DamageDealType.Explosion, ttransform.forward, ttransform.position, (explosionForce / dist));
                             if (player)
                             {
-                                float additionalKillReward = health.killreward;
-                                MainUI.TargetHit(hitId, additionalKillReward);
+                                MainUI.TargetHit(hitId, health.killreward);
                             }
                         }
 

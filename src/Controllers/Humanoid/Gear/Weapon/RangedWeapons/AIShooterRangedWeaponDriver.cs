@@ -117,9 +117,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
         {
             if (targetEnemyInfo != null)
             {
-                var t = targetEnemyInfo.GetVisibleBonePos();
-
-                tryFireToPosition = t;
+                tryFireToPosition = targetEnemyInfo.GetVisibleBonePos();
             }
             else
             {
@@ -172,8 +170,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
         {
             base.ProcessCommand(command);
             lastCommandFinished = true;
-            var aimType = command.AimType;
-            switch (aimType)
+            switch (command.AimType)
             {
                 case AimType.SIGHT:
                     if (!coverMan.IsCoverActive) _AIBrain.WorldState.SetKey(AIWorldKeys.aiAimType, AIAimType.Normal);

@@ -40,8 +40,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 if (HandGuardID == item)
                 {
                     GameObject go = ItemPrefabDictionary.GetItemFromDictionary(HandGuardID).gameObject;
-                    GameObject ins = Instantiate(go, gameObject.transform);
-                    Part = ins;
+                    Part = Instantiate(go, gameObject.transform);
                     var coll = Part.GetComponent<Collider>();
                     var rb = Part.GetComponent<Rigidbody>();
                     if (coll) coll.enabled = false;

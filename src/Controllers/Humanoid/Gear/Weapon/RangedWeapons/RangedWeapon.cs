@@ -1102,8 +1102,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
         public virtual void ProcessCommand(GearCommandFireWeapon command)
         {
-            var spreadAmount3 = new Vector3((UnityEngine.Random.value - 0.5f) * spreadAmount.x, (Random.Range(0.5f, 1f) - negativeVerticalSpread) * spreadAmount.y, (UnityEngine.Random.value - 0.5f) * spreadAmount.z);
-            this.ApplySpread(spreadAmount3);
+            this.ApplySpread(new Vector3((UnityEngine.Random.value - 0.5f) * spreadAmount.x, (Random.Range(0.5f, 1f) - negativeVerticalSpread) * spreadAmount.y, (UnityEngine.Random.value - 0.5f) * spreadAmount.z));
         }
 
         protected Quaternion GetDirectionSpread()
@@ -1327,8 +1326,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             }
 
             this.spread01 = Mathf.SmoothDamp(this.spread01, 0f, ref this._spreadLerper, this.SpreadRecoverDampTimeMultiplier * this.AgentWeaponProps.RWeaponProps.WeaponSpreadRecoverDampTimeAgentMultiplier);
-            var b = new Vector2(this.immutedTargetX, this.immutedTargetY);
-            this.cImmuted = Vector2.Lerp(this.cImmuted, b, Time.deltaTime * this.AgentWeaponProps.RWeaponProps.ImmutedSpreadChangeSpeed);
+            this.cImmuted = Vector2.Lerp(this.cImmuted, new Vector2(this.immutedTargetX, this.immutedTargetY), Time.deltaTime * this.AgentWeaponProps.RWeaponProps.ImmutedSpreadChangeSpeed);
             this.weaponSpread = Vector3.Lerp(Vector3.zero, this.weaponSpread, this.spread01);
             this.weaponBodyBobHV = Vector2.Lerp(Vector2.zero, this.weaponBodyBobHV, this.spread01);
 

@@ -562,11 +562,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
         {
             if (lookIKController != null && AgentWeaponProps != null)
             {
-                var a = new Vector2(RWeaponCharBones.LookAngleHV.localPosition.y,
+                lookIKController.additionalVHAngles = new Vector2(RWeaponCharBones.LookAngleHV.localPosition.y,
                                     RWeaponCharBones.LookAngleHV.localPosition.x);
-
-
-                lookIKController.additionalVHAngles = a;
             }
         }
 

@@ -45,8 +45,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             screenSpaceCanvas = pS.tipGenerator.GetComponentInParent<RectTransform>();
             UserInput = gameObject.GetComponent<UserInput>();
             //corsshair
-            var g = Instantiate(corssHairPrefab.gameObject, screenSpaceCanvas.transform);
-            RP = g;
+            RP = Instantiate(corssHairPrefab.gameObject, screenSpaceCanvas.transform);
             corssHairNeed2Update = false;
             RP.SetActive(false);
         }

@@ -40,9 +40,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             {
                 if (PartID == item)
                 {
-                    GameObject go = ItemPrefabDictionary.GetItemFromDictionary(PartID).gameObject;
-                    GameObject prefab = null;
-                    prefab = go;
+                    GameObject prefab = ItemPrefabDictionary.GetItemFromDictionary(PartID).gameObject;
 
                     GameObject ins = Instantiate(prefab, gameObject.transform);
 
@@ -89,9 +87,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             {
                 if (PartID == item)
                 {
-                    GameObject go = ItemPrefabDictionary.GetItemFromDictionary(PartID).gameObject;
-                    GameObject prefab = null;
-                    prefab = go;
+                    GameObject prefab = ItemPrefabDictionary.GetItemFromDictionary(PartID).gameObject;
 
                     GameObject ins = Instantiate(prefab, gameObject.transform);
                     var _sig = ins.GetComponent<Sight>();

@@ -16,8 +16,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             {
                 WeaponChange();
                 Transform c = go.transform.GetChild(0);
-                GameObject ins = Instantiate(c.gameObject, BackHolder);
-                _mo = ins;
+                _mo = Instantiate(c.gameObject, BackHolder);
                 Animator anim = _mo.GetComponent<Animator>();
                 if (anim) anim.enabled = false;
             }
@@ -28,8 +27,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                     WeaponChange(true);
 
                     Transform c = go.transform.GetChild(0);
-                    GameObject ins = Instantiate(c.gameObject, PistolHolder);
-                    _pis = ins;
+                    _pis = Instantiate(c.gameObject, PistolHolder);
                     Animator anim = _pis.GetComponent<Animator>();
                     if (anim) anim.enabled = false;
                 }

@@ -188,9 +188,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 				int hitType = rcv.DealDamage(exitPos, damage, damageToArmour, DamageDealType.BulletToBody,direction , hitPoint, rbForcePower) ;
                 if (player)
 				{
-					float reward = rcv._agentHealth.killreward;
-
-                    MainUI.TargetHit(hitType, reward);
+                    MainUI.TargetHit(hitType, rcv._agentHealth.killreward);
 				}
 			}
 		}

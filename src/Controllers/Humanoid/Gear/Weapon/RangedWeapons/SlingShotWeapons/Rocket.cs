@@ -71,9 +71,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                         transform.position,20);
                     if(player)
                     {
-                        float reward = 0f;
-                        reward = agent.killreward;
-                        MainUI.TargetHit(hit, reward);
+                        MainUI.TargetHit(hit, agent.killreward);
                     }
                 }
 
@@ -141,9 +139,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                             transform.position,explosionForce/distance);
                         if(player)
                         { 
-                            float reward = 0f;
-                            reward = agent.killreward;
-                            MainUI.TargetHit(hit, reward);
+                            MainUI.TargetHit(hit, agent.killreward);
                         }
                     }
                     Rigidbody rb = col.GetComponent<Rigidbody>();
