@@ -54,7 +54,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 				ItemTab.onItemCollect += OnItemCollect;
 				if (ItemTab.CellMatrixProps.DropDestroyPanel)
 					ItemTab.CellMatrixProps.DropDestroyPanel.OnItemDropOrDestroy += OnItemDropOrDestroy;
-				ItemTab._ItemMatrix.AddItemOptionListener(ItemType.Throwable, OptionActionType.ONBEFORECREATEOPTION, OnBeforeCreateWeaponOptions);
+				ItemTab._ItemMatrix.AddItemOptionListener(ItemType.Throwable, OptionActionType.ONBEFORECREATEOPTION, OnBeforeCreateThrowableOptions);
 				ItemTab._ItemMatrix.AddItemOptionListener(ItemType.Throwable, OptionActionType.ONCLICKOPTION, OnItemOptionClick);
 			}
 
@@ -75,7 +75,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 					ItemTab.CellMatrixProps.DropDestroyPanel.OnItemDropOrDestroy -= OnItemDropOrDestroy;
 				if (ItemTab._ItemMatrix != null)
 				{
-					ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Throwable, OptionActionType.ONBEFORECREATEOPTION, OnBeforeCreateWeaponOptions);
+					ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Throwable, OptionActionType.ONBEFORECREATEOPTION, OnBeforeCreateThrowableOptions);
 					ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Throwable, OptionActionType.ONCLICKOPTION, OnItemOptionClick);
 				}
 			}
@@ -94,7 +94,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 			}
 		}
 
-		private void OnBeforeCreateWeaponOptions(ItemOptionEventArgs args)
+		private void OnBeforeCreateThrowableOptions(ItemOptionEventArgs args)
 		{
 			// int.MinValue matches no item, so with nothing active the equip option stays visible.
 			int currentItemID = int.MinValue;

@@ -160,7 +160,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             }
         }
          
-        public void ShellOut(float _sound = 0.5f)
+        public void ShellOut(float _soundChance = 0.5f)
         {
             if (!_nextProjectile) return;
             Vector3 dropvec = new Vector3(UnityEngine.Random.Range(EmptyShellMinForce.x,EmptyShellMaxForce.x),
@@ -168,7 +168,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 UnityEngine.Random.Range(EmptyShellMinForce.z,EmptyShellMaxForce.z));
             GameObject shell = Instantiate(_nextProjectile.EmptyShellPrefab, EmptyShellPoint.position, EmptyShellPoint.rotation,TemporaryObjects._Transform); 
             shell.GetComponent<Rigidbody>().AddForce(EmptyShellPoint.rotation*dropvec, ForceMode.Impulse);
-            if (_nextProjectile.ShellHitSound && UnityEngine.Random.Range(0,1f) < _sound)
+            if (_nextProjectile.ShellHitSound && UnityEngine.Random.Range(0,1f) < _soundChance)
             {
                 StartCoroutine(ShellSound(shell.transform, _nextProjectile.ShellHitSound));
             }
