@@ -54,7 +54,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 				ItemTab.onItemCollect += OnItemCollect;
 				if (ItemTab.CellMatrixProps.DropDestroyPanel)
 					ItemTab.CellMatrixProps.DropDestroyPanel.OnItemDropOrDestroy += OnItemDropOrDestroy;
-				ItemTab._ItemMatrix.AddItemOptionListener(ItemType.Throwable, OptionActionType.ONBEFORECREATEOPTION, OnBeforeCreateWeaponOptions);
+				ItemTab._ItemMatrix.AddItemOptionListener(ItemType.Throwable, OptionActionType.ONBEFORECREATEOPTION, OnBeforeCreateThrowableOptions);
 				ItemTab._ItemMatrix.AddItemOptionListener(ItemType.Throwable, OptionActionType.ONCLICKOPTION, OnItemOptionClick);
 			}
 
@@ -75,7 +75,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 					ItemTab.CellMatrixProps.DropDestroyPanel.OnItemDropOrDestroy -= OnItemDropOrDestroy;
 				if (ItemTab._ItemMatrix != null)
 				{
-					ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Throwable, OptionActionType.ONBEFORECREATEOPTION, OnBeforeCreateWeaponOptions);
+					ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Throwable, OptionActionType.ONBEFORECREATEOPTION, OnBeforeCreateThrowableOptions);
 					ItemTab._ItemMatrix.RemoveItemOptionListener(ItemType.Throwable, OptionActionType.ONCLICKOPTION, OnItemOptionClick);
 				}
 			}
@@ -94,7 +94,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 			}
 		}
 
-		private void OnBeforeCreateWeaponOptions(ItemOptionEventArgs args)
+		private void OnBeforeCreateThrowableOptions(ItemOptionEventArgs args)
 		{
 			// int.MinValue matches no item, so with nothing active the equip option stays visible.
 			int currentItemID = int.MinValue;
@@ -117,8 +117,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 			int itemID;
 			InventoryItem panelItem;
       GameObject spawnedGameObject;
-      string gearVariantTransformName;
-      MainUI.GetItemIDFormGunID(_gearID, out itemID,out gearVariantTransformName);
+      string rawGunID;
+      MainUI.GetItemIDFormGunID(_gearID, out itemID,out rawGunID);
 			panelItem = ItemPrefabDictionary.GetItemFromDictionary(itemID);
 			// An item missing from the prefab dictionary leaves both outputs null.
 			if (!panelItem) return;
@@ -141,8 +141,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 		{
 			int itemID;
 			InventoryItem panelItem;
-      string gearVariantTransformName;
-      MainUI.GetItemIDFormGunID(_fullid, out itemID,out gearVariantTransformName);
+      string rawGunID;
+      MainUI.GetItemIDFormGunID(_fullid, out itemID,out rawGunID);
 			// An item ID of 0 is ignored.
 			if (itemID == 0) return;
 			panelItem = ItemPrefabDictionary.GetItemFromDictionary(itemID);
@@ -168,8 +168,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 		private void OnItemDropOrDestroy(string fullID, int _count)
 		{
 			int itemID;
-      string gearVariantTransformName;
-      MainUI.GetItemIDFormGunID(fullID, out itemID,out gearVariantTransformName);
+      string rawGunID;
+      MainUI.GetItemIDFormGunID(fullID, out itemID,out rawGunID);
 			if (itemID == 0) return;
 			InventoryItem panelItem = ItemPrefabDictionary.GetItemFromDictionary(itemID);
 			if (panelItem.ItemType == ItemType.Throwable)
@@ -227,8 +227,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Throwable
 		/// </summary>
 		private IEnumerator TryPull(int id)
 		{
-			GearCommandPullOutThrowable comp = new GearCommandPullOutThrowable();
-			if (!CanGearNDriverProcessCommand(comp))
+			GearCommandPullOutThrowable pullOutCommand = new GearCommandPullOutThrowable();
+			if (!CanGearNDriverProcessCommand(pullOutCommand))
 			{
 				yield return null;
 				StartCoroutine(TryPull(id));

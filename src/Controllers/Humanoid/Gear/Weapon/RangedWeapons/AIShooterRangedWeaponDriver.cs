@@ -117,9 +117,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
         {
             if (targetEnemyInfo != null)
             {
-                var t = targetEnemyInfo.GetVisibleBonePos();
-
-                tryFireToPosition = t;
+                tryFireToPosition = targetEnemyInfo.GetVisibleBonePos();
             }
             else
             {
@@ -145,9 +143,9 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             }
             else
             {
-                var temp = ItemPrefabDictionary.GetItemFromDictionary(_RWeaponPropholder.FirableProjectileTypes[0]);
-                _ammo = temp.gameObject;
-                 _AIBrain.Memory.Add(new AIMemInfoCurrentRangedWeaponProjectile(temp.gameObject));
+                var projectileItem = ItemPrefabDictionary.GetItemFromDictionary(_RWeaponPropholder.FirableProjectileTypes[0]);
+                _ammo = projectileItem.gameObject;
+                 _AIBrain.Memory.Add(new AIMemInfoCurrentRangedWeaponProjectile(projectileItem.gameObject));
             }
         }
 
@@ -172,8 +170,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
         {
             base.ProcessCommand(command);
             lastCommandFinished = true;
-            var aimType = command.AimType;
-            switch (aimType)
+            switch (command.AimType)
             {
                 case AimType.SIGHT:
                     if (!coverMan.IsCoverActive) _AIBrain.WorldState.SetKey(AIWorldKeys.aiAimType, AIAimType.Normal);

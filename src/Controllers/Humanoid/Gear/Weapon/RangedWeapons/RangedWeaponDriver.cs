@@ -239,7 +239,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
         public virtual void OnStateUpdateCurrentUser(AnimatorStateInfo stateInfo)
         {
             if (stateInfo.shortNameHash == state_IdleWithWeapon &&
-                !AgentAnimator.IsInTransition((int)upperBodyLayerIndex))
+                !AgentAnimator.IsInTransition(upperBodyLayerIndex))
             {
                 if (IsAiming) SetLayerNIKWeightsToAim();
                 else SetLayerNIKWeightsToIdle();
@@ -364,19 +364,19 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
 
             if (coverController != null) coverController.CanCover = true;
-            LookIKProps p = lookIKPropsAimHipFireSight;
-            if (command.AimType == AimType.HIPFIRE) p = lookIKPropsAimHipFireSight;
+            LookIKProps aimLookIKProps = lookIKPropsAimHipFireSight;
+            if (command.AimType == AimType.HIPFIRE) aimLookIKProps = lookIKPropsAimHipFireSight;
             else if (command.AimType == AimType.SIGHT)
             {
                 if (coverController != null) coverController.CanCover = true;
-                p = lookIKPropsAimHipFireSight;
+                aimLookIKProps = lookIKPropsAimHipFireSight;
             }
             else if (command.AimType == AimType.BLINDUP)
             {
-                p = lookIKPropsBlindAimUp;
+                aimLookIKProps = lookIKPropsBlindAimUp;
             }
 
-            if (lookIKController != null) lookIKController.SerializedProps = p;
+            if (lookIKController != null) lookIKController.SerializedProps = aimLookIKProps;
 
             if (rightHandIKController != null)
                 rightHandIKController.HintTargetPosTransform = RWeaponCharBones.WeaponIKRightElbowFixerTemp_NotToTouch;
@@ -562,11 +562,8 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
         {
             if (lookIKController != null && AgentWeaponProps != null)
             {
-                var a = new Vector2(RWeaponCharBones.LookAngleHV.localPosition.y,
+                lookIKController.additionalVHAngles = new Vector2(RWeaponCharBones.LookAngleHV.localPosition.y,
                                     RWeaponCharBones.LookAngleHV.localPosition.x);
-
-
-                lookIKController.additionalVHAngles = a;
             }
         }
 
@@ -609,7 +606,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 _curAimAngle = Vector2.SmoothDamp(_curAimAngle, targetAnglesVH, ref curAimAngleVel,
                                                     aimAngleDampTime, float.PositiveInfinity, Time.deltaTime);
                 Vector3 pos, elP, erP;
-                Vector3 horizontalAimFixerFw,
+                Vector3 verticalAimFixerFw,
                         horizontalXAimFixerFw,
                         verticalElbowLFixerFw,
                         verticalElbowRFixerFw,
@@ -625,7 +622,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
                 if (_curAimAngle.x < 0)
                 {
-                    horizontalAimFixerFw = RWeaponCharBones.AimFixerDown.localPosition;
+                    verticalAimFixerFw = RWeaponCharBones.AimFixerDown.localPosition;
                     hAF = RWeaponCharBones.AimFixerDown.localRotation;
                     verticalElbowLFixerFw = RWeaponCharBones.LeftElbowHintFixerDown.localPosition;
                     verticalElbowRFixerFw = RWeaponCharBones.RightElbowHintFixerDown.localPosition;
@@ -633,7 +630,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 }
                 else
                 {
-                    horizontalAimFixerFw = RWeaponCharBones.AimFixerUp.localPosition;
+                    verticalAimFixerFw = RWeaponCharBones.AimFixerUp.localPosition;
                     hAF = RWeaponCharBones.AimFixerUp.localRotation;
                     verticalElbowLFixerFw = RWeaponCharBones.LeftElbowHintFixerUp.localPosition;
                     verticalElbowRFixerFw = RWeaponCharBones.RightElbowHintFixerUp.localPosition;
@@ -643,7 +640,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
 
 
 
-                pos = Vector3.Lerp(RWeaponCharBones.AimFixerFw.localPosition, horizontalAimFixerFw, v);
+                pos = Vector3.Lerp(RWeaponCharBones.AimFixerFw.localPosition, verticalAimFixerFw, v);
                 aR = Quaternion.Lerp(RWeaponCharBones.AimFixerFw.localRotation, hAF, v);
                 elP = Vector3.Lerp(RWeaponCharBones.LeftElbowHintFixerFw.localPosition, verticalElbowLFixerFw, v);
                 erP = Vector3.Lerp(RWeaponCharBones.RightElbowHintFixerFw.localPosition, verticalElbowRFixerFw, v);

@@ -104,7 +104,7 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
                 if (CurrentClip.CurrentCount > 0)
                 {
                     var instantiatedProjectile =
-                        (RaycastProjectile) Instantiate(CurrentClip.Projectile, ProjectileSpawnPoint, Quaternion.identity,
+                        Instantiate(CurrentClip.Projectile, ProjectileSpawnPoint, Quaternion.identity,
                             TemporaryObjects._Transform);
                     _nextProjectile = instantiatedProjectile;
                      
@@ -160,17 +160,17 @@ namespace Assets.IntenseTPS.Scripts.Controllers.Humanoid.Gear.Weapon.RangedWeapo
             }
         }
          
-        public void ShellOut(float _sound = 0.5f)
+        public void ShellOut(float _soundChance = 0.5f)
         {
             if (!_nextProjectile) return;
             Vector3 dropvec = new Vector3(UnityEngine.Random.Range(EmptyShellMinForce.x,EmptyShellMaxForce.x),
                 UnityEngine.Random.Range(EmptyShellMinForce.y,EmptyShellMaxForce.y),
                 UnityEngine.Random.Range(EmptyShellMinForce.z,EmptyShellMaxForce.z));
-            GameObject gun = Instantiate(_nextProjectile.EmptyShellPrefab, EmptyShellPoint.position, EmptyShellPoint.rotation,TemporaryObjects._Transform); 
-            gun.GetComponent<Rigidbody>().AddForce(EmptyShellPoint.rotation*dropvec, ForceMode.Impulse);
-            if (_nextProjectile.ShellHitSound && UnityEngine.Random.Range(0,1f) < _sound)
+            GameObject shell = Instantiate(_nextProjectile.EmptyShellPrefab, EmptyShellPoint.position, EmptyShellPoint.rotation,TemporaryObjects._Transform); 
+            shell.GetComponent<Rigidbody>().AddForce(EmptyShellPoint.rotation*dropvec, ForceMode.Impulse);
+            if (_nextProjectile.ShellHitSound && UnityEngine.Random.Range(0,1f) < _soundChance)
             {
-                StartCoroutine(ShellSound(gun.transform, _nextProjectile.ShellHitSound));
+                StartCoroutine(ShellSound(shell.transform, _nextProjectile.ShellHitSound));
             }
         }
         public IEnumerator ShellSound(Transform _shell, GameObject _shellHitSound)
