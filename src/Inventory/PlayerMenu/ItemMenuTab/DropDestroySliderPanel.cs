@@ -54,9 +54,9 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
                 var parts = MainUI.GetPartsFromGunID(_cell.GunID);
                 if(parts.Count != 0)
                 {
-                    foreach (var item in parts)
+                    foreach (var partId in parts)
                     {
-                        var part = item != 0 ? ItemPrefabDictionary.GetItemFromDictionary(item) : null;
+                        var part = partId != 0 ? ItemPrefabDictionary.GetItemFromDictionary(partId) : null;
                         if(part)
                         {
                             itemValue += part.RecoveryValue;
@@ -106,11 +106,11 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
 
         public void OnExecuteClick(bool isDrop)
         {
-            int epms = (int)sliderCount.value;
-            int _epcount = epms;
+            int count = (int)sliderCount.value;
+            int _epcount = count;
             if (isDrop)
             {
-                Drop(item, epms);
+                Drop(item, count);
             }
             else
             {

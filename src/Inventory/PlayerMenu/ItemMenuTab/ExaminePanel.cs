@@ -242,15 +242,15 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
             ClearPartCell();
             for (int i = 0; i < 10; i++)
             {
-                Transform a = GetPartTransform(i);
-                if (a)
+                Transform partTransform = GetPartTransform(i);
+                if (partTransform)
                 {
                     GameObject cell = Instantiate(PartCellPafab, PartCells);
                     Sprite partIcon = SetPartIcon(i);
                     if(partIcon == null)
-                    cell.GetComponent<PartCell>().SetUp(a, this,partDefIcon, i, false);
+                    cell.GetComponent<PartCell>().SetUp(partTransform, this,partDefIcon, i, false);
                     else
-                    cell.GetComponent<PartCell>().SetUp(a, this, partIcon, i, true);
+                    cell.GetComponent<PartCell>().SetUp(partTransform, this, partIcon, i, true);
                 }
             }
             WarningPartCell(0,true);
@@ -298,10 +298,10 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
 
         public Sprite SetPartIcon(int _id)
         {
-            var p = MainUI.GetPartsFromGunID(_gunidinend);
-            if (p[_id] != 0)
+            var parts = MainUI.GetPartsFromGunID(_gunidinend);
+            if (parts[_id] != 0)
             {
-                return ItemPrefabDictionary.GetItemFromDictionary(p[_id]).GetSprite(0, 0);
+                return ItemPrefabDictionary.GetItemFromDictionary(parts[_id]).GetSprite(0, 0);
             }
             return null;
         }
@@ -311,7 +311,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
             return _Rweapon.CheckPartTransform(_id);
         }
 
-        public void ActiveSelectBar(bool _n, int _code,Transform _partCell)
+        public void ActiveSelectBar(bool _hasPart, int _code,Transform _partCell)
         {
             if(curParameter == _code)
             {
@@ -325,14 +325,14 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
             ClearSelectBar();
             curParameter = _code;
             bool notEmptyList = false;
-            if (_n)
+            if (_hasPart)
             {
                 GameObject panel = Instantiate(SelectBarCell, SelectBar);
                 panel.GetComponent<SelectBarCell>().GiveAitem(null, this,true);
                 notEmptyList = true;
             }
-            bool a = ActiveSelectBar2(curParameter);
-            if (notEmptyList || a)
+            bool partsListed = ActiveSelectBar2(curParameter);
+            if (notEmptyList || partsListed)
             {
                 BarAct(true);
                 WarningPartCell(0, true);
@@ -383,13 +383,13 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
                     return;
                 }
             } 
-                int e = parts[curParameter];  //取り外すパーツのID
+                int removedPartId = parts[curParameter];  //取り外すパーツのID
                 if (!DeUse) //使用フラグ
                 {
                 dropdestroySlider.SingleDestroy(_part.Startcell, _part.IID.ToString() + "-1", itemMatrix);  //使用したアタッチをDestroy
-                    if (e != 0)
+                    if (removedPartId != 0)
                     {
-                        if (!itemMatrix.CanInsertAnyFromStart(e, new InVector2(0, 0), int.MaxValue, int.MaxValue))
+                        if (!itemMatrix.CanInsertAnyFromStart(removedPartId, new InVector2(0, 0), int.MaxValue, int.MaxValue))
                         {
 
                             itemMenuTab.SingleCollect(ItemPrefabDictionary.GetItemFromDictionary(_part.IID), "-1");  //使用したアタッチしろよ
@@ -397,7 +397,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
                             return;
                         }
                         else
-                            itemMenuTab.SingleCollect(ItemPrefabDictionary.GetItemFromDictionary(e), "-1");  //外したアタッチしろよ
+                            itemMenuTab.SingleCollect(ItemPrefabDictionary.GetItemFromDictionary(removedPartId), "-1");  //外したアタッチしろよ
 
                     }
 
@@ -405,12 +405,12 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
 
                 else
                 {
-                    if (!itemMatrix.CanInsertAnyFromStart(e, new InVector2(0, 0), int.MaxValue, int.MaxValue))
+                    if (!itemMatrix.CanInsertAnyFromStart(removedPartId, new InVector2(0, 0), int.MaxValue, int.MaxValue))
                     {
                         GenSingleton<MainUI>.Instance.DefaultSound(2);
                         return;
                     }
-                itemMenuTab.SingleCollect(ItemPrefabDictionary.GetItemFromDictionary(e), "-1");  //アイテム入れしろよ
+                itemMenuTab.SingleCollect(ItemPrefabDictionary.GetItemFromDictionary(removedPartId), "-1");  //アイテム入れしろよ
 
 
                 }
@@ -443,11 +443,11 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
 
         public void RefreshGun()
         {
-            Vector3 eio = examineItemClone.transform.localEulerAngles;
+            Vector3 eulerAngles = examineItemClone.transform.localEulerAngles;
             Destroy(examineItemClone);
             examineItemClone = Instantiate(ItemPrefabDictionary.GetItemFromDictionary(iid).gameObject, CustomRoom.transform);
             Transform tr = examineItemClone.transform;
-            tr.localEulerAngles = eio;
+            tr.localEulerAngles = eulerAngles;
             tr.localPosition = new Vector3(0, 0, 0);
             Rigidbody rb = examineItemClone.GetComponent<Rigidbody>();
             examineItemClone.GetComponent<Collider>().enabled = false;

@@ -292,12 +292,12 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
         /// <summary>
         /// returns some items can be insert at least 1 , doesn't matter ho many items we can insert
         /// </summary>
-        /// <param name="_item"></param>
+        /// <param name="_itemId"></param>
         /// <param name="_startCell"></param>
         /// <returns></returns>
-        public bool CanInsertAnyFromStart(int _item, InVector2 _startCell, int _getCount = int.MaxValue, int _checkCount = int.MaxValue)
+        public bool CanInsertAnyFromStart(int _itemId, InVector2 _startCell, int _getCount = int.MaxValue, int _checkCount = int.MaxValue)
         {
-            var item = ItemPrefabDictionary.GetItemFromDictionary(_item);
+            var item = ItemPrefabDictionary.GetItemFromDictionary(_itemId);
             return CanInsertAnyFromStart(item, _startCell, _getCount, _checkCount);
         }
 
@@ -791,17 +791,17 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
 
         bool TryDragToHoverCell(InVector2 hoverCellIndex, bool forceCheckRelativeCell = false)
         {
-            InventoryItem ct = dragItemHolder[0][0].Item;
+            InventoryItem draggedItem = dragItemHolder[0][0].Item;
             if (hoverCellIndex.x - relDragBeginCellInd.x < 0
             || hoverCellIndex.y - relDragBeginCellInd.y < 0
-            || hoverCellIndex.x + ct.RowCount - relDragBeginCellInd.x - 1 >= RowCount
-            || hoverCellIndex.y + ct.ColumnCount - relDragBeginCellInd.y - 1 >= ColumnCount)
+            || hoverCellIndex.x + draggedItem.RowCount - relDragBeginCellInd.x - 1 >= RowCount
+            || hoverCellIndex.y + draggedItem.ColumnCount - relDragBeginCellInd.y - 1 >= ColumnCount)
             {
                 if (forceCheckRelativeCell)
                 {
-                    for (int r = 0; r < ct.RowCount; r++)
+                    for (int r = 0; r < draggedItem.RowCount; r++)
                     {
-                        for (int c = 0; c < ct.ColumnCount; c++)
+                        for (int c = 0; c < draggedItem.ColumnCount; c++)
                         {
                             relDragBeginCellInd = new InVector2(r, c);
                             if (TryDragToHoverCell(hoverCellIndex))
@@ -812,7 +812,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
 
                 return false;
             }
-            if (CanInsertAnyFromStart(ct, hoverCellIndex - relDragBeginCellInd, 1, 1))
+            if (CanInsertAnyFromStart(draggedItem, hoverCellIndex - relDragBeginCellInd, 1, 1))
             {
                 lastTryDropCell = hoverCellIndex - relDragBeginCellInd;
                 GreenDrag = true;

@@ -35,7 +35,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
             actionListenerCounts = new List<int>(5);
             for(int i = 0; i < actionTypeCount; i++)
             {
-                actions.Add((ItemOptionEventA) => { });
+                actions.Add((args) => { });
                 actionListenerCounts.Add(0);
             }
         }
