@@ -107,7 +107,6 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
         public void OnExecuteClick(bool isDrop)
         {
             int count = (int)sliderCount.value;
-            int _epcount = count;
             if (isDrop)
             {
                 Drop(item, count);
@@ -121,7 +120,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
 
             if (OnItemDropOrDestroy != null)
             {
-                OnItemDropOrDestroy(item.ItemID.ToString() + cell.GunID, _epcount);
+                OnItemDropOrDestroy(item.ItemID.ToString() + cell.GunID, count);
             }
 
 

@@ -98,8 +98,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
             PartIcons = new List<Sprite>();
             for (int i = 0; i < PartCells.childCount; i++)
             {
-                Sprite iii = PartCells.GetChild(i).gameObject.GetComponent<Image>().sprite;
-                PartIcons.Add(iii);
+                PartIcons.Add(PartCells.GetChild(i).gameObject.GetComponent<Image>().sprite);
             }
             selectBarBack = SelectBar.GetComponent<CanvasGroup>();
         }

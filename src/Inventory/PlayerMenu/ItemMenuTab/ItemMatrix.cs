@@ -108,8 +108,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
                 {
                     if (row < RowCount && column < ColumnCount)
                     {
-                        ItemMenuCell _enabled = GetActiveClone(new InVector2(row, column));
-                        Matrix[row].Add(_enabled);
+                        Matrix[row].Add(GetActiveClone(new InVector2(row, column)));
                     }
                     else
                     {
@@ -297,14 +296,12 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
         /// <returns></returns>
         public bool CanInsertAnyFromStart(int _itemId, InVector2 _startCell, int _getCount = int.MaxValue, int _checkCount = int.MaxValue)
         {
-            var item = ItemPrefabDictionary.GetItemFromDictionary(_itemId);
-            return CanInsertAnyFromStart(item, _startCell, _getCount, _checkCount);
+            return CanInsertAnyFromStart(ItemPrefabDictionary.GetItemFromDictionary(_itemId), _startCell, _getCount, _checkCount);
         }
 
         public bool CanInsertAnyFromStart(InventoryItem _item, InVector2 _startCell, int _getCount = int.MaxValue, int _checkCount = int.MaxValue)
         {
-            bool b = GetAllEmptyOverlapsWithEmptyCount(_item, _startCell, _getCount, _checkCount).Count > 0;
-            if (b) { return true; }
+            if (GetAllEmptyOverlapsWithEmptyCount(_item, _startCell, _getCount, _checkCount).Count > 0) { return true; }
             return GetAllEmptySpacesItemFits(_item, _startCell, _getCount, _checkCount).Count > 0;
         }
 
