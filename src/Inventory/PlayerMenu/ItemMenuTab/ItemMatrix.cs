@@ -688,7 +688,7 @@ namespace Assets.IntenseTPS.Scripts.Inventory.PlayerMenu.ItemMenuTab
         void OnDragInvItem(CellMouseData data)
         {
             if (data.Cell.Item == null || !IsDragging) { return; }
-            RaycastHit[] hits = Physics.RaycastAll(mProps.DragProps.UiRayCamera.ScreenPointToRay(data.PointerEventData.position), Mathf.Infinity, (int)mProps.DragProps.UiRayMask);
+            RaycastHit[] hits = Physics.RaycastAll(mProps.DragProps.UiRayCamera.ScreenPointToRay(data.PointerEventData.position), Mathf.Infinity, mProps.DragProps.UiRayMask);
             if (data.Cell.Item.ItemType == ItemType.RangedWeapon)
             {
                 if (data.Cell.Item.ColumnCount == 1)
